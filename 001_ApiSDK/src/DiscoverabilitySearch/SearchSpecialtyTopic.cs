@@ -1,0 +1,11 @@
+namespace ApiSDK.DiscoverabilitySearch
+{
+    /// <summary>
+    /// A search lookup entry pairing a guid string with its name.
+    /// </summary>
+    public class SearchSpecialtyTopic
+    {
+        public string guid { get; set; }
+        public string name { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NorveLix.Utils
+{
+    public class PurchaseError
+    {
+        public string message { get; set; }
+    }
+}

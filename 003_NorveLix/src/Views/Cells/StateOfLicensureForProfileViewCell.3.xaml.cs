@@ -1,0 +1,40 @@
+using ApiSDK;
+using ApiSDK.Util;
+using NorveLix.Controls;
+using NorveLix.Resources;
+using Syncfusion.XForms.ComboBox;
+using Syncfusion.XForms.Pickers;
+using System;
+using System.ComponentModel;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorveLix.Views.Cells
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class StateOfLicensureForProfileViewCell : MyViewCell, INotifyPropertyChanged
+    {
+        public delegate void OnSelectCardViewItem(object sender, MyCardEventArgs e);
+
+        protected override async void OnBindingContextChanged()
+        {
+            if (BindingContext != null)
+            {
+                var dto = LicenseObj;
+                if (dto != null)
+                {
+                    StateLicenseId = dto.StateLicenceId;
+                    StateReportingDueDate = dto.ReportingDueDate;
+                    // Only new licenses may change their state; saved ones keep it fixed.
+                    ComboBoxStateOfLicName.IsEnabled = dto.IsNew ? true : false;
+                    // Initialize runs on a thread-pool thread, and the base handler below is
+                    // called only after it finishes.
+                    await Task.Run(async () => await Initialize());
+                }
+                // Skipped when BindingContext is null.
+                base.OnBindingContextChanged();
+            }
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms.Internals;
+using ApiSDK.MyLibrary;
+using NorveLix.Models;
+using NorveLix.Resources;
+using NorveLix.Utils;
+using NorveLix.ViewModels.Library.FilterandSort;
+using NorveLix.Views.MainContent.Library;
+using System.Collections.ObjectModel;
+
+namespace NorveLix.Views.MainContent.Filter
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FilterPage : ContentPage
+    {
+
+        /// <summary>
+        /// Created once with the page and set as BindingContext, so the XAML commands and this
+        /// handler share the same filter state.
+        /// </summary>
+        public FilterPageViewModel ViewModel = new FilterPageViewModel();
+        public FilterPage()
+        {
+            InitializeComponent();
+            this.BindingContext = ViewModel;
+
+            // Taps only matter for rows whose cellType is 0; other rows ignore the tap and are
+            // handled through SwitchCommand on the cell instead.
+            listView.ItemTapped += async (sender, e) =>
+            {
+                try
+                {
+                    var index = e.ItemIndex;
+                    var viewModel = ((FIlterModel)e.Item);
+
+                    // The route root depends on where the filter was opened: Catalog and MyLibrary
+                    // go back through the search results stack, every other view type through
+                    // LibraryPage.
+                    string tempModelType = ViewModel.FilterTypes.LibraryModelType == LibraryViewType.Catalog || ViewModel.FilterTypes.LibraryModelType == LibraryViewType.MyLibrary ? "SearchPage/SearchResultsPage" : "LibraryPage";
+                    if (viewModel.cellType == 0)
+                    {
+
+                        // Any filter of type Locked blocks every detail page, whatever row was
+                        // tapped, and the user only sees a short alert.
+                        var lockedFilter = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(a => a.FilterType == SearchFields.Locked)).FirstOrDefault();
+
+                        if (lockedFilter != null)
+                        {
+                            await Utility.ShortAlert(AppResource.LibraryFilterLockedMessage);
+                        }
+                        else
+                        {
+                            // Each type maps to its own detail route; a type not listed here, such
+                            // as one without a case, makes the tap do nothing.
+                            if (viewModel.type == SearchFields.EmailAddress)
+                            {
+                                // Only filters of the tapped type are passed, so an empty
+                                // collection is sent when none of that type is set yet.
+                                ObservableCollection<SearchFilter> searchCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(o => o.FilterType == SearchFields.EmailAddress));
+                                // The chosen filters and FilterTypes travel as JSON inside the
+                                // query string, so the detail page must deserialize both
+                                // parameters under these exact names.
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/FilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(searchCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                            }
+                            if (viewModel.type == SearchFields.HasUserComments)
+                            {
+                                ObservableCollection<SearchFilter> searchCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(p => p.FilterType == SearchFields.HasUserComments));
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/StatusFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(searchCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                            }
+                            if (viewModel.type == SearchFields.Topic)
+                            {
+                                ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(q => q.FilterType == SearchFields.Topic));
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/TopicsFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                            }
+                            if (viewModel.type == SearchFields.Qualifier)
+                            {
+                                ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(r => r.FilterType == SearchFields.Qualifier));
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/QualifiersFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                            }
+                            if (viewModel.type == SearchFields.Authors)
+                            {
+                                ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(s => s.FilterType == SearchFields.Authors));
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/SpeakerFIlterPageDetail?DetailItemModel={JsonConvert.SerializeObject(speakerCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                            }
+                            if (viewModel.type == SearchFields.Institutions)
+                            {
+                                ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(t => t.FilterType == SearchFields.Institutions));
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/InstitutionsFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(speakerCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                            }
+                            if (viewModel.type == SearchFields.Publication)
+                            {
+                                ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(v => v.FilterType == SearchFields.Publication));
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/PublicationFIlterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                            }
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    await Utility.ShortAlert(AppResource.SystemSomethingWrongMessage);
+                    UtilityExtension.AnalyticsLogError(ex, "Error while Filter Page Init.");
+                }
+            };
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The view model is refreshed after the base call each time the page shows, including
+            // on return from a detail page.
+            ViewModel.OnAppearing();
+
+        }
+
+        protected override void OnDisappearing()
+        {
+            // The view model is notified before the base teardown runs.
+            ViewModel.OnDisappearing();
+            base.OnDisappearing();
+        }
+    }
+}

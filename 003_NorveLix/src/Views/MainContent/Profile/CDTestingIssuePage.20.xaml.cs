@@ -1,0 +1,11 @@
+using NorveLix.ViewModel.TabContent.Profile;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorveLix.Views.MainContent.Profile
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CDTestingIssuePage : ContentPage
+    {
+    }
+}

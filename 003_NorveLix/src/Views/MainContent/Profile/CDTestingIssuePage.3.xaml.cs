@@ -1,0 +1,19 @@
+using NorveLix.ViewModels.CDTesting;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorveLix.Views.MainContent.Profile
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CDTestingIssuePage : ContentPage
+    {
+        /// <summary>
+        /// Binding context is never set here, so bindings in the XAML stay inert until a caller
+        /// assigns one.
+        /// </summary>
+        public CDTestingIssuePage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using NorveLix.Models;
+using NorveLix.ViewModels.Search;
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorveLix.Views.MainContent.Profile
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MyInterestsPage : ContentPage
+    {
+        internal RecommendedViewModel ViewModel { get; set; } = new RecommendedViewModel();
+
+        public MyInterestsPage()
+        {
+            InitializeComponent();
+            // This must run after InitializeComponent, which sets its own RecommendedViewModel
+            // from the XAML. Replacing it here makes the bindings and the ViewModel property share
+            // one instance.
+            this.BindingContext = ViewModel;
+        }
+
+        private void listInterestView_SelectionChanged(object sender, Syncfusion.ListView.XForms.ItemSelectionChangedEventArgs e)
+        {
+            try
+            {
+                // Items are matched by Name, so duplicate names resolve to the first. Under
+                // SingleDeselect a tap either adds or removes an item, and both cases toggle it.
+                var index = ViewModel.InterestsInfo.ToList().FindIndex(a => (e.AddedItems.Count > 0 && a.Name == (e.AddedItems.FirstOrDefault() as MyInterests).Name) || (e.RemovedItems.Count > 0 && a.Name == (e.RemovedItems.FirstOrDefault() as MyInterests).Name));
+                ViewModel.InterestsInfo[index].IsSelected = !ViewModel.InterestsInfo[index].IsSelected;
+                ViewModel.IsSaveBtnEnabled = true;
+            }
+            catch (Exception ex)
+            {
+               
+            }
+
+
+        }
+    }
+}

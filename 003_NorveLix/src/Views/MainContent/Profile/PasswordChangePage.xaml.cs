@@ -1,0 +1,31 @@
+using System.CodeDom.Compiler;
+using NorveLix.ViewModels;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NorveLix.Views.MainContent.Profile
+{
+    [XamlFilePath("Views\\MainContent\\Profile\\PasswordChangePage.xaml")]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PasswordChangePage : ContentPage
+    {
+        public PasswordChangeViewModel ViewModel = new PasswordChangeViewModel();
+
+        public PasswordChangePage()
+        {
+            InitializeComponent();
+            // Must follow InitializeComponent, which sets the view model declared in XAML; this
+            // replaces it so ViewModel is the instance the bindings use.
+            BindingContext = ViewModel;
+        }
+
+        /// <summary>
+        /// All three password entries share this handler.
+        /// </summary>
+        private void CurrentPassword_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            ViewModel.EnableSaveBtn();
+        }
+    }
+}
