@@ -1,5 +1,4 @@
 using ApiSDK.Accreditation;
-using ApiSDK.Accreditation.option;
 using ApiSDK.Authentication;
 using ApiSDK.CDTesting;
 using ApiSDK.DiscoverabilitySearch;
@@ -413,7 +412,7 @@ namespace ApiSDK
         /// content themselves.
         /// </summary>
         [Get("/api/CDTesting/v1/GetLecutuesForIssue")]
-        Task<ApiResponse> GetLecutuesForIssue(int issueid);
+        Task<IApiResponse> GetLecutuesForIssue(int issueid);
 
         /// <summary>
         /// The signed URL comes back as raw response text, like every string return in this

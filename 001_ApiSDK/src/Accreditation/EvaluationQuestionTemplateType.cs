@@ -11,6 +11,11 @@ namespace ApiSDK.Accreditation
         Speaker,
         NoneWithComment,
         NoneWithCheckbox,
-        MultipleCheckbox
+        MultipleCheckbox,
+        MultipleChoice,
+        SingleChoice,
+        YesNo,
+        OpenEnded,
+        AdditionalComment
     }
 }

@@ -2,7 +2,6 @@ using System;
 using ApiSDK.Utils1;
 using System.Text.RegularExpressions;
 using ApiSDK.Attributes;
-using ApiSDK.Helpers;
 
 namespace ApiSDK.MyLibrary
 {
@@ -30,6 +29,7 @@ namespace ApiSDK.MyLibrary
         public string LectureCredits { get; set; }
         public string LectureCreditsCrna { get; set; }
         public string ProductId { get; set; }
+        public string WideImageUrl { get; set; }
         public bool IsFreeContent { get; set; }
         /// <summary>
         /// Lazy-loaded text fields like this one may be empty until they are fetched separately.

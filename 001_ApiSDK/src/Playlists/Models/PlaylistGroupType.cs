@@ -12,6 +12,24 @@ namespace ApiSDK.Playlists.Models
         melririxPlaylistGroup,
         continnumPlaylistGroup,
         downloadedGroup,
-        archivedGroup
+        archivedGroup,
+        Shared,
+        AudioLibrary,
+        VideoLibrary,
+        MostPopular,
+        ReadyForTesting,
+        My = myPlaylistGroup,
+        MyPlayList = myPlaylistGroup,
+        MyPlaylists = myPlaylistGroup,
+        selfmanagedPlaylists = myPlaylistGroup,
+        ByRENRORIA = renroriaPlaylistGroup,
+        ByBelneLio = byBelneLioGroup,
+        ByBelneLioGroup = byBelneLioGroup,
+        Melririx = melririxPlaylistGroup,
+        Continuum = continnumPlaylistGroup,
+        Downloaded = downloadedGroup,
+        downloaded = downloadedGroup,
+        Archived = archivedGroup,
+        archivedPlaylists = archivedGroup
     }
 }
