@@ -13,13 +13,11 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using NorveLix.Services.MD_API_Services;
-using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using NorveLix.CustomPowerAuth.PowerAuthRefit;
 using System.Net.Http;
 using MediaManager;
 using MediaManager.Playback;
-using ApiSDK.Logging;
 
 namespace NorveLix
 {

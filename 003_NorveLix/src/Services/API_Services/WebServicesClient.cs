@@ -1,5 +1,4 @@
 using NorveLix.Models;
-using NorveLix.RefitAPI;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using RestSharp;

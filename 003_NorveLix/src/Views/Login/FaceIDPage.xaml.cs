@@ -6,8 +6,6 @@ using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using System.Net.Http;
 using NorveLix.Services;
-using NorveLix.Commons;
-using NorveLix.Models.CustomModels;
 using Xamarin.Essentials;
 using NorveLix.Views.MainContent.Views;
 using Syncfusion.XForms.TabView;

@@ -1,0 +1,67 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using ApiSDK;
+using ApiSDK.Authentication;
+using NorveLix.Services;
+using NorveLix.Utils;
+using Xamarin.Essentials;
+
+namespace NorveLix.CustomPowerAuth.PowerAuthRefit
+{
+    /// <summary>
+    /// Sends the server calls; when the server answers 401, swaps the stored tokens once through
+    /// Refresh and sends the call again with the new access token.
+    /// </summary>
+    public class AuthenticatedHttpClientHandler : DelegatingHandler
+    {
+        readonly Func<IMobileApi> _mobileApi;
+
+        /// <summary>
+        /// The client whose Refresh renews the tokens is handed in lazily, as it is built on this handler.
+        /// </summary>
+        public AuthenticatedHttpClientHandler(Func<IMobileApi> mobileApi) : base(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.All })
+        {
+            _mobileApi = mobileApi;
+        }
+
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var response = await base.SendAsync(request, cancellationToken);
+            if (response.StatusCode != HttpStatusCode.Unauthorized || request.RequestUri.AbsolutePath.EndsWith("/Refresh", StringComparison.OrdinalIgnoreCase))
+            {
+                return response;
+            }
+            string refreshToken = await SecureStorage.GetAsync(Constants.kRefreshToken);
+            if (string.IsNullOrEmpty(refreshToken))
+            {
+                return response;
+            }
+            try
+            {
+                var refreshed = await _mobileApi().Refresh(new RefreshTokenRequest { Token = await SecureStorage.GetAsync(Constants.kToken), RefreshToken = refreshToken });
+                if (!refreshed.IsSuccessStatusCode || refreshed.Content?.Token == null)
+                {
+                    return response;
+                }
+                await SecureStorage.SetAsync(Constants.kToken, refreshed.Content.Token);
+                await SecureStorage.SetAsync(Constants.kRefreshToken, refreshed.Content.RefreshToken);
+                var retry = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+                foreach (var header in request.Headers)
+                {
+                    retry.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
+                retry.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", refreshed.Content.Token);
+                response.Dispose();
+                return await base.SendAsync(retry, cancellationToken);
+            }
+            catch (Exception ex)
+            {
+                ex.AnalyticsLogError(Constants.kErrorFetchingRefreshToken);
+                return response;
+            }
+        }
+    }
+}
