@@ -7,7 +7,6 @@ using NorveLix.Services;
 using NorveLix.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace NorveLix
 {
@@ -26,7 +25,7 @@ namespace NorveLix
     /// The app's shell: the login page and the main tab bar, with the routes of the pages the app
     /// navigates to, switching tabs and signing out.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class AppShell : Shell
     {
         /// <summary>

@@ -110,7 +110,7 @@ namespace NorveLix.Utils
         {
             try
             {
-                var date = FormatDateFromString(UserAttributes.Instance.IsCRNAUser ? expirationDateCrna : expirationDate);
+                var date = FormatDateFromString(UserAttributes.Instance.IsCRNAUser == true ? expirationDateCrna : expirationDate);
                 return date != DateTime.MinValue && date < DateTime.Now;
             }
             catch (Exception ex)

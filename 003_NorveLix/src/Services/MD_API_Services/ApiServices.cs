@@ -26,7 +26,7 @@ namespace NorveLix.Services.MD_API_Services
                 };
                 var settings = new RefitSettings
                 {
-                    AuthorizationHeaderValueGetter = (request, cancellationToken) => SecureStorage.GetAsync(Constants.kToken)
+                    AuthorizationHeaderValueGetter = async (request, cancellationToken) => await SecureStorage.GetAsync(Constants.kToken) ?? string.Empty
                 };
                 return RestService.For<IMobileApi>(httpClient, settings);
             });
