@@ -85,23 +85,4 @@ namespace ApiSDK
         public bool IsSubscription { get; set; }
         public int OrderHeaderId { get; set; }
     }
-
-    /// <summary>
-    /// What went wrong in a call, for the page that made it.
-    /// </summary>
-    public class XMError
-    {
-        public ErrorCode ErrorCode { get; set; }
-        public string ErrorMsg { get; set; }
-    }
-
-    /// <summary>
-    /// The kinds of failure a page tells apart.
-    /// </summary>
-    public enum ErrorCode
-    {
-        SomethingWentWrong,
-        LoginRequired,
-        ApiErrors
-    }
 }

@@ -20,7 +20,7 @@ namespace NorveLix.Utils
     /// App-wide helpers: the running app variant, toasts and the loading overlay, the signed-in
     /// member's claims, dates and lecture expiry, and message templates.
     /// </summary>
-    public static class Utility
+    public static partial class Utility
     {
         static ContentPage _loadingPage;
 
