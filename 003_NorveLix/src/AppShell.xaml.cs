@@ -37,6 +37,28 @@ namespace NorveLix
         {
             InitializeComponent();
             MainTabBarCtrl = MainTabBar;
+            RegisterRoutes();
+        }
+
+        /// <summary>
+        /// The routes of the pages the app navigates to by name.
+        /// </summary>
+        void RegisterRoutes()
+        {
+            #region Library routes
+            #endregion
+
+            #region Playlists and search routes
+            #endregion
+
+            #region Tracker and profile routes
+            #endregion
+
+            #region CD testing routes
+            #endregion
+
+            #region Player routes
+            #endregion
         }
 
         /// <summary>
