@@ -46,18 +46,57 @@ namespace NorveLix
         void RegisterRoutes()
         {
             #region Library routes
+            Routing.RegisterRoute("FilterPage", typeof(Views.MainContent.Filter.FilterPage));
+            Routing.RegisterRoute("FilterPageDetail", typeof(Views.MainContent.Filter.FilterPageDetail));
+            Routing.RegisterRoute("StatusFilterPageDetail", typeof(Views.MainContent.Filter.StatusFIlterPageDetail));
+            Routing.RegisterRoute("TopicsFilterPageDetail", typeof(Views.MainContent.Filter.TopicFilterPageDetail));
+            Routing.RegisterRoute("QualifiersFilterPageDetail", typeof(Views.MainContent.Filter.QualifiersFilterPageDetail));
+            Routing.RegisterRoute("SpeakerFIlterPageDetail", typeof(Views.MainContent.Filter.SpeakerFIlterPageDetail));
+            Routing.RegisterRoute("InstitutionsFilterPageDetail", typeof(Views.MainContent.Filter.InstitutionsFilterPageDetail));
+            Routing.RegisterRoute("PublicationFIlterPageDetail", typeof(Views.MainContent.Filter.PublicationFIlterPageDetail));
             #endregion
 
             #region Playlists and search routes
             #endregion
 
             #region Tracker and profile routes
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.AccountDetailsPage), typeof(Views.MainContent.Profile.AccountDetailsPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.ProfilePage), typeof(Views.MainContent.Profile.ProfilePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.InboxPage), typeof(Views.MainContent.Profile.InboxPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.SupportPage), typeof(Views.MainContent.Profile.SupportPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.PreferencesPage), typeof(Views.MainContent.Profile.PreferencesPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.AutoArchivingPage), typeof(Views.MainContent.Profile.AutoArchivingPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.AutoplayPage), typeof(Views.MainContent.Profile.AutoplayPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.PushNotificationsPage), typeof(Views.MainContent.Profile.PushNotificationsPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.TrackerPreferencesPage), typeof(Views.MainContent.Profile.TrackerPreferencesPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.FrequentyAskedQuePage), typeof(Views.MainContent.Profile.FrequentyAskedQuePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.SendFeedbackPage), typeof(Views.MainContent.Profile.SendFeedbackPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.ContactSupportPage), typeof(Views.MainContent.Profile.ContactSupportPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.ContactInfoPage), typeof(Views.MainContent.Profile.ContactInfoPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.WorkProfilePage), typeof(Views.MainContent.Profile.WorkProfilePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.LoginInfoPage), typeof(Views.MainContent.Profile.LoginInfoPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.PurchasesPage), typeof(Views.MainContent.Profile.PurchasesPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.CDOptoutPage), typeof(Views.MainContent.Profile.CDOptoutPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.PasswordChangePage), typeof(Views.MainContent.Profile.PasswordChangePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.ChangeEmailPage), typeof(Views.MainContent.Profile.ChangeEmailPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.PasswordRetrievalPage), typeof(Views.MainContent.Profile.PasswordRetrievalPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.ForgotPassWordPage), typeof(Views.MainContent.Profile.ForgotPassWordPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.PersonalProfilePage), typeof(Views.MainContent.Profile.PersonalProfilePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.StatesofLicensurePage), typeof(Views.MainContent.Profile.StatesofLicensurePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerAddOtherCreditsPage), typeof(Views.MainContent.Tracker.TrackerAddOtherCreditsPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerEditCMECEProfilePage), typeof(Views.MainContent.Tracker.TrackerEditCMECEProfilePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerEditMOCProfilePage), typeof(Views.MainContent.Tracker.TrackerEditMOCProfilePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.QuickGuide.QuickGuidePage), typeof(Views.MainContent.QuickGuide.QuickGuidePage));
             #endregion
 
             #region CD testing routes
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.CDTestingPage), typeof(Views.MainContent.Profile.CDTestingPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.CDTestingIssuePage), typeof(Views.MainContent.Profile.CDTestingIssuePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.CDTestingVolumePage), typeof(Views.MainContent.Profile.CDTestingVolumePage));
             #endregion
 
             #region Player routes
+            Routing.RegisterRoute(nameof(Views.Player.AudioPlayerPage), typeof(Views.Player.AudioPlayerPage));
             #endregion
         }
 

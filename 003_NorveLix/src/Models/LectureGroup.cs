@@ -102,6 +102,16 @@ namespace NorveLix.Models
                 // The JSON round trip builds a separate copy, so the edits below never change the
                 // caller's request or its Filters.
                 var TempRequest = JsonConvert.DeserializeObject<SearchRequest>(JsonConvert.SerializeObject(request));
+
+                // Each library tab asks for its own list: Last Played by last access, Added by date
+                // added, All and Archived newest first (the default sort label), unless the member
+                // picked a sort. Archived asks for the archived lectures (ShowArchive "true" below).
+                if (TempRequest.SortField == SearchFields.Keyword && (type == LibraryViewType.All || type == LibraryViewType.LastPlayed || type == LibraryViewType.Added || type == LibraryViewType.Archived))
+                {
+                    TempRequest.SortField = type == LibraryViewType.LastPlayed ? SearchFields.LastLectureAccess : type == LibraryViewType.Added ? SearchFields.CreatedDate : SearchFields.OriginalPublicationDate;
+                    TempRequest.SortDirection = SortDirectionEnum.Descending;
+                }
+                string showArchive = type == LibraryViewType.Archived ? "true" : "false";
                 if (TempRequest.Filters != null)
                 {
 
@@ -113,7 +123,7 @@ namespace NorveLix.Models
                         TempRequest.Filters.Remove(del);
                     }
                     // An archive filter is added only when the caller supplied none. Catalog
-                    // expects "0" and the other views expect "false".
+                    // expects "0", Archived "true" and the other views "false".
                     var archiveFilters = TempRequest.Filters.Where(q => q.FilterType == SearchFields.ShowArchive);
                     if (archiveFilters == null || archiveFilters.Count() == 0)
                     {
@@ -121,7 +131,7 @@ namespace NorveLix.Models
                         if (type == LibraryViewType.Catalog)
                             archiveFilter = new SearchFilter { FilterType = SearchFields.ShowArchive, Value = "0" };
                         else
-                            archiveFilter = new SearchFilter { FilterType = SearchFields.ShowArchive, Value = "false" };
+                            archiveFilter = new SearchFilter { FilterType = SearchFields.ShowArchive, Value = showArchive };
                         TempRequest.Filters.Add(archiveFilter);
                     }
 
@@ -190,7 +200,7 @@ namespace NorveLix.Models
                     if (type == LibraryViewType.Catalog)
                         archiveFilter = new SearchFilter { FilterType = SearchFields.ShowArchive, Value = "0" };
                     else
-                        archiveFilter = new SearchFilter { FilterType = SearchFields.ShowArchive, Value = "false" };
+                        archiveFilter = new SearchFilter { FilterType = SearchFields.ShowArchive, Value = showArchive };
                     TempRequest.Filters = new ObservableCollection<SearchFilter>();
                     TempRequest.Filters.Add(archiveFilter);
                 }

@@ -752,6 +752,7 @@ namespace NorveLix.Services
         public static bool MocTranscriptGestureTap = false;
         public static string kUpdateProgress = "UpdatedLectureProgress";
         public static string kOpenEvaluationSection = "OpenEvaluationSection";
+        public static string kWhatsNewPostTest = "WhatsNewPostTest";
         public static bool PlayAllDoubleTapMain = false;
 
         //InboxMessage

@@ -31,11 +31,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Command = Xamarin.Forms.Command;
 using SelectionMode = Syncfusion.ListView.XForms.SelectionMode;
-using LogLevel = Microsoft.Extensions.Logging.LogLevel;
-using HtmlAgilityPack;
 using Microsoft.AppCenter.Analytics;
 using Page = Xamarin.Forms.Page;
-using Microsoft.Extensions.Logging;
 using Refit;
 using UtilsUtility = ApiSDK.Utils1.Utility;
 
@@ -58,29 +55,27 @@ namespace NorveLix.ViewModels
         {
             get => lecture;
             // The setter assumes a non-null value and strips stray span tags from the four HTML
-            // text fields. A null lecture throws at the first Regex.Replace.
+            // text fields (a text not loaded yet counts as empty).
             set
             {
                 lecture = value;
                 OnPropertyChanged(nameof(Lecture));
 
                 // replace span tags mistakenly added in the backend with empty string
-                objectivesText = Regex.Replace(
-                    input: lecture.LectureEducationObjectives,
+                ObjectivesText = Regex.Replace(
+                    input: lecture.LectureEducationObjectives ?? string.Empty,
                     pattern: @"</?span( [^>]*|/)?>",
                     replacement: string.Empty);
-                // These assignments go to the backing fields, so only the Summary and Reading
-                // setters raise PropertyChanged. Objectives and Disclosures rely on a later read.
-                disclosuresText = Regex.Replace(
-                    input: lecture.LectureDisclaimers,
+                DisclosuresText = Regex.Replace(
+                    input: lecture.LectureDisclaimers ?? string.Empty,
                     pattern: @"</?span( [^>]*|/)?>",
                     replacement: string.Empty);
                 SummaryText = Regex.Replace(
-                    input: lecture.LectureSummary,
+                    input: lecture.LectureSummary ?? string.Empty,
                     pattern: @"</?span( [^>]*|/)?>",
                     replacement: string.Empty);
                 ReadingText = Regex.Replace(
-                    input: lecture.LectureSuggestedReading,
+                    input: lecture.LectureSuggestedReading ?? string.Empty,
                     pattern: @"</?span( [^>]*|/)?>",
                     replacement: string.Empty);
             }

@@ -1,6 +1,5 @@
 using ApiSDK;
 using NorveLix.Interfaces;
-using NorveLix.Models.Sqlite;
 using NorveLix.Resources;
 using NorveLix.Services;
 using NorveLix.Utils;

@@ -1,5 +1,6 @@
 using NorveLix.Services;
 using NorveLix.Utils;
+using NorveLix.Views.MainContent.Profile;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -1,5 +1,5 @@
 using NorveLix;
-using NorveLix.Common;
+using NorveLix.Views.MainContent.Profile;
 using NorveLix.Services;
 using NorveLix.Utils;
 using ApiSDK;
@@ -113,7 +113,7 @@ namespace NorveLix.ViewModels
                     // it and skips the send. It is cleared on both the normal path and the
                     // exception path; otherwise a single failure would block every future attempt.
                     Preferences.Set(Constants.FreeTrialExpireEmailInProgress, true);
-                    HttpResponseMessage response = await _mobileApi.SendLCPTrialExpirationEmail();
+                    var response = await _mobileApi.SendLCPTrialExpirationEmail();
                     if (response.IsSuccessStatusCode == true)
                     {
                         Preferences.Set(Constants.FreeTrialExpireEmail, true);

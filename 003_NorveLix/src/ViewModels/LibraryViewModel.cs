@@ -30,7 +30,6 @@ using NorveLix.Services.API_Services;
 using ApiSDK.Playlists;
 using System.Threading;
 using NorveLix.Resources;
-using NorveLix.Views.Root;
 using Microsoft.AppCenter.Analytics;
 using ApiSDK.Playlists.Requests;
 using ApiSDK.MyLibrary.Overflowmenu;
@@ -165,10 +164,10 @@ namespace NorveLix.ViewModels
         private int listViewGridRow;
         public int ListViewGridRow
         {
-            get => listViewGridRowSpan;
+            get => listViewGridRow;
             set
             {
-                listViewGridRowSpan = value;
+                listViewGridRow = value;
                 OnPropertyChanged("ListViewGridRow");
             }
         }
@@ -661,7 +660,11 @@ namespace NorveLix.ViewModels
                             try
                             {
                                 AddLecturesRequest playlistReq = new AddLecturesRequest(PlaylistIDToAddLectures, SelectedLectureItems.Select(x => x.LectureId).ToList());
-                                await _mobileApi.AddLecturesToPlaylist(playlistReq);
+                                var addResponse = await _mobileApi.AddLecturesToPlaylist(playlistReq);
+                                if (!addResponse.IsSuccessStatusCode)
+                                {
+                                    throw new Exception(AppResource.LecturesAddingToPlaylistFailedMessage);
+                                }
                                 await Utility.HideLoadingPage();
 
                                 await Utility.ShortAlert(AppResource.LecturesAddedToPlaylistMessage, shortAlertDelay);
@@ -760,7 +763,7 @@ namespace NorveLix.ViewModels
 
                 FilterTypes type = new FilterTypes();
                 type.LibraryModelType = ViewModelType;
-                type.TransitionModelType = TransitionModelType.MyLibrary;
+                type.TransitionModelType = TransitionModelType.Normal;
                 type.SearchFields = ApiSDK.MyLibrary.SearchFields.LastLectureAccess;
 
                 // Catalog and MyLibrary filters open under the search result route, and the other
@@ -1362,7 +1365,7 @@ namespace NorveLix.ViewModels
                                     await Share.RequestAsync(new ShareTextRequest()
                                     {
                                         Uri = url,
-                                        Title = lectureObj.LectureName
+                                        Title = lectureObj.LectureNameWithOutHTML
                                     });
                                 }
                                 catch (Exception ex)
@@ -2046,7 +2049,7 @@ namespace NorveLix.ViewModels
                 var result = await _mobileApi.AddLecturesToPlaylist(playlistReq);
 
                 // Only HTTP 200 counts as success. Any other status returns the error body, or
-                // null if that body is empty.
+                // the generic error message if that body is empty.
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
                     string strsucc = "Lecture(s) has been successfully added to playlist.";
@@ -2062,16 +2065,13 @@ namespace NorveLix.ViewModels
                 }
                 else
                 {
-                    string strErr = await result.Error.GetContentAsAsync<string>();
+                    string strErr = await ((ApiException)result.Error).GetContentAsAsync<string>();
 
-                    if (!string.IsNullOrEmpty(strErr))
+                    response = new PlaylistResult
                     {
-                        response = new PlaylistResult
-                        {
-                            Message = strErr,
-                            Success = false
-                        };
-                    }
+                        Message = string.IsNullOrEmpty(strErr) ? AppResource.SystemSomethingWrongMessage : strErr,
+                        Success = false
+                    };
                 }
 
                 // The loading page is hidden only on the non-exception path. Callers also hide it.
@@ -2138,7 +2138,6 @@ namespace NorveLix.ViewModels
 
                     AddLecturesRequest playlistReq = new AddLecturesRequest(SelectedPlayList.playListID, SelectedLectureItems.Select(x => x.LectureId).ToList());
 
-                    // The result can be null when a non-OK response has an empty error body.
                     result = await SavePlayListData(playlistReq);
 
                     if (result.Success)

@@ -1,4 +1,3 @@
-using NorveLix.Extensions;
 using NorveLix.Resources;
 using NorveLix.Services;
 using NorveLix.Utils;
@@ -24,7 +23,16 @@ namespace NorveLix.ViewModels
         public Command btn_LoginInfo_Clicked { get; }
         public Command btn_Purchases_Clicked { get; }
         public Command btn_CDOptOut_Clicked { get; }
-        public string ProfileName { get; set; }
+        private string _profileName;
+        public string ProfileName
+        {
+            get => _profileName;
+            set
+            {
+                _profileName = value;
+                OnPropertyChanged(nameof(ProfileName));
+            }
+        }
         /// <summary>
         /// Starts false so the CD opt-out entry stays hidden until the profile load decides
         /// otherwise.

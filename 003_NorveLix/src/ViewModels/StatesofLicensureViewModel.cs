@@ -143,7 +143,7 @@ namespace NorveLix.ViewModels
                             await Task.Delay(shortAlertDelay * 1000);
                         }
                         Analytics.TrackEvent("Profile_Save_PersonalProfile", null);
-                        await Shell.Current.GoToAsync("..");
+                        await Shell.Current.GoToAsync(IsTrackerEditPage ? $"..?IsRefreshNeeded={isApiRefreshNeeded}" : "..");
                     }
                     else
                     {

@@ -1,4 +1,3 @@
-using Syncfusion.Core.XForms;
 using System;
 using System.Threading.Tasks;
 using System.Web;

@@ -11,14 +11,12 @@ using NorveLix.Services;
 using NorveLix.Services.Resource;
 using NorveLix.Utils;
 using NorveLix.Views.MainContent.Profile;
-using NorveLix.Views.MainContent.Search;
 
 using ApiSDK;
 using ApiSDK.Tracker;
 
 using Newtonsoft.Json;
 
-using Syncfusion.Core.XForms;
 using Syncfusion.DataSource.Extensions;
 using Syncfusion.XForms.Buttons;
 
@@ -114,12 +112,12 @@ namespace NorveLix.ViewModels
 
                     // This must run before LoadCreditValues. It sets SelectedCmeDateRange, and
                     // that setter starts an asynchronous credit fetch for the chosen period.
-                    // LoadCreditValues then draws at once from the cached AdfCreditsEarned, and
+                    // LoadCreditValues then draws at once from the cached JalneviaCreditsEarned, and
                     // the fetch overwrites those values when it returns.
                     LoadStateTimePeriod(cmeSelectedState.StateName);
 
                     //Loadd Credits
-                    LoadCreditValues(cmeSelectedState.StateName, creditTracker.CMECE.AdfCreditsEarned);
+                    LoadCreditValues(cmeSelectedState.StateName, creditTracker.CMECE.JalneviaCreditsEarned);
 
                     //Additional Req
                     Task.Run(async () => await GetAdditionalReq(Convert.ToString(cmeSelectedState.StateId))); 
@@ -1203,12 +1201,12 @@ namespace NorveLix.ViewModels
                     // countdown.
                     if (CmeSelectedState.TimePeriod.Count > 1)
                     {
-                        LoadCreditValues(CmeCeStateList.FirstOrDefault().StateName, creditTracker.CMECE.AdfCreditsEarned);
+                        LoadCreditValues(CmeCeStateList.FirstOrDefault().StateName, creditTracker.CMECE.JalneviaCreditsEarned);
                     }
                     else
                     {
                         SlCountdownIsVisible = false;
-                        LoadCreditValuesWithStateNoReporting(CmeSelectedState.StateName, creditTracker.CMECE.AdfCreditsEarned);
+                        LoadCreditValuesWithStateNoReporting(CmeSelectedState.StateName, creditTracker.CMECE.JalneviaCreditsEarned);
                     }
                 }
             }
@@ -1240,7 +1238,7 @@ namespace NorveLix.ViewModels
 
                 CmeDateRangeIsEnabled = false;
 
-                LoadCreditValuesNoStateNoReporting(creditTracker.CMECE.AdfCreditsEarned);
+                LoadCreditValuesNoStateNoReporting(creditTracker.CMECE.JalneviaCreditsEarned);
             }
 
             // MOC periods are bound last. Choosing one starts the MOC credit fetch through the

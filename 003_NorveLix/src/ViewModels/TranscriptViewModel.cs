@@ -173,8 +173,8 @@ namespace NorveLix.ViewModels
                 {
                     MemoryStream memoryStream = new MemoryStream();
                     apiResponse.Content.CopyTo(memoryStream);
-                    // After CopyTo, the stream position is at the end. Readers must rewind to zero
-                    // before consuming it.
+                    // Rewound so the viewer reads the document from its start.
+                    memoryStream.Position = 0;
                     return memoryStream;
                 }
                 return null;

@@ -43,10 +43,16 @@ namespace NorveLix.Views
 
         private async void ButtonClicked(object sender, EventArgs e)
         {
-            // The logged-in marker is written before navigation so the main route sees it.
-            await SecureStorage.SetAsync("isLogged", "1");
-
-            await Shell.Current.GoToAsync("//main");
+            // Signing in checks the credentials with the server; the view model stores the
+            // logged-in marker and opens the main route only when they are accepted.
+            if (ViewModel.AreFieldsValid())
+            {
+                await ViewModel.Login(useremail.Text.Trim(), password.Text.Trim());
+            }
+            else
+            {
+                ViewModel.AddValidationRules();
+            }
         }
 
         /// <summary>

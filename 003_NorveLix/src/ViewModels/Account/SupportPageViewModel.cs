@@ -1,7 +1,8 @@
 using NorveLix.Resources;
 using NorveLix.Services.Resource;
 using NorveLix.Utils;
-using NorveLix.Views.Account;
+using NorveLix.Views.MainContent.Profile;
+using NorveLix.Views.MainContent.QuickGuide;
 using Microsoft.AppCenter.Analytics;
 using System;
 using System.Collections.Generic;

@@ -109,12 +109,19 @@ namespace NorveLix.ViewModels.CDTesting
         public async void GetCustomerIssuesGroupData()
         {
             await Utility.ShowLoadingPage();
-            var obj = await _mobileApi.GetCustomerIssuesGroup();
-            // A null or empty result leaves the previous groups in place.
-            if (obj != null && obj.Count > 0)
+            try
             {
-                CustomerIssuesGroupObj = (obj as List<CustomerIssuesGroup>).ToObservableCollection();
-             }
+                var obj = await _mobileApi.GetCustomerIssuesGroup();
+                // A null or empty result leaves the previous groups in place.
+                if (obj != null && obj.Count > 0)
+                {
+                    CustomerIssuesGroupObj = (obj as List<CustomerIssuesGroup>).ToObservableCollection();
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.AnalyticsLogError("Error loading the CD volumes.");
+            }
             await Utility.HideLoadingPage();
         }
 
@@ -124,10 +131,17 @@ namespace NorveLix.ViewModels.CDTesting
             // already loaded.
             if (specialtyVolume != null)
             {
-                var obj = await _mobileApi.CustomerIssuesBySpecialtyVolume(specialtyVolume);
-                if (obj != null)
+                try
                 {
-                    CustomerIssuesObj = obj.CustomerIssues.OrderByDescending(x => x.CreationDate).ToObservableCollection();
+                    var obj = await _mobileApi.CustomerIssuesBySpecialtyVolume(specialtyVolume);
+                    if (obj != null)
+                    {
+                        CustomerIssuesObj = obj.CustomerIssues.OrderByDescending(x => x.CreationDate).ToObservableCollection();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ex.AnalyticsLogError("Error loading the issues of a CD volume.");
                 }
             }
             
@@ -138,12 +152,7 @@ namespace NorveLix.ViewModels.CDTesting
                 CustomerIssuesObj = (CustomerIssuesObj.Where(x => x.Status != 3).OrderByDescending(x => x.CreationDate).ToList()).ToObservableCollection();
             }
 
-            // The count is only written when the list has items, so an empty result keeps the
-            // previous NoOfIssues.
-            if (CustomerIssuesObj != null && CustomerIssuesObj.Count > 0)
-            {
-                NoOfIssues = CustomerIssuesObj.Count;
-            }
+            NoOfIssues = CustomerIssuesObj?.Count ?? 0;
 
         }
 

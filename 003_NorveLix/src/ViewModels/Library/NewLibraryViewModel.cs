@@ -8,9 +8,11 @@ using NorveLix.Interfaces;
 using NorveLix.Models;
 using NorveLix.Resources;
 using NorveLix.Services;
+using NorveLix.Services.API_Services;
 using NorveLix.Utils;
 using NorveLix.ViewModels.Library.FilterandSort;
 using NorveLix.Views.MainContent.Filter;
+using NorveLix.Views.MainContent.Library;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
@@ -282,7 +284,7 @@ namespace NorveLix.ViewModels.Library
 
                             if (response)
                             {
-                                await Utility.ShortAlert(AppResource.LectureArchiveMessage);
+                                await Utility.ShortAlert(AppResource.LectureUnarchiveMessage);
                                 this.ShowMultiSelectListView(false, "");
                                 this.fetchLectures(-1);
                             }
@@ -427,7 +429,7 @@ namespace NorveLix.ViewModels.Library
                         // dividing by zero.
                         double value = (lectureLength == 0) ? 0 : ((bookmark * 100) / lectureLength) / 100.0;
                         double time = (lectureLength * value);
-                        double hour = Math.Floor(time) / 3600;
+                        double hour = Math.Floor(Math.Floor(time) / 3600);
                         double remainingHours = Math.Floor(time) - (hour * 3600);
                         var remainingMinutes = (remainingHours) / 60;
                         if (remainingHours < 60)
@@ -710,7 +712,8 @@ namespace NorveLix.ViewModels.Library
 
         #region Public methods
         /// <summary>
-        /// PageNo -1 selects page 1. A call made while isLoading is true is dropped.
+        /// PageNo -1 selects page 1. A call made while isLoading is true is dropped. Page 1
+        /// replaces the list, later pages are appended; completionHandler gets null or the error.
         /// </summary>
         public void fetchLectures(int PageNo = -1, bool isCatalog = false, Action<XMError> completionHandler = null)
         {
@@ -718,6 +721,16 @@ namespace NorveLix.ViewModels.Library
             this.IsEmpty = false;
             SearchReq.PageNumber = (PageNo == -1) ? 1 : PageNo;
             this.isLoading = true;
+            LectureGroup.GetLibraryLectures(SearchReq, isCatalog ? LibraryViewType.Catalog : LibraryViewType.All, (error, response) =>
+            {
+                this.isLoading = false;
+                if (error == null)
+                {
+                    Lectures = SearchReq.PageNumber == 1 || Lectures == null ? response : new ObservableCollection<LibraryForSP>(Lectures.Concat(response));
+                    IsEmpty = Lectures.Count == 0;
+                }
+                completionHandler?.Invoke(error);
+            });
         }
         #endregion
 

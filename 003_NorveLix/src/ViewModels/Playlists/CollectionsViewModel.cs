@@ -4,7 +4,6 @@ using NorveLix.Models;
 using NorveLix.Services;
 using NorveLix.Utils;
 using System.Collections.ObjectModel;
-using NorveLix.Views.Playlists;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using NorveLix.Resources;

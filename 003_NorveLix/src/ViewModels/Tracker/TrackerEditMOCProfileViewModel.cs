@@ -1,10 +1,8 @@
 using ApiSDK;
-using ApiSDK.PersonalProfile;
 using ApiSDK.Tracker;
 using NorveLix.Resources;
 using NorveLix.Services;
 using NorveLix.Services.API_Services;
-using NorveLix.Services.PCLStorage;
 using NorveLix.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

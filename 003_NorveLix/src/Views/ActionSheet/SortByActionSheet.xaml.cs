@@ -1,6 +1,5 @@
 using NorveLix.Fonts;
 using NorveLix.Models;
-using NorveLix.Views.Popups;
 using Syncfusion.DataSource.Extensions;
 using System;
 using System.Collections.ObjectModel;

@@ -13,8 +13,6 @@ using NorveLix.Services;
 using Refit;
 using NorveLix.Resources;
 using Syncfusion.XForms.Buttons;
-using ApiSDK.LibraryService;
-using NorveLix.CrossPlatformServices;
 using NorveLix.ViewModels;
 
 namespace NorveLix.Views.Cells
@@ -64,19 +62,19 @@ namespace NorveLix.Views.Cells
         /// </summary>
         ~CardView()
         {
-            MessagingCenter.Unsubscribe<LibraryViewModel>(
+            MessagingCenter.Unsubscribe<LibraryViewModel, long>(
                 this,
                 Constants.kLectureCancelDownloadIdentifier);
-            MessagingCenter.Unsubscribe<LibraryViewModel>(
+            MessagingCenter.Unsubscribe<LibraryViewModel, long>(
                 this,
                 Constants.kLectureExceptionWhileDownloadIdentifier);
-            MessagingCenter.Unsubscribe<LibraryViewModel>(
+            MessagingCenter.Unsubscribe<LibraryViewModel, long>(
                 this,
                 Constants.kLectureDownloadCompletedIdentifier);
-            MessagingCenter.Unsubscribe<LibraryViewModel>(
+            MessagingCenter.Unsubscribe<LibraryViewModel, List<object>>(
                 this,
                 Constants.kLectureDownloadProgressIdentifier);
-            MessagingCenter.Unsubscribe<LibraryViewModel>(
+            MessagingCenter.Unsubscribe<LibraryViewModel, long>(
                 this,
                 Constants.kLectureStartLectureDownloadIdentifier);
             MessagingCenter.Unsubscribe<LibraryViewModel>(
@@ -117,12 +115,6 @@ namespace NorveLix.Views.Cells
         }
 
         private async void View_BindingContextChanged(object sender, EventArgs e)
-        {
-            ;
-        }
-
-
-        protected override async void OnBindingContextChanged()
         {
             ;
         }

@@ -2,6 +2,7 @@ using NorveLix.Controls;
 using NorveLix.Utils;
 using ApiSDK;
 using ApiSDK.MyLibrary;
+using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.ComponentModel;
 using Xamarin.Forms;
@@ -12,7 +13,7 @@ namespace NorveLix.Views.Cells
     public partial class CardView : MyViewCell, INotifyPropertyChanged
     {
         public static readonly BindableProperty LectureObjProperty =
-            BindableProperty.Create("LectureObj", typeof(MyLibrary.LibraryForSP), typeof(CardView), null, BindingMode.TwoWay, null);
+            BindableProperty.Create("LectureObj", typeof(LibraryForSP), typeof(CardView), null, BindingMode.TwoWay, null);
 
         public static readonly BindableProperty IsCatalogProperty =
             BindableProperty.Create("IsCatalog", typeof(bool), typeof(CardView), null, BindingMode.TwoWay, null);
@@ -21,15 +22,14 @@ namespace NorveLix.Views.Cells
         /// Resolved once when the type is first used, so every cell shares the same service
         /// instance.
         /// </summary>
-        static IMobileApi _mobileApi = App.ServiceProvider.GetService<IMobileApi>();
+        static IMobileApi _mobileApi = ServiceProviderServiceExtensions.GetService<IMobileApi>(App.ServiceProvider);
 
         /// <summary>
         /// Cells are recycled in lists, so the credit label is rebuilt each time a new lecture is
-        /// bound.
+        /// bound (called from OnBindingContextChanged).
         /// </summary>
-        protected override async void OnBindingContextChanged()
+        void UpdateCreditScore()
         {
-            base.OnBindingContextChanged();
             if (this.LectureObj != null)
             {
                 var model = this.LectureObj;

@@ -8,12 +8,10 @@ using Xamarin.Forms.Xaml;
 using NorveLix.Services;
 using Xamarin.Essentials;
 using NorveLix.Controls;
-using SkiaSharp;
 using ApiSDK.MyLibrary;
 
 namespace NorveLix.Views.Cells
 {    
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CardView : MyViewCell, INotifyPropertyChanged
     {
         #region BindingContext
@@ -68,6 +66,7 @@ namespace NorveLix.Views.Cells
                             }
                         });
                         UpdateProgress(model);
+                        UpdateCreditScore();
 
                         //Rating
                         //Render Rating
@@ -94,10 +93,8 @@ namespace NorveLix.Views.Cells
 
                         // Rounds to one decimal place before splitting, e.g. a rating of 3.76
                         // becomes 3.8, giving a whole part of 3 and a fraction of about 0.8.
-                        // Rating is read with .Value, so a lecture with no rating throws here and
-                        // the catch below skips every later step of this binding, including the
-                        // purchase buttons and the download state.
-                        var rateRounded = Math.Round(model.Rating.Value * 10) / 10;
+                        // A lecture with no rating shows five empty stars.
+                        var rateRounded = Math.Round((model.Rating ?? 0) * 10) / 10;
                         // The fraction is compared against 0.5 with a strict greater-than, so a
                         // rating of exactly 3.5 shows three full stars and no half star. Because
                         // of floating point, 3.6 can give a fraction just under 0.6, which is

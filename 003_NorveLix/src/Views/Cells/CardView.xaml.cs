@@ -587,5 +587,21 @@ namespace NorveLix.Views.Cells
                 }
             });
         }
+
+        /// <summary>
+        /// Shows the bound lecture's download state from its local record: the ring while it
+        /// downloads, else the downloaded or not-downloaded icon.
+        /// </summary>
+        private async void DownloadAudioStatus()
+        {
+            var record = LectureObj == null ? null : await App.Database.GetLectureAsyncById(LectureObj.LectureId);
+            isDownloading = record?.isDownloading == true;
+            isDownloaded = record?.isDownloaded == true;
+            isDownloadProgressViewVIsible = isDownloading;
+            isDownloadImgBtnVIsible = !isDownloading;
+            DownloadImgBtnSource = ImageSource.FromResource("NorveLix.Resources.Images." + (isDownloaded
+                ? (Application.Current.RequestedTheme == OSAppTheme.Light ? "DownloadedOnLight.png" : "DownloadedOnDark.png")
+                : (Application.Current.RequestedTheme == OSAppTheme.Light ? "DownloadOffX.png" : "DownloadOffDarkX.png")), typeof(CardView).GetTypeInfo().Assembly);
+        }
     }
 }

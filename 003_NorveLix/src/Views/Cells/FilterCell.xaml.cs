@@ -126,13 +126,13 @@ namespace NorveLix.Views.Cells
                         // row shows another.
                         switch (Model.type)
                         {
-                            case ApiSDK.MyLibrary.SearchFields.HideCources:
+                            case ApiSDK.MyLibrary.SearchFields.FilterLock:
                                 IsSwitchEnabled = Model.isLockEnable;
                                 break;
-                            case ApiSDK.MyLibrary.SearchFields.Pagination:
+                            case ApiSDK.MyLibrary.SearchFields.ShowZeroCredits:
                                 IsSwitchEnabled = Model.isHideCourcesEnabled;
                                 break;
-                            case ApiSDK.MyLibrary.SearchFields.FreeCources:
+                            case ApiSDK.MyLibrary.SearchFields.ContentType:
                                 IsSwitchEnabled = Model.isFreeContent;
                                 break;
                             default:
@@ -157,15 +157,15 @@ namespace NorveLix.Views.Cells
                 // types are passed to the command unchanged.
                 switch (model.type)
                 {
-                    case ApiSDK.MyLibrary.SearchFields.Pagination:
+                    case ApiSDK.MyLibrary.SearchFields.ShowZeroCredits:
                         // A null NewValue throws here. The command is then skipped and the error
                         // is logged.
                         model.isHideCourcesEnabled = e.NewValue.Value;
                         break;
-                    case ApiSDK.MyLibrary.SearchFields.HideCources:
+                    case ApiSDK.MyLibrary.SearchFields.FilterLock:
                         model.isLockEnable = e.NewValue.Value;
                         break;
-                    case ApiSDK.MyLibrary.SearchFields.FreeCources:
+                    case ApiSDK.MyLibrary.SearchFields.ContentType:
                         model.isFreeContent = e.NewValue.Value;
                         break;
                     default:

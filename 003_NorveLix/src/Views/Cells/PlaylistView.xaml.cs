@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using ApiSDK.Playlists.Models;
-using ApiSDK.Search.Models;
 using NorveLix.Interfaces;
 using NorveLix.Models;
 using NorveLix.Resources;
@@ -48,7 +47,6 @@ namespace NorveLix.Views.Cells
         public PlaylistView()
         {
             InitializeComponent();
-            View.BindingContext = ViewModel;
             MessagingCenter.Subscribe<PlayListsPage, PlaylistGroupType>(this, "Playlist Group Type Changed", (sender, selectedPlaylistGroup) =>
             {
                 if (selectedPlaylistGroup != PlaylistGroupType.MyPlaylists)
@@ -347,7 +345,7 @@ namespace NorveLix.Views.Cells
 
             switch (selectedPlaylistGroupType)
             {
-                case PlaylistGroupType.Archived:
+                case PlaylistGroupType.Downloaded:
                     options = new ObservableCollection<SortByModel>
                     {
                         new SortByModel{ Id = 0,IsSelected=true,Name=RemoveDownload,type = OverflowEventType.RemoveDownloadPlaylist},
@@ -378,7 +376,7 @@ namespace NorveLix.Views.Cells
                         };
                     }
                     break;
-                case PlaylistGroupType.Shared:
+                case PlaylistGroupType.Archived:
                     options = new ObservableCollection<SortByModel>
                     {
                         new SortByModel{ Id = 0,IsSelected=true,Name="UnArchive Playlist",type = OverflowEventType.UnArchivePlaylist},
@@ -386,6 +384,10 @@ namespace NorveLix.Views.Cells
                     };
                     break;
                 case PlaylistGroupType.AudioLibrary:
+                case PlaylistGroupType.ByBelneLio:
+                case PlaylistGroupType.ByRENRORIA:
+                case PlaylistGroupType.Melririx:
+                case PlaylistGroupType.Continuum:
                     if (ViewModel.IsDownloaded)
                     {
                         options = new ObservableCollection<SortByModel>
@@ -522,7 +524,7 @@ namespace NorveLix.Views.Cells
                 {
                     allPlaylistLectures = await ViewModel.fetchDownloadedPlaylistLecturesData(int.Parse(playListID.Text));
                 }
-                else if (!InternetConnectivity.Instance.IsConnected) return;
+                else if (!InternetConnectivity.Instance.IsConnected) { Constants.PlayAllDoubleTapMain = false; return; }
                 else
                 {
                     if (playList.createdBy == (int)PlaylistCreatedByType.JalbeLio)
@@ -579,6 +581,7 @@ namespace NorveLix.Views.Cells
             }
             catch (Exception ex)
             {
+                Constants.PlayAllDoubleTapMain = false;
                 UtilityExtension.AnalyticsLogError(ex, "Error while playing playlist.");
             }
 

@@ -2,7 +2,6 @@ using NorveLix.Models;
 using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using NorveLix.UtilityExtensions;
 using NorveLix.Controls;
 using MediaManager.Library;
 using Syncfusion.XForms.Buttons;
@@ -11,7 +10,6 @@ using Syncfusion.XForms.Pickers;
 
 namespace NorveLix.Views.Cells
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StateOfLicensureForProfileViewCell : MyViewCell, INotifyPropertyChanged
     {
         /// <summary>
@@ -24,16 +22,6 @@ namespace NorveLix.Views.Cells
         private MyEntry StateLicenseIDEntryName;
         private SfDatePicker SelectDateDatepicker;
 
-        public StateOfLicensureForProfileViewCell()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Builds the whole cell in code as four rows: state, licence ID, due date and the Remove
-        /// button. The last row is 0.8 star high, so the button row is a little shorter than the
-        /// field rows.
-        /// </summary>
         private void InitializeComponent()
         {
             StateOfLicName = this;

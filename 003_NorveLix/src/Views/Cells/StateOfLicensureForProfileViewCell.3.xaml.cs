@@ -1,5 +1,4 @@
 using ApiSDK;
-using ApiSDK.Util;
 using NorveLix.Controls;
 using NorveLix.Resources;
 using Syncfusion.XForms.ComboBox;
@@ -12,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.Cells
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StateOfLicensureForProfileViewCell : MyViewCell, INotifyPropertyChanged
     {
         public delegate void OnSelectCardViewItem(object sender, MyCardEventArgs e);

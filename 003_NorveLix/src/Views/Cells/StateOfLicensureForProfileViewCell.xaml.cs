@@ -173,12 +173,6 @@ namespace NorveLix.Views.Cells
                 }
             }
         }
-        protected async override void OnBindingContextChanged()
-        {
-            // Runs on every binding change so a reused cell selects the state of its new licence.
-            await Initialize();
-
-        }
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         protected void OnPropertyChanged([CallerMemberName] string propertyName = "")
         {

@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.Cells
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StateOfLicensureViewCell : MyViewCell, INotifyPropertyChanged
     {
         private StateOfLicensureViewCell StateOfLicName;
@@ -20,45 +19,6 @@ namespace NorveLix.Views.Cells
         private MyEntry StateLicenseIDEntryName;
         private MyEntry ReportingDateEntry;
         private SfDatePicker SelectDateDatepicker;
-
-        public StateOfLicensureViewCell()
-        {
-            InitializeComponent();
-            // The picker is created inside InitializeComponent, so these colours must be set after
-            // that call or they would hit a null field.
-            SelectDateDatepicker.DayForegroundColor = Color.White;
-            SelectDateDatepicker.TodayTextColor = Color.White;
-            SelectDateDatepicker.YearForegroundColor = Color.Red;
-            SelectDateDatepicker.MonthCarouselViewStyle = (Style)Application.Current.Resources["IconLabelStyle"];
-        }
-
-        /// <summary>
-        /// Fills the cell from one saved state entry; the parameterless constructor runs first to
-        /// build the views.
-        /// </summary>
-        public StateOfLicensureViewCell(StateOfLicensureViewModel.CMEState state) : this()
-        {
-            // StateOfLicName refers to this cell itself, so this sets the cell's own Text.
-            StateOfLicName.Text = state.StateAbbreviation;
-            ComboBoxStateOfLicName.SelectedItem = state.StateAbbreviation;
-            StateLicenseIDEntryName.Text = state.StateLicenseId;
-            // Blank input shows the placeholder, unparsable text is shown as stored, and a
-            // parsable value is reformatted to MM/dd/yyyy.
-            ReportingDateEntry.Text = string.IsNullOrWhiteSpace(state.StateReportingDueDate) ? null
-                : !DateTime.TryParse(state.StateReportingDueDate, out var dt) ? state.StateReportingDueDate
-                : $"{dt:MM/dd/yyyy}";
-
-            try
-            {
-                // A null string converts to DateTime.MinValue without throwing; only text that
-                // cannot be parsed reaches the fallback to the current time.
-                SelectDateDatepicker.Date = Convert.ToDateTime(state.StateReportingDueDate);
-            }
-            catch (Exception ex)
-            {
-                SelectDateDatepicker.Date = DateTime.Now;
-            }
-        }
 
         private void InitializeComponent()
         {
@@ -366,31 +326,6 @@ namespace NorveLix.Views.Cells
             Grid.SetRow(separator, 1);
             separator.SetAppThemeColor(VisualElement.BackgroundColorProperty, Color.FromHex("#4096CF"), Color.FromHex("#757575"));
             return separator;
-        }
-
-        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
-        {
-            // A hidden picker is made visible before opening, since the dialog cannot open while
-            // it is hidden; once visible, each tap only toggles it open or closed.
-            if (SelectDateDatepicker.IsVisible == false)
-            {
-                SelectDateDatepicker.IsVisible = !SelectDateDatepicker.IsVisible;
-                SelectDateDatepicker.IsOpen = !SelectDateDatepicker.IsOpen;
-            }
-            else
-            {
-                SelectDateDatepicker.IsOpen = !SelectDateDatepicker.IsOpen;
-            }
-        }
-
-        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
-        {
-            if (SelectDateDatepicker.IsVisible == false)
-            {
-                SelectDateDatepicker.IsVisible = !SelectDateDatepicker.IsVisible;
-                SelectDateDatepicker.IsOpen = !SelectDateDatepicker.IsOpen;
-            }
-            else { SelectDateDatepicker.IsOpen = !SelectDateDatepicker.IsOpen; }
         }
     }
 }

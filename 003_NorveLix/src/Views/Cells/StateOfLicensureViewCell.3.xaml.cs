@@ -1,4 +1,3 @@
-using NorveLix.Model.RealmDataModel;
 using NorveLix.ViewModels;
 using System;
 using System.ComponentModel;

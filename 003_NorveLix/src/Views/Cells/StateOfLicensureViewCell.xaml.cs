@@ -20,7 +20,7 @@ namespace NorveLix.Views.Cells
         #region Fields
 
         public static readonly BindableProperty LicenseObjProperty = BindableProperty.Create(
-            "LicenseObj", typeof(StateOfLicensureForProfile), typeof(StateOfLicensureForProfileViewCell), null, BindingMode.TwoWay);
+            "LicenseObj", typeof(StateOfLicensureForProfile), typeof(StateOfLicensureViewCell), null, BindingMode.TwoWay);
 
         /// <summary>
         /// This is resolved once, when the type is first used, so App.ServiceProvider must already
@@ -256,10 +256,6 @@ namespace NorveLix.Views.Cells
         #endregion
 
         #region Methods
-
-        protected override async void OnBindingContextChanged()
-        {
-        }
 
         #endregion
         #region INotify

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.Player
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AudioPlayerPage : ContentPage
     {
         /// <summary>

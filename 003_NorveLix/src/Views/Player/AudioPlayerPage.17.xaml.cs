@@ -2,26 +2,14 @@ using Xamarin.Forms;
 using NorveLix.ViewModels;
 using Syncfusion.ListView.XForms;
 using Syncfusion.XForms.Buttons;
-using NorveLix.Services.Api;
 using NorveLix.Models;
-using NorveLix.Models.Api;
 using System.Linq.Expressions;
 using NorveLix.Utils;
-using NorveLix.Views.DailyEvaluation;
-using static NorveLix.Utils.Constants;
 
 namespace NorveLix.Views.Player
 {
     public partial class AudioPlayerPage : ContentPage
     {
-        public AudioPlayerPage()
-        {
-            /// <summary>
-            /// Initializes a new instance of the <see cref="AudioPlayerPage"/> class.
-            /// </summary>
-            this.InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the item template for one evaluation answer: a radio button and the answer text.
         /// </summary>
@@ -83,25 +71,6 @@ namespace NorveLix.Views.Player
 
                 return layout;
             });
-        }
-
-        /// <summary>
-        /// Page resources take precedence over application resources. Returns null when neither
-        /// holds the key.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-            {
-                return value;
-            }
-
-            return null;
         }
     }
 }

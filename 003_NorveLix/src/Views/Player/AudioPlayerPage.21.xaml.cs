@@ -1,10 +1,6 @@
-using NorveLix.Api;
 using NorveLix.Services;
 using NorveLix.Utils;
-using NorveLix.ViewModels.Player;
-using NorveLix.Views.Accreditations;
 using Syncfusion.ListView.XForms;
-using Syncfusion.SfPullToRefresh.XForms;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -72,19 +68,6 @@ namespace NorveLix.Views.Player
 
                 return layout;
             });
-        }
-
-        /// <summary>
-        /// Page resources win over application resources; returns null when neither holds the key,
-        /// and the converter casts then pass null to the bindings.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
-            return null;
         }
 	}
 }

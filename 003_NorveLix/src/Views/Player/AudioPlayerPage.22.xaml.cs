@@ -5,22 +5,11 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using NorveLix.Models;
 using NorveLix.Utils;
-using NorveLix.Resources.Strings;
-using NorveLix.Services.MembershipPlanService;
 
 namespace NorveLix.Views.Player
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AudioPlayerPage : ContentPage
     {
-        public AudioPlayerPage()
-        {
-            InitializeComponent();
-        }
-
-        
-        public Button SubmitButton { get => EvaluationSubmitBtn; }
-
         private DataTemplate CreateEvaluationFooterTemplate()
         {
             return new DataTemplate(LoadEvaluationFooter);

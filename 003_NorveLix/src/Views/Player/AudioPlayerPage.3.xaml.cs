@@ -8,14 +8,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.Player
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AudioPlayerPage : ContentPage
     {
-        public AudioPlayerPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Both loaders run on the main thread because they touch bound UI state. The lecture is
         /// loaded before playback starts.

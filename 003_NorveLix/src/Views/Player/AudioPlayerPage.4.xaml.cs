@@ -1,33 +1,9 @@
-using NorveLix.ViewModels.Player;
-using Plugin.Connectivity;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using NorveLix.Utils;
-using Xamarin.Essentials;
-using Syncfusion.XForms.PopupLayout;
-using NorveLix.Models.Player;
-using static NorveLix.ViewModels.Player.PlayerPageViewModel;
-using NorveLix.Helpers;
-using NorveLix.Controls;
-using Syncfusion.XForms.Pickers;
-using NorveLix.Models.Accreditation;
-using NorveLix.ViewModels.Common;
-using NorveLix.Models.BelneLio;
-using static NorveLix.Converters.Accreditation.EnumValueToDescriptionConverter;
-using static NorveLix.Converters.Accreditation.EnumAccreditationCategoryValueToDescriptionConverter;
-using static NorveLix.Views.Common.RootPage;
-using NorveLix.Fonts;
 
 namespace NorveLix.Views.Player
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class AudioPlayerPage : ContentPage
 	{
-		public AudioPlayerPage()
-		{
-			InitializeComponent();
-		}
-
 		private DataTemplate CreatePreTestHeaderTemplate()
 		{
 			// The factory runs each time the template is instantiated, so every header gets its

@@ -1,68 +1,10 @@
-using System;
-using System.Drawing;
-using NorveLix.Utils;
-using NorveLix.ViewModels;
-using MediaManager;
-using Microsoft.AppCenter.Analytics;
-using Plugin.InAppBilling;
 using Syncfusion.XForms.Buttons;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using Xamarin.Forms.Xaml;
-using Color = Xamarin.Forms.Color;
 
 namespace NorveLix.Views.Player
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class AudioPlayerPage : ContentPage
 	{
-        #region Properties
-        private string _title;
-        public string Title
-        {
-            get => _title;
-            set
-            {
-                _title = value; 
-                OnPropertyChanged();
-            }
-        }
-        #endregion
-
-        #region Constructor
-        private AudioPlayerPageViewModel _viewModel;
-        public AudioPlayerPage ()
-		{
-			InitializeComponent ();
-            this.BindingContext = PlayerPageViewModel;
-            _viewModel = PlayerPageViewModel;
-            
-        }
-        #endregion
-
-        #region Protected Methods
-		/// <summary>
-		/// Hides the navigation bar each time the page is shown, not just once at construction.
-		/// </summary>
-		protected override async void OnAppearing()
-        {
-            base.OnAppearing();
-            NavigationPage.SetHasNavigationBar(this, false);
-            CheckForAllProperties();
-            
-            PlayerPageViewModel.FirstDayMessage();
-        }
-
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            // Clears view-model data whenever the page leaves the screen, so the page's next
-            // appearance starts from cleaned data.
-            PlayerPageViewModel.CleanData();
-        }
-        #endregion
-
         #region Pre-Test Answer Template
         /// <summary>
         /// Builds the row for one pre-test answer, with the answer object as binding context: a

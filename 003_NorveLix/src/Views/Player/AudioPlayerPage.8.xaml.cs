@@ -8,31 +8,16 @@ using Syncfusion.XForms.Accordion;
 using Syncfusion.XForms.Expander;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Syncfusion.SfTabView;
-using TabHeaderPosition = Syncfusion.SfTabView.TabHeaderPosition;
-using Syncfusion.XForms.Pickers;
 using Thickness = Xamarin.Forms.Thickness;
 using Xamarin.Forms.Xaml;
-using NorveLix.Controls.Accreditation;
 using NorveLix.Utils;
 
 namespace NorveLix.Views.Player
 {
 #pragma warning disable CS0618 // Suppress 'MediaManager.CrossMediaManager' is obsolete. Use MediaManager instead.
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AudioPlayerPage : ContentPage
     {
-        public AudioPlayerPage()
-        {
-            InitializeComponent();
-            
-#if __IOS__
-            if (On<Plugin.DeviceOrientation.IOS.PlatformConfiguration.iOS13>().IsModalAutomaticDismissEnabled())
-                On<Plugin.DeviceOrientation.IOS.PlatformConfiguration.iOS13>().SetModalAutomaticDismiss(false);
-#endif
-        }
-
         private DataTemplate PostTestTemplate => new DataTemplate(CreatePostTestView);
 
         private View CreatePostTestView()

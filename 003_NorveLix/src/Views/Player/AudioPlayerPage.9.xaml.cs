@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.Player
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AudioPlayerPage : ContentPage
     {
         /// <summary>
@@ -62,7 +61,7 @@ namespace NorveLix.Views.Player
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand
             };
-            answerList.SetValue(Layout.PaddingProperty, new Thickness(0));
+            answerList.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             answerList.SetValue(SfListView.AutoFitModeProperty, AutoFitMode.DynamicHeight);
             answerList.SetValue(SfListView.FooterSizeProperty, 0d);
             answerList.SetValue(SfListView.HeaderSizeProperty, 0d);
@@ -73,13 +72,13 @@ namespace NorveLix.Views.Player
             // Answers binds relative to the question item, unlike the view-model bindings that set
             // an explicit source.
             answerList.SetBinding(SfListView.ItemsSourceProperty, new Binding("Answers"));
-            answerList.SetValue(SfListView.ListViewCachingStrategyProperty, ListViewCachingStrategy.CreateNewTemplate);
+            answerList.SetValue(SfListView.ListViewCachingStrategyProperty, Syncfusion.ListView.XForms.ListViewCachingStrategy.CreateNewTemplate);
             answerList.SetAppThemeColor(SfListView.SelectionBackgroundColorProperty, Color.FromHex("#FFFFFF"), Color.FromHex("#121212"));
             answerList.SelectionChanged += PostestAnswerView_SelectionChanged;
             // Selection mode comes from the view model, so whether answers can be picked follows
             // the page state rather than this template.
             answerList.SetBinding(SfListView.SelectionModeProperty, new Binding("PostTestSelectionMode", source: PlayerPageViewModel));
-            answerList.SetValue(SfListView.ItemTemplateProperty, new DataTemplate(LoadPostTestAnswerItemTemplate));
+            answerList.SetValue(SfListView.ItemTemplateProperty, (DataTemplate)Resources["PostTestAnswerItemTemplate"]);
             layout.Children.Add(answerList);
 
             var rationaleExpander = new SfExpander

@@ -1,7 +1,5 @@
 using ApiSDK.Accreditation;
-using ApiSDK.Library;
 using ApiSDK.MyLibrary;
-using NorveLix.ContentPages;
 using NorveLix.Converters;
 using NorveLix.Models;
 using NorveLix.Resources;
@@ -61,6 +59,17 @@ namespace NorveLix.Views.Player
             audioplayerviewmodel = (AudioPlayerPageViewModel)this.BindingContext;
             Shell.SetNavBarIsVisible(this, false);
 
+            // Templates of the test lists (built in code).
+            PreTestList.HeaderTemplate = CreatePreTestHeaderTemplate();
+            PreTestList.ItemTemplate = new DataTemplate(CreatePreTestQuestionView);
+            PreTestList.FooterTemplate = new DataTemplate(LoadPreTestSubmitTemplate);
+            PostTestList.HeaderTemplate = PostTestTemplate;
+            PostTestList.ItemTemplate = new DataTemplate(LoadPostTestQuestionTemplate);
+            PostTestList.FooterTemplate = new DataTemplate(InitializePostTestView);
+            EvaluationTestList.HeaderTemplate = (DataTemplate)Resources["EvaluationHeaderTemplate"];
+            EvaluationTestList.ItemTemplate = CreateEvaluationQuestionTemplate();
+            EvaluationTestList.FooterTemplate = CreateEvaluationFooterTemplate();
+
             MessagingCenter.Subscribe<AudioPlayerPageViewModel>(this, "UpdateUI", async (sender) =>
             {
                 updateUI();
@@ -106,6 +115,8 @@ namespace NorveLix.Views.Player
                 Accordion.Items[4].IsExpanded = true;
 
                 Accordion.HeightRequest = AudioViewGrid.Height + 200;
+
+                OpenPostTestSuccessModal(arg);
 
                 // The timer fires every second and keeps repeating while it returns true. It stops
                 // only once the what's-new flag is set and the evaluation list has an ItemsSource.
@@ -496,6 +507,8 @@ namespace NorveLix.Views.Player
 
         protected override void OnDisappearing()
         {
+            base.OnDisappearing();
+
             // Asks for the mini player to be shown again once this page is hidden.
             MessagingCenter.Send<MiniPlayerModel>(MiniPlayerModel.GetMiniPlayerModel(), "ShouldIShowMiniPlayer");
 
@@ -561,6 +574,7 @@ namespace NorveLix.Views.Player
 
                 await Task.Run(async () =>
                 {
+                    await GetDataAsync(isSample);
                 }).ConfigureAwait(false);
 
                 // The double-tap flag is cleared only after a playlist has been handed over
@@ -596,6 +610,7 @@ namespace NorveLix.Views.Player
 
                 await Task.Run(async () =>
                 {
+                    await GetDataAsync(isSample);
                 }).ConfigureAwait(false);
             }
             catch (Exception ex)

@@ -1,5 +1,4 @@
 using NorveLix.Resources;
-using NorveLix.Utilities.Device;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -61,7 +61,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 {
                     LibraryModelType = FilterTypes.LibraryModelType,
                     TransitionModelType = TransitionModelType.FilterDetail,
-                    SearchFields = SearchFields.MyLibrary
+                    SearchFields = SearchFields.Specialty
                 };
                 // The chosen items and filter type travel back as JSON in the query string; the
                 // receiving page must URL-decode and deserialize both keys by these exact names.

@@ -11,7 +11,6 @@ using NorveLix.Models;
 using NorveLix.Resources;
 using NorveLix.Services;
 using NorveLix.Utils;
-using NorveLix.ViewModels.Browse;
 using NorveLix.Views.MainContent.Library;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
@@ -120,7 +119,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                                     break;
                             }
                         }
-                        else if (SelectedFilter.Contains("Topics"))
+                        else if (SelectedFilter.Contains("Topic"))
                         {
                             switch (FilterTypes.LibraryModelType)
                             {
@@ -206,7 +205,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                                     break;
                             }
                         }
-                        else if (SelectedFilter.Contains("Speakers"))
+                        else if (SelectedFilter.Contains("Speaker"))
                         {
                             switch (FilterTypes.LibraryModelType)
                             {
@@ -348,7 +347,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                                     break;
                             }
                         }
-                        else if (SelectedFilter.Contains("IsFreeContent"))
+                        else if (SelectedFilter.Contains("ContentType"))
                         {
                             // This event has one fixed name, whatever library view is open.
                             Analytics.TrackEvent("Search_Catalog_Filter_IsFreeContent");
@@ -583,7 +582,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                new FIlterModel(){type = SearchFields.Qualifies,name = "Qualifies For",cellType = FilterCellType.MultiSelect},
                new FIlterModel(){type = SearchFields.Speaker,name = "Speaker",cellType = FilterCellType.MultiSelect},
                new FIlterModel(){type = SearchFields.Institution,name = "Institution",cellType = FilterCellType.MultiSelect},
-               new FIlterModel(){type = SearchFields.PublicationDateRange,name = "Publication Date Range",cellType = FilterCellType.MultiSelect},
+               new FIlterModel(){type = SearchFields.PublicationDate,name = "Publication Date Range",cellType = FilterCellType.MultiSelect},
                new FIlterModel(){type = SearchFields.ShowZeroCredits,name = "Show Expired/Zero Credits",cellType = FilterCellType.Select},
                new FIlterModel(){type = SearchFields.ContentType,name = "Show Only Free Courses",cellType = FilterCellType.Select},
                new FIlterModel(){type = SearchFields.FilterLock,name = "Lock Filters",cellType = FilterCellType.Select}

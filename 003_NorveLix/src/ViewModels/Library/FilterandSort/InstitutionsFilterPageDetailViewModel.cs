@@ -6,6 +6,7 @@ using System.Windows.Input;
 using ApiSDK;
 using ApiSDK.MyLibrary;
 using NorveLix.Models;
+using NorveLix.Services.API_Services;
 using NorveLix.Utils;
 using NorveLix.Views;
 using NorveLix.Resources;
@@ -135,7 +136,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 {
                     LibraryModelType = FilterTypes.LibraryModelType,
                     TransitionModelType = TransitionModelType.FilterDetail,
-                    SearchFields = ApiSDK.MyLibrary.SearchFields.kSearchFieldsInstitution
+                    SearchFields = ApiSDK.MyLibrary.SearchFields.Institution
                 };
 
                 // SelectedItems and a FilterTypes naming the institution field go back to the

@@ -103,7 +103,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 {
                     LibraryModelType = FilterTypes.LibraryModelType,
                     TransitionModelType = TransitionModelType.FilterDetail,
-                    SearchFields = ApiSDK.MyLibrary.SearchFields.kSearchFieldsPublication
+                    SearchFields = ApiSDK.MyLibrary.SearchFields.PublicationDate
                 };
 
                 // The period choices go back with the publication search field, in the same form

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using ApiSDK;
 using ApiSDK.MyLibrary;
 using NorveLix.Models;
+using NorveLix.Services.API_Services;
 using NorveLix.Utils;
 using NorveLix.Views;
 using NorveLix.Resources;
@@ -81,7 +82,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 {
                     LibraryModelType = FilterTypes.LibraryModelType,
                     TransitionModelType = TransitionModelType.FilterDetail,
-                    SearchFields = ApiSDK.MyLibrary.SearchFields.kSearchFieldsQualifies
+                    SearchFields = ApiSDK.MyLibrary.SearchFields.Qualifies
                 };
 
                 // Selections go back with the qualifications search field so the filter page can

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using ApiSDK;
 using ApiSDK.MyLibrary;
 using NorveLix.Models;
+using NorveLix.Services.API_Services;
 using NorveLix.Utils;
 using NorveLix.Views;
 using NorveLix.Resources;
@@ -134,7 +135,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 {
                     LibraryModelType = FilterTypes.LibraryModelType,
                     TransitionModelType = TransitionModelType.FilterDetail,
-                    SearchFields = ApiSDK.MyLibrary.SearchFields.kSearchFieldsSpeaker
+                    SearchFields = ApiSDK.MyLibrary.SearchFields.Speaker
                 };
 
                 // Returns the selections and a FilterTypes naming the speaker field as JSON in the

@@ -10,7 +10,7 @@ using ApiSDK.MyLibrary;
 using NorveLix.Models;
 using NorveLix.Services;
 using NorveLix.Utils;
-using NorveLix.Views.Home;
+using NorveLix.Services.API_Services;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Xamarin.Forms;
@@ -109,10 +109,10 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 {
                     LibraryModelType = FilterTypes.LibraryModelType,
                     TransitionModelType = TransitionModelType.FilterDetail,
-                    SearchFields = SearchFields.ListenStatus,
+                    SearchFields = SearchFields.Status,
                 };
                 // The selection and filter type travel back as JSON in the query string.
-                // SearchFields is forced to ListenStatus so the receiving page knows which filter
+                // SearchFields is set to Status so the receiving page knows which filter
                 // produced the list. LibraryModelType is copied from the incoming FilterTypes, so
                 // this throws if ApplyQueryAttributes never set it.
                 await Shell.Current.GoToAsync("..?DetailItemModel=" + JsonConvert.SerializeObject(SelectedItems) + "&FilterTypes=" + JsonConvert.SerializeObject(filterTypes), true);

@@ -11,7 +11,7 @@ using ApiSDK.Utils;
 using NorveLix.Models;
 using NorveLix.Services;
 using NorveLix.Utils;
-using NorveLix.Views.Home;
+using NorveLix.Services.API_Services;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Xamarin.Forms;
@@ -97,7 +97,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 SearchTextChanged(parameter as string);
             });
 
-            // SearchFields is set to Topics so the receiving page can tell this selection from the
+            // SearchFields is set to Topic so the receiving page can tell this selection from the
             // status filter's.
             GoBackCommand = new Command(async (parameter) =>
             {
@@ -106,7 +106,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 {
                     LibraryModelType = FilterTypes.LibraryModelType,
                     TransitionModelType = TransitionModelType.FilterDetail,
-                    SearchFields = SearchFields.Topics,
+                    SearchFields = SearchFields.Topic,
                 };
                 await Shell.Current.GoToAsync("..?DetailItemModel=" + JsonConvert.SerializeObject(SelectedItems) + "&FilterTypes=" + JsonConvert.SerializeObject(filterTypes), true);
             });

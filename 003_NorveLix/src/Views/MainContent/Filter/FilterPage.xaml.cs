@@ -44,9 +44,9 @@ namespace NorveLix.Views.MainContent.Filter
                     if (viewModel.cellType == 0)
                     {
 
-                        // Any filter of type Locked blocks every detail page, whatever row was
+                        // Any filter of type FilterLock blocks every detail page, whatever row was
                         // tapped, and the user only sees a short alert.
-                        var lockedFilter = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(a => a.FilterType == SearchFields.Locked)).FirstOrDefault();
+                        var lockedFilter = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(a => a.FilterType == SearchFields.FilterLock)).FirstOrDefault();
 
                         if (lockedFilter != null)
                         {
@@ -56,19 +56,19 @@ namespace NorveLix.Views.MainContent.Filter
                         {
                             // Each type maps to its own detail route; a type not listed here, such
                             // as one without a case, makes the tap do nothing.
-                            if (viewModel.type == SearchFields.EmailAddress)
+                            if (viewModel.type == SearchFields.Specialty)
                             {
                                 // Only filters of the tapped type are passed, so an empty
                                 // collection is sent when none of that type is set yet.
-                                ObservableCollection<SearchFilter> searchCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(o => o.FilterType == SearchFields.EmailAddress));
+                                ObservableCollection<SearchFilter> searchCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(o => o.FilterType == SearchFields.Specialty));
                                 // The chosen filters and FilterTypes travel as JSON inside the
                                 // query string, so the detail page must deserialize both
                                 // parameters under these exact names.
                                 await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/FilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(searchCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
                             }
-                            if (viewModel.type == SearchFields.HasUserComments)
+                            if (viewModel.type == SearchFields.Status)
                             {
-                                ObservableCollection<SearchFilter> searchCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(p => p.FilterType == SearchFields.HasUserComments));
+                                ObservableCollection<SearchFilter> searchCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(p => p.FilterType == SearchFields.Status));
                                 await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/StatusFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(searchCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
                             }
                             if (viewModel.type == SearchFields.Topic)
@@ -76,24 +76,24 @@ namespace NorveLix.Views.MainContent.Filter
                                 ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(q => q.FilterType == SearchFields.Topic));
                                 await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/TopicsFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
                             }
-                            if (viewModel.type == SearchFields.Qualifier)
+                            if (viewModel.type == SearchFields.Qualifies)
                             {
-                                ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(r => r.FilterType == SearchFields.Qualifier));
+                                ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(r => r.FilterType == SearchFields.Qualifies));
                                 await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/QualifiersFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
                             }
-                            if (viewModel.type == SearchFields.Authors)
+                            if (viewModel.type == SearchFields.Speaker)
                             {
-                                ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(s => s.FilterType == SearchFields.Authors));
+                                ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(s => s.FilterType == SearchFields.Speaker));
                                 await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/SpeakerFIlterPageDetail?DetailItemModel={JsonConvert.SerializeObject(speakerCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
                             }
-                            if (viewModel.type == SearchFields.Institutions)
+                            if (viewModel.type == SearchFields.Institution)
                             {
-                                ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(t => t.FilterType == SearchFields.Institutions));
+                                ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(t => t.FilterType == SearchFields.Institution));
                                 await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/InstitutionsFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(speakerCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
                             }
-                            if (viewModel.type == SearchFields.Publication)
+                            if (viewModel.type == SearchFields.PublicationDate)
                             {
-                                ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(v => v.FilterType == SearchFields.Publication));
+                                ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(v => v.FilterType == SearchFields.PublicationDate));
                                 await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/PublicationFIlterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
                             }
                         }

@@ -1,5 +1,4 @@
 using NorveLix.Resources;
-using NorveLix.Services.RestServices.API;
 using NorveLix.Utils;
 using NorveLix.ViewModels.Library.FilterandSort;
 using Plugin.Connectivity;
@@ -64,7 +63,7 @@ namespace NorveLix.Views.MainContent.Filter
 
                     // The tapped item's selection is toggled and then matched against
                     // SelectedItems by SpecialtyId as text; a match is removed, otherwise a
-                    // MicroSpecialty filter is added, so each tap flips the filter in step with
+                    // Specialty filter is added, so each tap flips the filter in step with
                     // the checkbox.
                     selecteditem.IsSelected = !selecteditem.IsSelected;
                     var index = ViewModel.DetailModel.IndexOf(selecteditem);
@@ -82,7 +81,7 @@ namespace NorveLix.Views.MainContent.Filter
                         if (ViewModel.SelectedItems == null)
                             ViewModel.SelectedItems = new System.Collections.ObjectModel.ObservableCollection<SearchFilter>();
 
-                        ViewModel.SelectedItems.Add(new SearchFilter() { FilterType = SearchFields.MicroSpecialty, ItemId = selecteditem.SpecialtyId.ToString(), Value = selecteditem.SpecialtyGuid.ToString() });
+                        ViewModel.SelectedItems.Add(new SearchFilter() { FilterType = SearchFields.Specialty, ItemId = selecteditem.SpecialtyId.ToString(), Value = selecteditem.SpecialtyGuid.ToString() });
                     }
                     ViewModel.DetailModel = modelList;
                 });

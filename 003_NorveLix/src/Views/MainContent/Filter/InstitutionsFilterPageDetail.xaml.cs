@@ -94,7 +94,7 @@ namespace NorveLix.Views.MainContent.Filter
                     }
                     ViewModel.SelectedItems.Add(new SearchFilter
                     {
-                        FilterType = SearchFields.InstitutionId,
+                        FilterType = SearchFields.Institution,
                         ItemId = newInstitution.ID.ToString(),
                         Value = newInstitution.ID.ToString(),
                     });

@@ -73,7 +73,7 @@ namespace NorveLix.Views.MainContent.Filter
 
                 if (item.IsSelected == true)
                 {
-                    ViewModel.SelectedItems.Add(new SearchFilter { FilterType = SearchFields.PubType, ItemId = item.Id.ToString(), Value = item.PubType.ToString() });
+                    ViewModel.SelectedItems.Add(new SearchFilter { FilterType = SearchFields.PublicationDate, ItemId = item.Id.ToString(), Value = item.PubType.ToString() });
 
                 }
 

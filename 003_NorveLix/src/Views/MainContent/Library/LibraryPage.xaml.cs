@@ -12,8 +12,7 @@ using NorveLix.Resources;
 using Xamarin.Essentials;
 using NorveLix.Views.MainContent.Views.Library;
 using NorveLix.Views.MainContent.Views;
-using NorveLix.Views.MainContent.Menu;
-using NorveLix.Views.MainContent.Audio;
+using NorveLix.Interfaces;
 
 namespace NorveLix.Views.MainContent.Library
 {
@@ -25,6 +24,7 @@ namespace NorveLix.Views.MainContent.Library
         private LibraryViewModel selectedTabVM;
         private NewLibrary selectedContent;
         private IDownLoader downLoader = DependencyService.Get<IDownLoader>();
+        private bool libraryDataLoaded;
 
         public ObservableCollection<BookInfo> BookInfo 
         { 
@@ -108,11 +108,10 @@ namespace NorveLix.Views.MainContent.Library
 
             ShowQuickGuidePage();
 
-            // The flag is stored in Preferences, so it survives restarts and the initial load runs
-            // only once per install unless it is cleared elsewhere.
-            if (Preferences.Get("LibraryDataLoaded", "false") == "false")
+            // The tab on screen is loaded on the page's first appearance.
+            if (!libraryDataLoaded)
             {
-                Preferences.Set("LibraryDataLoaded", "true");
+                libraryDataLoaded = true;
 
                 // Before any tab selection has happened, the All tab is the one on screen.
                 if (selectedContent == null)

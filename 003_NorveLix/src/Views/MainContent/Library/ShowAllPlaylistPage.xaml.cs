@@ -78,7 +78,7 @@ namespace NorveLix.Views.MainContent.Library
             }
 
         }
-        public async void cmb_AddToPlaylist_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        public async void cmb_AddToPlaylist_SelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
             // The cast holds because the data source contains only PlayList items.
             PlayList myplaylistdetails = (PlayList)e.Value;

@@ -4,8 +4,6 @@ using System.Linq;
 using ApiSDK.Playlists;
 using ApiSDK.Playlists.Models;
 using NorveLix.Resources;
-using NorveLix.ViewModels.MainContent;
-using NorveLix.ViewModels.MainContent.Playlists;
 using Syncfusion.DataSource.Extensions;
 using NorveLix.Utils;
 

@@ -12,6 +12,20 @@ namespace NorveLix.Views.MainContent.Playlists
 {
     public partial class PlayListsPage : ContentPage
     {
+        private SfPullToRefresh pullToRefresh;
+        private Grid LayoutView;
+        private HeaderView HeaderView;
+        private SfTabView playlistsTabView, downloadedplaylistsTabView;
+        private SfTabItem myPlaylistsTab, byRENRORIATab, byBelneLioTab, byMelririxTab, byContinuumTab, downloadedTab, archivedTab, offlinedownloadedTab;
+        private MyPlayLists myPlaylistsContent;
+        private RENRORIA byRENRORIAConent;
+        private ByBelneLio byBelneLioContent;
+        private ByMelririx byMelririxConent;
+        private ByContinuum byContinuumContent;
+        private DownloadedPlaylists downloadedTabContent, offlinedownloadedTabContent;
+        private Archived archivedContent;
+        private MiniAudioPlayer miniplayerpl;
+
         /// <summary>
         /// Two tab views share grid row 2 and both start hidden, so visibility is set elsewhere;
         /// the mini player starts at zero height.
@@ -43,7 +57,7 @@ namespace NorveLix.Views.MainContent.Playlists
             HeaderView.SetValue(Grid.RowProperty, 0);
             HeaderView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
             HeaderView.SetValue(View.MarginProperty, new Thickness(0));
-            HeaderView.SetValue(Layout.PaddingProperty, new Thickness(0));
+            HeaderView.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             HeaderView.SetValue(View.VerticalOptionsProperty, LayoutOptions.FillAndExpand);
             LayoutView.Children.Add(HeaderView);
             BoxView border = new BoxView();

@@ -8,7 +8,6 @@ using NorveLix.Views.ActionSheet;
 using NorveLix.Views.Custom_Views;
 using NorveLix.Views.MainContent.Search;
 using ApiSDK;
-using ApiSDK.MyLibrary.Responses;
 using ApiSDK.Playlists.Models;
 using ApiSDK.Playlists.Responses;
 using Newtonsoft.Json;
@@ -21,7 +20,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Refit;
-using Microsoft.Extensions.DependencyInjection;
 using NorveLix.Utils;
 using VisualElement = Xamarin.Forms.VisualElement;
 using ApiSDK.MyLibrary;
@@ -36,6 +34,7 @@ namespace NorveLix.Views.MainContent.Playlists
         public PlayListsPage ParentPage { get; set; }
         SortByActionSheet SortByActionSheet = new SortByActionSheet();
         public SubGroupType SubGroupType { get; set; }
+        SortByActionSheet.OnSelectCardViewItem sortTypeSelected;
         public SubGroupPlaylistsPage()
         {
             InitializeComponent();
@@ -154,7 +153,7 @@ namespace NorveLix.Views.MainContent.Playlists
 
                         var TempSearchFilter = new ObservableCollection<SearchFilter>();
 
-                        var subQueries = await App.ServiceProvider.GetService<IMobileApi>().GetPlaylistSubQuery(playListId: selectedList.playListID);
+                        var subQueries = await App.ServiceProvider.GetService<IMobileApi>().GetPlaylistSubQuery(playlistId: selectedList.playListID);
                         // Only the first Topic filter is used. Its value holds several topics
                         // joined by '&', and each one becomes its own search filter; an empty
                         // value yields one empty topic.
@@ -198,7 +197,8 @@ namespace NorveLix.Views.MainContent.Playlists
             // Each selection from the sheet runs this handler; the case labels must match the sort
             // option type strings character for character, or the switch falls through without
             // sorting.
-            SortByActionSheet.OnSelectCardItem += async (object s, MySortByEventArgs e) =>
+            SortByActionSheet.OnSelectCardItem -= sortTypeSelected;
+            SortByActionSheet.OnSelectCardItem += sortTypeSelected = async (object s, MySortByEventArgs e) =>
             {
                 switch (e.Type)
                 {

@@ -1,4 +1,3 @@
-using NorveLix.Abstractions.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

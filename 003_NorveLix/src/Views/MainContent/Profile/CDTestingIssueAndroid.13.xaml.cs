@@ -4,15 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlFilePath("Views\\MainContent\\Profile\\CDTestingIssueAndroid.xaml")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssueAndroid : ContentPage
     {
-        public CDTestingIssueAndroid ()
-        {
-            InitializeComponent ();
-        }
-
         /// <summary>
         /// Builds the survey header as one grid holding three blocks. Each block's visibility comes
         /// from its own view-model flag, so the flags decide which blocks show.

@@ -7,14 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssueAndroid : ContentPage
     {
-        public CDTestingIssueAndroid()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateAnswerTemplate()
         {
             return new DataTemplate(() =>
@@ -75,17 +69,6 @@ namespace NorveLix.Views.MainContent.Profile
 
                 return layout;
             });
-        }
-
-        private IValueConverter FindConverter(string key)
-        {
-            // Page resources are checked before application resources, so a page entry overrides
-            // an application entry with the same key.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value as IValueConverter;
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value as IValueConverter;
-            return null;
         }
     }
 }

@@ -1,5 +1,4 @@
 using NorveLix.ViewModels.CDTesting;
-using Syncfusion.XForms.PopupLayout;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -7,17 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssueAndroid : ContentPage
     {
-        public CDTestingIssueAndroid()
-        {
-            InitializeComponent();
-
-
-
-        }
-
         private DataTemplate CreateEvaluationFooterTemplate()
         {
             // Builds a new grid and button every time the template is used.

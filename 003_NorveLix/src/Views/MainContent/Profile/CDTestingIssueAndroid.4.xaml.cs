@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssueAndroid : ContentPage
     {
         public CDTestingIssueAndroid()

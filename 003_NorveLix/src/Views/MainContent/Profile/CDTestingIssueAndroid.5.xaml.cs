@@ -3,14 +3,12 @@ using NorveLix.ViewModels;
 using NorveLix.ViewModels.CDTesting;
 using Syncfusion.ListView.XForms;
 using Syncfusion.XForms.Buttons;
-using Syncfusion.XForms.PopupLayout;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssueAndroid : ContentPage
     {
         /// <summary>
@@ -91,7 +89,7 @@ namespace NorveLix.Views.MainContent.Profile
             pretestAnswerView.VerticalOptions = LayoutOptions.FillAndExpand;
             // Each answer row gets a new template instance instead of a recycled one, so rows
             // don't carry state over from another answer.
-            pretestAnswerView.ListViewCachingStrategy = ListViewCachingStrategy.CreateNewTemplate;
+            pretestAnswerView.ListViewCachingStrategy = Syncfusion.ListView.XForms.ListViewCachingStrategy.CreateNewTemplate;
             pretestAnswerView.ItemTemplate = new DataTemplate(LoadPretestAnswerTemplate);
             questionLayout.Children.Add(pretestAnswerView);
 

@@ -1,9 +1,6 @@
-using NorveLix.Models.CDTesting;
 using NorveLix.ViewModels.CDTesting;
 using NorveLix.Views.MainContent.Profile;
 using Xamarin.Forms;
-using NorveLix.Application;
-using NorveLix.Views.MainContent.Dialogs;
 using Syncfusion.XForms.Buttons;
 
 namespace NorveLix.Views.MainContent.Profile {
@@ -72,6 +69,14 @@ namespace NorveLix.Views.MainContent.Profile {
             layout.Children.Add(answerLabel);
 
             return layout;
+        }
+
+        /// <summary>
+        /// Builds one pre-test answer row (the answer option row of <see cref="CreateAnswerOptionView"/>).
+        /// </summary>
+        private object LoadPretestAnswerTemplate()
+        {
+            return CreateAnswerOptionView();
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace NorveLix.Views.MainContent.Profile
             };
             // First colour applies in the light theme, second in dark; the header label below must
             // keep the same pair.
-            titleLabel.SetOnAppThemeColor(Label.TextColorProperty, Color.FromHex("#086193"), Color.FromHex("#F6F6F6"));
+            titleLabel.SetAppThemeColor(Label.TextColorProperty, Color.FromHex("#086193"), Color.FromHex("#F6F6F6"));
 
             var headerLabel = new Label
             {
@@ -34,7 +34,7 @@ namespace NorveLix.Views.MainContent.Profile
             // Bound by name to PostTestHeaderText on the item's BindingContext; a misspelt path
             // shows an empty label rather than failing.
             headerLabel.SetBinding(Label.TextProperty, "PostTestHeaderText");
-            headerLabel.SetOnAppThemeColor(Label.TextColorProperty, Color.FromHex("#086193"), Color.FromHex("#F6F6F6"));
+            headerLabel.SetAppThemeColor(Label.TextColorProperty, Color.FromHex("#086193"), Color.FromHex("#F6F6F6"));
 
             var stack = new StackLayout();
             stack.Children.Add(titleLabel);

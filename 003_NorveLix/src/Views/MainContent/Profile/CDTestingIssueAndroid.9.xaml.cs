@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using NorveLix.ViewModels.CDTesting;
 using NorveLix.Views.MainContent.Views;
 using Syncfusion.ListView.XForms;
@@ -10,19 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssueAndroid : ContentPage
     {
-        public CDTestingIssueAndroid()
-        {
-            InitializeComponent();
-
-            this.BindingContext = ((App)App.Current).ProfileViewModelForPage.CDTestingDashboardViewModel;
-#if !RELEASE
-            Debug.WriteLine(nameof(CDTestingIssueAndroid));
-#endif
-        }
-
         private IValueConverter GetConverter(string key)
         {
             if (this.Resources != null && this.Resources.TryGetValue(key, out var value))
@@ -82,7 +70,7 @@ namespace NorveLix.Views.MainContent.Profile
             answerList.SetAppThemeColor(SfListView.SelectionBackgroundColorProperty, Color.FromHex("#FFFFFF"), Color.FromHex("#121212"));
             answerList.SetBinding(SfListView.SelectionModeProperty, new Binding("BindingContext.PostTestSelectionMode", source: this));
             answerList.VerticalOptions = LayoutOptions.Fill;
-            answerList.SetValue(SfListView.ListViewCachingStrategyProperty, ListViewCachingStrategy.CreateNewTemplate);
+            answerList.SetValue(SfListView.ListViewCachingStrategyProperty, Syncfusion.ListView.XForms.ListViewCachingStrategy.CreateNewTemplate);
             answerList.SetValue(SfListView.ItemTemplateProperty, new DataTemplate(CreatePostTestAnswerView));
             questionLayout.Children.Add(answerList);
 

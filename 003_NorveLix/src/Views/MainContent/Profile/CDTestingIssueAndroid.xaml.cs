@@ -33,7 +33,6 @@ namespace NorveLix.Views.MainContent.Profile
 		/// Accordion_Expanding when there is no connection.
 		/// </summary>
 		private readonly int[] allowedAccordionsinOfflineMode = { 0, 2 };
-		private static IMobileApi _mobileApi;
 		/// <summary>
 		/// Must match the accordion item order in the XAML; the evaluation handler and gating both
 		/// rely on these indexes.
@@ -43,6 +42,16 @@ namespace NorveLix.Views.MainContent.Profile
         public CDTestingIssueAndroid(CDTestingIssueViewModel cDTestingIssueViewModel)
         {
 			InitializeComponent();
+
+			// The section templates are built in code; the page's lists take them as dynamic resources.
+			Resources["LectureHeaderTemplate"] = new DataTemplate(CreateLectureHeaderView);
+			Resources["PretestHeaderTemplate"] = CreatePretestHeaderTemplate();
+			Resources["PretestQuestionTemplate"] = new DataTemplate(LoadPretestQuestionTemplate);
+			Resources["PostTestHeaderTemplate"] = PostTestHeaderTemplate;
+			Resources["PostTestQuestionTemplate"] = new DataTemplate(CreatePostTestQuestionView);
+			Resources["PostTestButtonsTemplate"] = new DataTemplate(CreatePostTestButtonsView);
+			Resources["EvaluationHeaderTemplate"] = new DataTemplate(CreateEvaluationHeader);
+			Resources["EvaluationFooterTemplate"] = CreateEvaluationFooterTemplate();
 
 			this.cDTestingIssueViewModelObj = cDTestingIssueViewModel;
 			this.BindingContext = cDTestingIssueViewModelObj;
@@ -86,7 +95,7 @@ namespace NorveLix.Views.MainContent.Profile
 			{
 				// Builds the signed-URL path from the issue id in lower case, e.g. an id "ABC12"
 				// gives "/pdf/abc12.pdf".
-				var url = "/pdf/" + cDTestingIssueViewModelObj.IssueObj.IssueAdfId.ToLower() + ".pdf";
+				var url = "/pdf/" + cDTestingIssueViewModelObj.IssueObj.IssueJalneviaId.ToLower() + ".pdf";
 
 				var fileUrl = await _mobileApi.GetSignedUrl(url);
 				if (!string.IsNullOrEmpty(fileUrl) && !string.IsNullOrWhiteSpace(fileUrl))
@@ -116,7 +125,8 @@ namespace NorveLix.Views.MainContent.Profile
 				}
 				if (stream != null)
 				{
-					await Shell.Current.Navigation.PushAsync(new PDFViewer(stream, "Transcript", false));
+					stream.Position = 0;
+					await Shell.Current.Navigation.PushModalAsync(new PDFViewer(stream, "Written Summary", true), false);
 					Analytics.TrackEvent("CDTesting_WrittenSummary_Downloaded", null);
 				}
 				else
@@ -219,7 +229,11 @@ namespace NorveLix.Views.MainContent.Profile
 		private void EvaluationAnswerView_SelectionChanged(object sender, Xamarin.Forms.SelectionChangedEventArgs e)
 		{
 			var evaluationAnswerList = (sender as CollectionView).ItemsSource as ObservableCollection<EvaluationAnswer>;
-			// Assumes at least one item is selected; an empty selection would throw here.
+			if (e.CurrentSelection.Count == 0)
+			{
+				return;
+			}
+
 			var selectedItem = e.CurrentSelection[0];
 
 			if (evaluationAnswerList != null)

@@ -1,16 +1,12 @@
-using ApiSDK.Helpers;
-using NorveLix.Helpers;
 using NorveLix.ViewModels;
 using Microsoft.AppCenter.Analytics;
 using Syncfusion.ListView.XForms;
-using Syncfusion.SfRating.XForms;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssuePage : ContentPage
     {
         /// <summary>
@@ -50,22 +46,6 @@ namespace NorveLix.Views.MainContent.Profile
                 new Binding("IsPreTestValid", converter: FindConverter("PostTestButtonsTextColorConverter")));
 
             return submitButton;
-        }
-
-        /// <summary>
-        /// Page resources win over application resources; returns null when the key is absent or
-        /// the value is not an IValueConverter.
-        /// </summary>
-        private IValueConverter FindConverter(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value as IValueConverter;
-
-            var appResources = Application.Current?.Resources;
-            if (appResources != null && appResources.TryGetValue(key, out var appValue))
-                return appValue as IValueConverter;
-
-            return null;
         }
     }
 }

@@ -7,32 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssuePage : ContentPage
     {
-		public CDTestingIssuePage ()
-		{
-			InitializeComponent ();
-            InitializeLocalisedStrings();
-		}
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            // Only a CourseDetailViewModel context gets the reset hook; any other binding context
-            // leaves the page without one.
-            if (BindingContext is CourseDetailViewModel)
-            {
-                var viewModel = (CourseDetailViewModel)BindingContext;
-                // Subscribing on every appearance with no matching unsubscribe here means repeated
-                // appearances can register the handler more than once, so the reset may run
-                // several times per message.
-                MessagingCenter.Subscribe<TabHeaderViewModel>(this, "RegTabHeaderViewModel", (s) =>
-                {
-                    viewModel.SetInputsToDefaultState();
-                });
-            }
-        }
-
         private DataTemplate CreatePostTestHeaderTemplate()
         {
             return new DataTemplate(() =>

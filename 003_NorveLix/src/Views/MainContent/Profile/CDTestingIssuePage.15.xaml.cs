@@ -6,19 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssuePage : ContentPage
     {
-        /// <summary>
-        /// The view model is created here rather than passed in, so each page instance owns a fresh
-        /// one.
-        /// </summary>
-        public CDTestingIssuePage()
-        {
-            InitializeComponent();
-            this.BindingContext = new CDTestingIssueViewModel();
-        }
-
         /// <summary>
         /// Each read of this property builds a new DataTemplate, and its factory builds a separate
         /// grid for every row.

@@ -1,14 +1,8 @@
 using NorveLix.Converters;
-using NorveLix.Core;
-using NorveLix.Core.Http;
-using NorveLix.Core.Logging;
 using NorveLix.ViewModels.CDTesting;
 using NorveLix.Views.MainContent.Profile;
 using NorveLix.Views.MainContent.Views;
-using Microsoft.Extensions.Hosting;
-using Microsoft.Extensions.Logging;
 using Syncfusion.XForms.Buttons;
-using Syncfusion.XForms.ProgressBar;
 using System.Linq;
 using System.Net.Http;
 using Xamarin.Forms;

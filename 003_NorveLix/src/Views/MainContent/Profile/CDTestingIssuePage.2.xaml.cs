@@ -1,18 +1,12 @@
 using ApiSDK;
-using PCLStorage;
-using Plugin.Connectivity;
 using Syncfusion.XForms.Buttons;
 using NorveLix.Services;
-using NorveLix.Services.Navigation;
-using NorveLix.Shared;
 using NorveLix.ViewModels.CDTesting;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ApiSDK.Services;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssuePage : ContentPage
     {
         /// <summary>
@@ -20,11 +14,6 @@ namespace NorveLix.Views.MainContent.Profile
         /// already be built before any instance of this page is created.
         /// </summary>
         private static IMobileApi _mobileApi = App.ServiceProvider.GetService<IMobileApi>();
-        public CDTestingIssuePage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the pretest header, a title followed by the one-time instruction text. Each call
         /// to the factory creates fresh labels, so one template can be used by several lists.

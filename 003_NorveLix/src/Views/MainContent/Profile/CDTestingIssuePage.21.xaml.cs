@@ -6,7 +6,10 @@ namespace NorveLix.Views.MainContent.Profile
 {
     public partial class CDTestingIssuePage : ContentPage
     {
-        internal object LoadDataTemplate()
+        /// <summary>
+        /// Builds the post-test SAVE / SUBMIT / RE-TAKE buttons (the post-test list footer).
+        /// </summary>
+        internal object CreatePostTestButtonsView()
         {
             // Row 1 is sized but never given a child, so the buttons share the space with an empty
             // star row.
@@ -89,24 +92,6 @@ namespace NorveLix.Views.MainContent.Profile
             submitGrid.Children.Add(retakeBtn);
 
             return submitGrid;
-        }
-
-        /// <summary>
-        /// Resolves a value converter by key, checking this page's own resources first and then the
-        /// application's resources. A page-level entry with the same key wins. The result is cast
-        /// to IValueConverter, so a resource of another type under that key throws an
-        /// InvalidCastException instead of returning null.
-        /// </summary>
-        private IValueConverter FindConverter(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return (IValueConverter)value;
-            }
-
-            // The application-level indexer throws if the key is absent, so every converter key
-            // used above must exist in one of the two dictionaries.
-            return (IValueConverter)Application.Current.Resources[key];
         }
     }
 }

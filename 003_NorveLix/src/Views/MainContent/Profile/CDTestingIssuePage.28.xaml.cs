@@ -1,8 +1,5 @@
-using NorveLix.Converters.Accreditation;
-using NorveLix.Helpers;
 using NorveLix.Interfaces;
 using NorveLix.ViewModels.CDTesting;
-using NorveLix.Views.Authentication;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -13,7 +10,7 @@ namespace NorveLix.Views.MainContent.Profile {
 		/// Builds the header view for the assessment page; each call returns a new Grid holding
 		/// three stacked sections whose visibility is driven by the page's view model.
 		/// </summary>
-		private object LoadDataTemplate() {
+		private object CreateEvaluationHeaderView() {
 			// Bindings below use the page as source with a "BindingContext." path, so they follow
 			// the page's view model even when the template's own context is a different item.
 			var page = FindByName("CDtestingPage");

@@ -1,27 +1,13 @@
 using NorveLix.Converters;
 using NorveLix.Services;
-using NorveLix.Services.QueueCallNumber;
 using NorveLix.ViewModels.CDTesting;
-using NorveLix.ViewModels.MainContent;
-using NorveLix.Views.MainContent.ContinuingEducationPages;
-using NorveLix.Views.MainContent.Templates;
-using NorveLix.Views.MainContent.Views.MastPage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingIssuePage : ContentPage
     {
-        CDTestingPageModel CDTestingModel;
-        public CDTestingIssuePage(CDTestingPageModel viewModel)
-        {
-            InitializeComponent();
-            // The model is kept in a field as well as set as the binding context.
-            BindingContext = CDTestingModel = viewModel;
-        }
-
         private DataTemplate CreateEvaluationFooterTemplate()
         {
             return new DataTemplate(() =>

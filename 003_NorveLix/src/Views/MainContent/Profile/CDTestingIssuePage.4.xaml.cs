@@ -15,7 +15,7 @@ namespace NorveLix.Views.MainContent.Profile
         /// filling the rest. The row's binding context is expected to be one answer choice exposing
         /// IsSelected.
         /// </summary>
-        private object LoadDataTemplate() {
+        private object CreatePreTestAnswerView() {
             var tap = new TapGestureRecognizer();
             // Every row gets its own recognizer, all sharing one handler, so a tap anywhere on the
             // row can select the answer, not only a tap on the radio button.
@@ -104,6 +104,14 @@ namespace NorveLix.Views.MainContent.Profile
 
 
             return stackItem;
+        }
+
+        /// <summary>
+        /// Template of the pre-test answer rows: one <see cref="CreatePreTestAnswerView"/> row per answer.
+        /// </summary>
+        private DataTemplate CreatePreTestAnswerItemTemplate()
+        {
+            return new DataTemplate(CreatePreTestAnswerView);
         }
     }
 }

@@ -6,7 +6,6 @@ using NorveLix.Utils;
 using Syncfusion.XForms.Buttons;
 
 namespace NorveLix.Views.MainContent.Profile {
-        [XamlCompilation(XamlCompilationOptions.Compile)]
         public partial class CDTestingIssuePage : ContentPage {
 
                 private DataTemplate CreatePreTestSubmitButtonTemplate() {

@@ -22,8 +22,6 @@ namespace NorveLix.Views.MainContent.Profile
 
         public bool IsInitialLoad;
 
-        private static ApiSDK.IMobileApi _mobileApi;
-
         /// <summary>
         /// Accordion indexes that may expand with no connection. They must match the item order in
         /// the XAML, the same as the two indexes below.
@@ -98,6 +96,19 @@ namespace NorveLix.Views.MainContent.Profile
         /// </summary>
         public void updateUI()
         {
+            // The section templates are built in code; the lists in the page resources take them
+            // from here as dynamic resources.
+            Resources["LectureHeaderTemplate"] = new DataTemplate(CreateLectureHeaderView);
+            Resources["PretestHeaderTemplate"] = CreatePretestHeaderTemplate();
+            Resources["PreTestQuestionTemplate"] = CreatePreTestQuestionTemplate();
+            Resources["PreTestSubmitButtonTemplate"] = CreatePreTestSubmitButtonTemplate();
+            Resources["PostTestHeaderTemplate"] = CreatePostTestHeaderTemplate();
+            Resources["PostAnswerViewTemplate"] = CreatePostAnswerViewTemplate();
+            Resources["PostTestButtonsTemplate"] = new DataTemplate(CreatePostTestButtonsView);
+            Resources["EvaluationHeaderTemplate"] = new DataTemplate(CreateEvaluationHeaderView);
+            Resources["EvaluationAnswerTemplate"] = new DataTemplate(CreateEvaluationAnswerView);
+            Resources["EvaluationFooterTemplate"] = CreateEvaluationFooterTemplate();
+
             if (Device.RuntimePlatform == "iOS")
             {
                 var pretTestlistView = (this.CDtestingPage.Resources["PreTestIOSListKey"] as Syncfusion.ListView.XForms.SfListView);
@@ -321,7 +332,7 @@ namespace NorveLix.Views.MainContent.Profile
             // is deserialized before use.
             if (this.cDTestingIssueViewModelObj != null)
             {
-                var fileUrl = "/pdf/" + cDTestingIssueViewModelObj.IssueObj.IssueAdfId.ToLower() + ".pdf";
+                var fileUrl = "/pdf/" + cDTestingIssueViewModelObj.IssueObj.IssueJalneviaId.ToLower() + ".pdf";
                 var signedURL = await _mobileApi.GetSignedUrl(fileUrl);
                 
                 if (!string.IsNullOrEmpty(signedURL) && !string.IsNullOrWhiteSpace(signedURL))
@@ -351,7 +362,8 @@ namespace NorveLix.Views.MainContent.Profile
                 }
                 if (stream != null)
                 {
-                    await Shell.Current.Navigation.PushModalAsync(new PDFViewer(stream, "Transcript", false), false);
+                    stream.Position = 0;
+                    await Shell.Current.Navigation.PushModalAsync(new PDFViewer(stream, "Written Summary", true), false);
                     Analytics.TrackEvent("CDTesting_WrittenSummary_Downloaded", null);
                 }
                 else
@@ -484,7 +496,7 @@ namespace NorveLix.Views.MainContent.Profile
 
             // During a retake, answers that were already correct in the current attempt cannot be
             // changed.
-            if (this.cDTestingIssueViewModelObj.IsPostTestRetakeCommandExecuted && this.cDTestingIssueViewModelObj.SelectedCorrectAnswersinCurrentAttempt.Contains(selectedAns.Id))
+            if (this.cDTestingIssueViewModelObj.IsPostTestRetakeCommandExecuted && selectedAns != null && this.cDTestingIssueViewModelObj.SelectedCorrectAnswersinCurrentAttempt.Contains(selectedAns.Id))
             {
                 return;
             }

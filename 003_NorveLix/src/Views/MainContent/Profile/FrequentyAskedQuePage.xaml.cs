@@ -5,11 +5,8 @@ namespace NorveLix.Views.MainContent.Profile
     using System.Linq;
     using System.Runtime.CompilerServices;
     using NorveLix.Fonts;
-    using NorveLix.Resx;
     using NorveLix.ViewModels.Account;
     using NorveLix.Views.Cells;
-    using NorveLix.ViewModels.SearchResult;
-    using NorveLix.ViewModels.MainContent;
     using Syncfusion.XForms.Accordion;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Profile
 {
-    [XamlFilePath("Views\\MainContent\\Profile\\PasswordChangePage.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PasswordChangePage : ContentPage
     {

@@ -1,4 +1,3 @@
-using NorveLix.ViewModels.MainContent.Profile;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

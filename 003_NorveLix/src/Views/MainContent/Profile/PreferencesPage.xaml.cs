@@ -17,11 +17,11 @@ namespace NorveLix.Views.MainContent.Profile
 
             if (Device.RuntimePlatform == "iOS")
             {
-                EnableFaceFingerprint.Text = Resources.AppResource.ProfileIOSEnableFaceIdTouchId;
+                EnableFaceFingerprint.Text = NorveLix.Resources.AppResource.ProfileIOSEnableFaceIdTouchId;
             }
             else
             {
-                EnableFaceFingerprint.Text = Resources.AppResource.ProfileIAndroidEnableFaceIdTouchId;
+                EnableFaceFingerprint.Text = NorveLix.Resources.AppResource.ProfileIAndroidEnableFaceIdTouchId;
 
             }
             // StateChanged is attached in XAML by InitializeComponent, so it is already wired when

@@ -3,7 +3,6 @@ using Microsoft.AppCenter.Analytics;
 using System;
 using Syncfusion.ListView.XForms;
 using System.Collections.Generic;
-using NorveLix.ViewModels.Base;
 using Xamarin.Essentials;
 using NorveLix.Models;
 

@@ -10,14 +10,10 @@ using MediaManager;
 using MediaManager.Library;
 using System.Security.Cryptography;
 using NorveLix.Utils;
-using NorveLix.Library;
 using Microsoft.AppCenter.Analytics;
-using NorveLix.DTOs;
 
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
-using NorveLix.Resx;
-using NorveLix.APIs.AudioClient3.Api;
 
 namespace NorveLix.Views.MainContent.Profile
 {
@@ -27,11 +23,6 @@ namespace NorveLix.Views.MainContent.Profile
         private SfSwitch StateSwitch_newcontent;
         private SfSwitch StateSwitch_yearCredits;
         private SfComboBox cbTimeRange;
-
-        public PushNotificationsPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the page in code. Each page instance gets a new view model as its BindingContext,
@@ -370,30 +361,6 @@ namespace NorveLix.Views.MainContent.Profile
             rootLayout.Children.Add(scheduleLayout);
 
             Content = rootLayout;
-        }
-
-        private void Btn_Save_Preferences_Clicked(object sender, EventArgs e)
-        {
-            Console.WriteLine("Save_Preferences_Clicked");
-        }
-
-        /// <summary>
-        /// Any state change turns IsSaveEnable on. That one flag drives both the Save button's
-        /// enabled state and its text color. Switching back to the original value leaves it on.
-        /// </summary>
-        public void SfSwitch_newContent(object sender, SwitchStateChangedEventArgs e)
-        {
-            // The choice is written to the app-wide Properties store as soon as the switch
-            // changes, without waiting for Save.
-            Xamarin.Forms.Application.Current.Properties[AppConstants.PropertyKeyNewContent] = e.IsOn;
-            Console.WriteLine("Notify_NewContent: " + e.IsOn);
-            ((PushNotificationsViewModel)BindingContext).IsSaveEnable = true;
-        }
-        public void SfSwitch_yearCredits(object sender, SwitchStateChangedEventArgs e)
-        {
-            Xamarin.Forms.Application.Current.Properties[AppConstants.PropertyKeyYearCredits] = e.IsOn;
-            Console.WriteLine("Notify_YearCredits: " + e.IsOn);
-            ((PushNotificationsViewModel)BindingContext).IsSaveEnable = true;
         }
     }
 }

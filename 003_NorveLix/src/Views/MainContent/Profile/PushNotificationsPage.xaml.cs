@@ -1,5 +1,4 @@
 using NorveLix.ViewModels;
-using NorveLix.ViewModels.PlayerControls;
 using System;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;

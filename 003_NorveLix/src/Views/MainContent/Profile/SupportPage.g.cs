@@ -8,6 +8,11 @@ namespace NorveLix.Views.MainContent.Profile
 {
     public partial class SupportPage : ContentPage
     {
+        private Grid QuickGuideGrid;
+        private Grid FAQGrid;
+        private Grid EmailUsGrid;
+        private Grid CallUsGrid;
+
         private void InitializeComponent()
         {
             var rootGrid = new Grid();
@@ -195,7 +200,9 @@ namespace NorveLix.Views.MainContent.Profile
 
         private static object GetResource(string key)
         {
-            return Application.Current.Resources[key];
+            // TryGetValue also searches the dictionaries merged into the app's themes.
+            Application.Current.Resources.TryGetValue(key, out object value);
+            return value;
         }
 
         private static Label CreateGlyphLabel(string glyph)

@@ -3,12 +3,8 @@ using PCLStorage;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using NorveLix.ViewModels.Account;
-using NorveLix.CustomRenderers;
 using Microsoft.AppCenter.Analytics;
-using NorveLix.Services.Core.Json;
 using NorveLix.Services.Resource;
-using NorveLix.Services.Core.MBP;
-using NorveLix.Mobile.Resources.Strings;
 
 namespace NorveLix.Views.MainContent.Profile
 {

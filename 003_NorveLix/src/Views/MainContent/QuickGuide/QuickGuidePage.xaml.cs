@@ -1,6 +1,4 @@
 using NorveLix.ViewModels.QuickGuide;
-using NorveLix.Views.AudioPlayer;
-using NorveLix.Views.MainContent.Menu;
 
 
 using Xamarin.Forms;

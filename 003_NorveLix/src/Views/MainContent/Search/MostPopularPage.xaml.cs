@@ -4,7 +4,6 @@ using NorveLix.Models;
 using NorveLix.Utils;
 using NorveLix.ViewModels;
 using NorveLix.ViewModels.Discoverability;
-using NorveLix.ViewModels.Dynamic_Playlists;
 using NorveLix.Views.MainContent.Playlists;
 using NorveLix.Views.MainContent.Search;
 using NorveLix.Views.MainContent.Views.Library;

@@ -1,6 +1,7 @@
 using ApiSDK.Playlists.Requests;
 using ApiSDK.Playlists.Responses;
 using NorveLix.Fonts;
+using NorveLix.Interfaces;
 using NorveLix.Services;
 using NorveLix.Utils;
 using NorveLix.ViewModels;
@@ -27,7 +28,6 @@ namespace NorveLix.Views.MainContent.Search
     [QueryProperty(nameof(PlaylistIDToAddLectures), "playlistIDToAddLectures")]
     public partial class ReadyForTestingPage : ContentPage
     {
-        ObservableCollection<BookInfo> bookInfo;
         public List<string> lstautoUpdatedPlaylist = new List<string>();
         DiscoverabilityPlaylistViewModel playlistviewModel = new DiscoverabilityPlaylistViewModel();
         static string _currentReadyForTestingPageUniqueId = string.Empty;
@@ -57,11 +57,6 @@ namespace NorveLix.Views.MainContent.Search
             setupMessagePublishers();
         }
 
-        public ObservableCollection<BookInfo> BookInfo
-        {
-            get { return bookInfo; }
-            set { bookInfo = value; }
-        }
         public string ReadyForTestingPageUniqueId
         {
             get

@@ -153,7 +153,6 @@ namespace NorveLix.Views.MainContent.Search
 
             miniplayersrch = new MiniAudioPlayer
             {
-                IsVisible = false,
                 HeightRequest = 0,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand

@@ -5,12 +5,10 @@ using NorveLix.ViewModels;
 using NorveLix.Views.Cells;
 using NorveLix.Views.Custom_Views;
 using NorveLix.Views.MainContent.Playlists;
-using NorveLix.Views.MainContent.Recommended_page;
 using NorveLix.Views.MainContent.Views;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using Syncfusion.SfPopupLayout.XForms;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -105,9 +103,9 @@ namespace NorveLix.Views.MainContent.Search
                 // A value of 0 means ordinary browsing. Any positive ID is carried into the
                 // results page so chosen lectures go to that playlist.
                 if(playlistIDToAddLectures > 0)
-                    await Shell.Current.GoToAsync($"{nameof(SearchResultsPage)}?keyword={query}&playlistIDToAddLectures={playlistIDToAddLectures}&SearchType={0}");
+                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={query}&playlistIDToAddLectures={playlistIDToAddLectures}&SearchType={0}");
                 else
-                    await Shell.Current.GoToAsync($"{nameof(SearchResultsPage)}?keyword={query}&SearchType={0}");
+                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={query}&SearchType={0}");
             }
             else
             {

@@ -34,7 +34,6 @@ namespace NorveLix.Views.MainContent.Search {
     [QueryProperty(nameof(PlaylistIDToAddLectures), "playlistIDToAddLectures")]
     [QueryProperty(nameof(SubTopicSubStateRequirementsArrFilter), "SubTopicSubStateRequirementsArrFilter")]
     public partial class SearchResultPage : ContentPage {
-        private ObservableCollection<BookInfo> bookInfo;
         private bool skipMinLengthValidation;
         private string headerTitle;
 
@@ -70,11 +69,6 @@ namespace NorveLix.Views.MainContent.Search {
         public int SearchType { get; set; }
 
         public NewLibrary NewLibraryView { get; set; }
-
-        public ObservableCollection<BookInfo> BookInfo {
-            get => bookInfo;
-            set => bookInfo = value;
-        }
 
         public ObservableCollection<LibraryForSP> DiscoverabilityLectures { get; set; }
 
@@ -343,7 +337,7 @@ namespace NorveLix.Views.MainContent.Search {
             if (((SfTabView) sender).Items[e.Index].Title == "Catalog") {
                 btnAdd.IsVisible = false;
             } else {
-                btnAdd.IsVisible = true;
+                btnAdd.IsVisible = SearchType != 0;
             }
 
             foreach (var tabItem in ((SfTabView) sender).Items) {

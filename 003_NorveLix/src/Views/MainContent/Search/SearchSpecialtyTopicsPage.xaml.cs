@@ -13,7 +13,6 @@ namespace NorveLix.Views.MainContent.Search
     using global::Xamarin.Forms;
     using global::Xamarin.Forms.Xaml;
 
-    [XamlFilePath("Views\\MainContent\\Search\\SearchSpecialtyTopicsPage.xaml")]
     public partial class SearchSpecialtyTopicsPage : ContentPage {
 
         public int playlistIDToAddLectures { get; set; }

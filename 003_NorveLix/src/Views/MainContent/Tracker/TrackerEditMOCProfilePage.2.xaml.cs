@@ -7,28 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace NorveLix.Views.MainContent.Tracker
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TrackerEditMOCProfilePage : ContentPage
     {
-        /// <summary>
-        /// Binding paths resolve against the BindingContext, which this page never sets, so none of
-        /// the bindings take effect until a view model is assigned as the page's BindingContext.
-        /// </summary>
-        public TrackerEditMOCProfilePage()
-        {
-            InitializeComponent();
-            // Must follow InitializeComponent, which creates the named controls; called earlier,
-            // they are still null.
-            ApplyBindings();
-        }
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-        }
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-        }
         private void ApplyBindings()
         {
             // nameof keeps these paths in step when view-model properties are renamed.

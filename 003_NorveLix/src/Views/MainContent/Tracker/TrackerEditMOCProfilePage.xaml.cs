@@ -1,4 +1,4 @@
-using ApiSDK.PersonalProfile;
+using ApiSDK;
 using ApiSDK.Tracker;
 using NorveLix.Models;
 using NorveLix.ViewModels;
@@ -18,6 +18,7 @@ namespace NorveLix.Views.MainContent.Tracker
         public TrackerEditMOCProfilePage()
         {
             InitializeComponent();
+            ApplyBindings();
             Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Tracker_Edit_MOC");
             BindingContext = ViewModel;
             // Subscribing before the request is sent means a reply sent while that request is

@@ -3,8 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
-using NorveLix.ViewModels.MainContent.Tracker;
-using NorveLix.Backend.Models.Member;
 using NorveLix.Models;
 using NorveLix.Utils;
 using Syncfusion.XForms.Border;

@@ -6,7 +6,6 @@ using NorveLix.Views.MainContent.Playlists;
 
 namespace NorveLix.Views.MainContent.Views
 {
-    [XamlFilePath("Views\\MainContent\\Views\\Playlists\\ByContinuum.xaml")]
     public partial class ByContinuum : ContentView
     {
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using NorveLix.Models;
 using NorveLix.Utils;
-using NorveLix.Views.Abstracts;
-using NorveLix.Views.MainContent.ViewModels;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -11,7 +11,6 @@ using NorveLix.Utils;
 using NorveLix.Views.ActionSheet;
 using NorveLix.Views.MainContent.Playlists;
 using NorveLix.Views.MainContent.Views.Playlists;
-using NorveLix.Views.MainContent.Views.SocialContent;
 using Syncfusion.ListView.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;

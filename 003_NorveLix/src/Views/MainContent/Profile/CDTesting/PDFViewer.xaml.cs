@@ -72,7 +72,6 @@ namespace NorveLix.Views.MainContent.Profile.CDTesting
         {
             try
             {
-                pdfViewerControl.SaveDocument();
                 string fileString = Xamarin.Forms.DependencyService.Get<Interfaces.ISave>().Save(viewerViewModel.TitleHeader,
                                                                 pdfViewerControl.SaveDocument() as System.IO.MemoryStream);
                 await NorveLix.Utils.Utility.ShortAlert("The PDF has been saved to " + fileString);
