@@ -1,11 +1,5 @@
-using System;
-using System.Threading.Tasks;
-using ApiSDK;
 using Microsoft.AppCenter.Analytics;
-using Microsoft.Extensions.DependencyInjection;
 using NorveLix.Services;
-using NorveLix.Utils;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace NorveLix
@@ -23,7 +17,7 @@ namespace NorveLix
 
     /// <summary>
     /// The app's shell: the login page and the main tab bar, with the routes of the pages the app
-    /// navigates to, switching tabs and signing out.
+    /// navigates to, and switching tabs.
     /// </summary>
     [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class AppShell : Shell
@@ -37,6 +31,7 @@ namespace NorveLix
         {
             InitializeComponent();
             MainTabBarCtrl = MainTabBar;
+            BindingContext = new ViewModels.ShellViewModel();
             RegisterRoutes();
         }
 
@@ -76,6 +71,7 @@ namespace NorveLix
             Routing.RegisterRoute(nameof(Views.MainContent.Profile.WorkProfilePage), typeof(Views.MainContent.Profile.WorkProfilePage));
             Routing.RegisterRoute(nameof(Views.MainContent.Profile.LoginInfoPage), typeof(Views.MainContent.Profile.LoginInfoPage));
             Routing.RegisterRoute(nameof(Views.MainContent.Profile.PurchasesPage), typeof(Views.MainContent.Profile.PurchasesPage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.PurchasesInfoPage), typeof(Views.MainContent.Profile.PurchasesInfoPage));
             Routing.RegisterRoute(nameof(Views.MainContent.Profile.CDOptoutPage), typeof(Views.MainContent.Profile.CDOptoutPage));
             Routing.RegisterRoute(nameof(Views.MainContent.Profile.PasswordChangePage), typeof(Views.MainContent.Profile.PasswordChangePage));
             Routing.RegisterRoute(nameof(Views.MainContent.Profile.ChangeEmailPage), typeof(Views.MainContent.Profile.ChangeEmailPage));
@@ -86,6 +82,7 @@ namespace NorveLix
             Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerAddOtherCreditsPage), typeof(Views.MainContent.Tracker.TrackerAddOtherCreditsPage));
             Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerEditCMECEProfilePage), typeof(Views.MainContent.Tracker.TrackerEditCMECEProfilePage));
             Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerEditMOCProfilePage), typeof(Views.MainContent.Tracker.TrackerEditMOCProfilePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerTranscriptPage), typeof(Views.MainContent.Tracker.TrackerTranscriptPage));
             Routing.RegisterRoute(nameof(Views.MainContent.QuickGuide.QuickGuidePage), typeof(Views.MainContent.QuickGuide.QuickGuidePage));
             #endregion
 
@@ -109,27 +106,6 @@ namespace NorveLix
             Analytics.TrackEvent(events[(int)tab]);
             CurrentItem = MainTabBar;
             MainTabBar.CurrentItem = MainTabBar.Items[(int)tab];
-        }
-
-        /// <summary>
-        /// Signs the member out: ends the session on the server, tells the app's caches, forgets the
-        /// tokens and shows the login page.
-        /// </summary>
-        public async Task LogOut()
-        {
-            try
-            {
-                await App.ServiceProvider.GetService<IMobileApi>().LogOut();
-            }
-            catch (Exception ex)
-            {
-                ex.AnalyticsLogError(Constants.kErrorLogout);
-            }
-            MessagingCenter.Send(CurrentPage as ContentPage ?? new ContentPage(), Constants.kLogOut);
-            SecureStorage.Remove("isLogged");
-            SecureStorage.Remove(Constants.kToken);
-            SecureStorage.Remove(Constants.kRefreshToken);
-            await GoToAsync("//login");
         }
     }
 }

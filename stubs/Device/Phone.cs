@@ -269,6 +269,21 @@ namespace HeadlessPhone
         }
 
         /// <summary>
+        /// Puts a finger on the fingerprint sensor while the app asks for a scan: the enrolled finger
+        /// (matched) or another one.
+        /// </summary>
+        /// <param name="matched">Whether the finger is the enrolled one.</param>
+        public void Finger(bool matched)
+        {
+            if (!Plugin.Fingerprint.FingerprintImplementation.Scan(matched))
+            {
+                throw new InvalidOperationException("The app is not asking for a fingerprint.");
+            }
+
+            WaitIdle();
+        }
+
+        /// <summary>
         /// Goes to the home screen: the activity is paused and stopped (the app sleeps).
         /// </summary>
         public void Sleep()
@@ -460,6 +475,9 @@ namespace HeadlessPhone
                     case "notification":
                         OpenNotification(int.Parse(Required(rest)));
                         break;
+                    case "finger":
+                        Finger(Required(rest) == "ok");
+                        break;
                     default:
                         throw new InvalidOperationException("Unknown command '" + verb + "'. " + Commands);
                 }
@@ -477,7 +495,7 @@ namespace HeadlessPhone
         /// </summary>
         public static string Commands => "Commands: tap <name|text> | row <list-name|index> <index|text> | type <name> <text> | submit [name] | back | "
             + "answer <button> | prompt <text> | scroll <list-name|index> | offline | online | sleep | resume | push key=value ... (\"quotes\" keep spaces) | "
-            + "notification <n> | screen | quit";
+            + "notification <n> | finger ok|fail | screen | quit";
 
         /// <summary>
         /// Finishes the app's activity.
@@ -635,6 +653,11 @@ namespace HeadlessPhone
                     {
                         text.Append(' ', node.Depth * 2).AppendLine(node.Line);
                     }
+                }
+
+                if (Plugin.Fingerprint.FingerprintImplementation.PendingReason != null)
+                {
+                    text.Append("fingerprint ").AppendLine(ScreenReader.Quote(Plugin.Fingerprint.FingerprintImplementation.PendingReason));
                 }
 
                 foreach (var dialog in Android.Headless.Screen.Dialogs)

@@ -81,6 +81,14 @@ namespace HeadlessPhone
                 layers.Add(layer);
             }
 
+            foreach (var popup in Syncfusion.XForms.PopupLayout.SfPopupLayout.OpenPopups.Where(p => p.Parent == null))
+            {
+                var layer = new Layer();
+                layer.Nodes.Add(new Node { Line = "popup", Element = popup.PopupView });
+                WalkChildren(popup.PopupView, 1, layer.Nodes);
+                layers.Add(layer);
+            }
+
             return layers;
         }
 

@@ -44,6 +44,14 @@ namespace HeadlessPhone
                 }
             }
 
+            // A control made of others (a switch or check box drawn with a Forms one) takes the tap on
+            // the one part inside it that does.
+            var parts = ((IElementController)element).LogicalChildren.OfType<View>().Where(v => v is Switch || v is CheckBox || v is IButtonController).ToList();
+            if (parts.Count == 1 && TapOne(parts[0]))
+            {
+                return;
+            }
+
             throw new InvalidOperationException("'" + label + "' does not respond to taps");
         }
 

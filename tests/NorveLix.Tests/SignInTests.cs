@@ -1,9 +1,16 @@
+using System.Threading;
+using System.Threading.Tasks;
+using ApiSDK;
+using HeadlessPhone;
+using Microsoft.Extensions.DependencyInjection;
+using NorveLix.Services;
+using Xamarin.Essentials;
 using Xunit;
 
 namespace NorveLix.Tests
 {
     /// <summary>
-    /// Signing in through the login page against the server stand-in.
+    /// Signing in and out, and what keeps a session going, against the server stand-in.
     /// </summary>
     [Collection("app")]
     public class SignInTests
@@ -21,27 +28,124 @@ namespace NorveLix.Tests
             using var phone = _app.SignIn("alice@example.com", "Alice#2024");
 
             Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+            Assert.NotNull(SecureStorage.GetAsync(Constants.kToken).Result);
+            Assert.Equal("1", SecureStorage.GetAsync("isLogged").Result);
             Assert.Empty(phone.Errors);
         }
 
         [Fact]
-        public void AWrongPasswordKeepsTheLoginPageAndSaysWhy()
+        public void AWrongPasswordKeepsTheLoginPageWithTheServersMessage()
         {
             using var phone = _app.SignIn("alice@example.com", "wrong-password");
             string screen = phone.Screen();
 
             Assert.Contains("shell //login", screen);
-            Assert.DoesNotContain("shell //main", screen);
+            Assert.Contains("Invalid email or password.", screen);
+            Assert.Null(SecureStorage.GetAsync("isLogged").Result);
         }
 
         [Fact]
-        public void AnInvalidEmailIsRefusedBeforeAnyCall()
+        public void EmptyOrMalformedFieldsShowThePagesMessagesWithoutSigningIn()
         {
-            using var phone = _app.SignIn("not-an-email", "whatever");
+            using var phone = _app.SignIn("not-an-email", "");
             string screen = phone.Screen();
 
             Assert.Contains("shell //login", screen);
-            Assert.Contains(NorveLix.Services.Constants.kErrorEmailInvalidFormat, screen);
+            Assert.Contains(Constants.kErrorEmailInvalidFormat, screen);
+            Assert.Contains("Password Required", screen);
+        }
+
+        [Fact]
+        public void RememberMeNeedsBothFieldsAndFillsThemInOnTheNextVisit()
+        {
+            using var phone = _app.StartFresh();
+            phone.Tap("Rememberme_Switch");
+            Assert.Contains("popup", phone.Screen());
+            phone.Tap("OK");
+
+            phone.Type("useremail", "alice@example.com");
+            phone.Type("password", "Alice#2024");
+            phone.Tap("Rememberme_Switch");
+            phone.Tap("LoginButton");
+            Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+
+            phone.Invoke(() => ((NorveLix.ViewModels.ShellViewModel)Xamarin.Forms.Shell.Current.BindingContext).LogOut());
+            Assert.True(phone.WaitFor("alice@example.com"), phone.Screen());
+            Assert.Contains("shell //login", phone.Screen());
+        }
+
+        [Fact]
+        public void TouchIdIsEnrolledAfterAPasswordAndThenSignsInOnlyWithTheEnrolledFinger()
+        {
+            using var phone = _app.StartFresh();
+            phone.Type("useremail", "alice@example.com");
+            phone.Type("password", "Alice#2024");
+            phone.Tap("LoginWithTouchIdButton");
+            phone.Tap("EnableTouchIDButton");
+            Assert.Contains("page LoginPage", phone.Screen());
+
+            phone.Tap("LoginWithTouchIdButton");
+            Assert.Contains("fingerprint", phone.Screen());
+            phone.Finger(false);
+            Assert.Contains("shell //login", phone.Screen());
+
+            phone.Tap("LoginWithTouchIdButton");
+            phone.Finger(true);
+            Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+        }
+
+        [Fact]
+        public void ShowHidePasswordRevealsAndHidesTheTypedPassword()
+        {
+            using var phone = _app.StartFresh();
+            phone.Type("password", "Alice#2024");
+
+            phone.Tap("ShowHideIcon");
+            Assert.Contains("#password \"Alice#2024\"", phone.Screen());
+            phone.Tap("ShowHideIcon");
+            Assert.DoesNotContain("Alice#2024", phone.Screen());
+        }
+
+        [Fact]
+        public void AnExpiredAccessTokenIsRefreshedOnceAndARefusedRefreshSignsOut()
+        {
+            string url = System.Environment.GetEnvironmentVariable("NORVELIX_API_URL");
+            using var shortLived = MobileApi.Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--TokenMinutes", "0.05" });
+            shortLived.StartAsync().Wait();
+            System.Environment.SetEnvironmentVariable("NORVELIX_API_URL", System.Linq.Enumerable.First(shortLived.Urls));
+            try
+            {
+                using var phone = _app.SignIn("alice@example.com", "Alice#2024");
+                Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+                var api = phone.Invoke(() => NorveLix.App.ServiceProvider.GetService<IMobileApi>());
+                string expired = SecureStorage.GetAsync(Constants.kToken).Result;
+                Thread.Sleep(3500);
+
+                Assert.NotNull(Task.Run(() => api.Credits()).Result);
+                Assert.NotEqual(expired, SecureStorage.GetAsync(Constants.kToken).Result);
+
+                Thread.Sleep(3500);
+                SecureStorage.SetAsync(Constants.kRefreshToken, "refused").Wait();
+                Assert.ThrowsAny<System.Exception>(() => Task.Run(() => api.Credits()).Wait());
+                Assert.True(phone.WaitFor("shell //login"), phone.Screen());
+                Assert.Null(SecureStorage.GetAsync("isLogged").Result);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("NORVELIX_API_URL", url);
+            }
+        }
+
+        [Fact]
+        public void GoingOfflineAndBackShowsItsToasts()
+        {
+            using var phone = _app.StartFresh();
+
+            phone.Offline();
+            phone.Online();
+
+            Assert.Contains(NorveLix.Resources.AppResource.SystemNoInternetMessage, phone.Toasts);
+            Assert.Contains(NorveLix.Resources.AppResource.SystemInternetConnectionRestoredMessage, phone.Toasts);
         }
     }
 }

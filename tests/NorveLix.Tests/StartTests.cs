@@ -1,9 +1,12 @@
+using System.Linq;
+using HeadlessPhone;
+using Microsoft.AppCenter;
 using Xunit;
 
 namespace NorveLix.Tests
 {
     /// <summary>
-    /// The app's start on the stand-in phone.
+    /// The app's start on the stand-in phone: the first page, the restored session and the start-up services.
     /// </summary>
     [Collection("app")]
     public class StartTests
@@ -26,6 +29,18 @@ namespace NorveLix.Tests
             Assert.Contains("#password", screen);
             Assert.Contains("#LoginButton \"LOG IN\"", screen);
             Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void ASignedInMemberIsBackOnTheMainTabsAfterARestartWithTheirClaimsLoaded()
+        {
+            _app.SignIn("crna@example.com", "Crna#2024").Dispose();
+
+            using var phone = Phone.Start();
+
+            Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+            Assert.Contains(TrackedEvents.Log, line => line.StartsWith("event: User_Logged") && line.Contains("UserId="));
+            Assert.True(phone.Invoke(() => NorveLix.Utils.UserAttributes.Instance.IsCRNAUser == true));
         }
     }
 }

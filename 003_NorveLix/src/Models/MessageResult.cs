@@ -40,7 +40,7 @@ namespace NorveLix.Models
             set
             {
                 messageContent = value;
-                OnPropertyChanged("Message");
+                OnPropertyChanged("MessageContent");
             }
             get
             {

@@ -167,7 +167,7 @@ namespace NorveLix.Utils
             });
             _isupdated = true;
 
-            if ((await _mobileApi.CustomerCDOptout(isCDOptOut)).ToString() == "true")
+            if ((await _mobileApi.CustomerCDOptout(isCDOptOut)).Content)
             {
                 return true;
             }
@@ -183,7 +183,7 @@ namespace NorveLix.Utils
             _isupdated = true;
 
             var response = await _mobileApi.ISCustomerCDMember();
-            if (response != null && response.IsSuccessStatusCode)
+            if (response != null && response.IsSuccessStatusCode && response.Content)
             {
                 return true;
             }

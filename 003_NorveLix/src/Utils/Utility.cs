@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using NorveLix.Interfaces;
 using NorveLix.Services;
 using NorveLix.Services.Resource;
+using NorveLix.ViewModels;
 using NorveLix.Views.ActivityIndicator;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -160,8 +161,7 @@ namespace NorveLix.Utils
         /// </summary>
         public static void HandleUnautorizedError()
         {
-            MessagingCenter.Send(Application.Current, Constants.kHandleUnautorizedError);
-            (Shell.Current as AppShell)?.LogOut();
+            ((Shell.Current as AppShell)?.BindingContext as ShellViewModel)?.LogOut();
         }
 
         /// <summary>

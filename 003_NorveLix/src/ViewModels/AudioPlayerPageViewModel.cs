@@ -916,8 +916,8 @@ namespace NorveLix.ViewModels
                     {
                         // A bookmark of 0 means the lecture has never been started. It is moved to
                         // status 1 on the server when online and always locally, and the
-                        // disclosures modal is shown before playback.
-                        if (Lecture.Bookmark == 0)
+                        // disclosures modal is shown before playback (not for a sample).
+                        if (Lecture.Bookmark == 0 && !isSample)
                         {
                             try
                             {
@@ -2166,11 +2166,11 @@ namespace NorveLix.ViewModels
         /// <summary>
         /// On finish the lecture is marked status 2 and its bookmark reset to 0, so the next open
         /// starts from the beginning. The sync runs fire-and-forget on the main thread while the
-        /// player rewinds and may advance.
+        /// player rewinds and may advance. The end of a sample changes nothing.
         /// </summary>
         async void Current_MediaItemFinished(object sender, MediaItemEventArgs e)
         {
-            if (Lecture == null)
+            if (Lecture == null || IsSampleAudio)
                 return;
 
             await CrossMediaManager.Current.Pause();

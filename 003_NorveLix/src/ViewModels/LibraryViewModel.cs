@@ -1231,8 +1231,8 @@ namespace NorveLix.ViewModels
                         var response = await _mobileApi.GetDownloadLectureAudio(lectureObj.LectureId);
                         await Utility.HideLoadingPage();
 
-                        // Missing, null or empty privateUrl counts as a failure. The row saved
-                        // above stays marked as downloading in that case.
+                        // Missing, null or empty privateUrl counts as a failure, and the row saved
+                        // above is deleted again.
                         if (response != null && response.privateUrl != null && response.privateUrl.Length > 0)
                         {
                             Uri uri = new Uri(response.privateUrl);
@@ -1255,6 +1255,7 @@ namespace NorveLix.ViewModels
                         }
                         else
                         {
+                            await LectureGroup.DeleteMultipleDownloadedLectures(new List<int> { lectureObj.LectureId });
                             await Utility.ShortAlert(AppResource.SystemSomethingWrongMessage);
                         }
 
@@ -2109,7 +2110,7 @@ namespace NorveLix.ViewModels
             }
             else
             {
-                Task.Run(async () =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
                     // isLoading is cleared first, so a fetch that is still marked as running
                     // cannot block this one.

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
+using ApiSDK.Authentication;
 using ApiSDK.Login;
+using Newtonsoft.Json;
 using NorveLix.Resources;
 using NorveLix.Services;
 using NorveLix.Utils;
@@ -113,7 +116,9 @@ namespace NorveLix.ViewModels
                 await Utility.HideLoadingPage();
                 if (!response.IsSuccessStatusCode || response.Content == null || !response.Content.Success)
                 {
-                    LoginMessage = response.Content?.Errors?.Count > 0 ? string.Join(Environment.NewLine, response.Content.Errors) : "Invalid email or password.";
+                    // A refused sign-in carries the server's reasons in its body.
+                    var refused = response.Content ?? JsonConvert.DeserializeObject<AuthenticationResult>((response.Error as Refit.ApiException)?.Content ?? "{}");
+                    LoginMessage = string.Join(Environment.NewLine, refused?.Errors ?? new List<string> { AppResource.SystemSomethingWrongMessage });
                     return;
                 }
                 await SecureStorage.SetAsync(Constants.kToken, response.Content.Token);

@@ -31,9 +31,13 @@ namespace NorveLix.ViewModels
                 (_audioPlayerPage?.BindingContext as AudioPlayerPageViewModel)?.PlayAudio.Execute(null);
             });
 
+            // The sample player has a view model of the same kind; its lecture is not the one in the player.
             MessagingCenter.Subscribe<AudioPlayerPageViewModel, string>(this, "update mini player lecture name", (sender, name) =>
             {
-                LectureName = name;
+                if (!(sender is SampleAudioPlayerViewModel))
+                {
+                    LectureName = name;
+                }
             });
         }
 

@@ -79,7 +79,7 @@ namespace NorveLix.ViewModels
                 return;
             }
 
-            var password = Preferences.Get("password", "");
+            var password = await SecureStorage.GetAsync("password") ?? "";
             // The stored password is compared only when one is saved; with nothing saved, any
             // current password passes this check and is left to the server.
             if (password.Trim().Length != 0 && CurrentPassword.Trim() != password)

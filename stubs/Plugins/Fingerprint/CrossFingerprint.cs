@@ -1,5 +1,6 @@
 // Stand-in for Plugin.Fingerprint (CrossFingerprint) and Plugin.Fingerprint.Abstractions: the
-// stand-in phone has no biometric sensor, so authentication is never available and never succeeds.
+// stand-in phone has a fingerprint sensor; a scan the app asks for waits until the phone's user
+// puts a finger on it (Scan), matched or not.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -30,8 +31,8 @@ namespace Plugin.Fingerprint.Abstractions
         /// <summary>The user was recognised.</summary>
         Succeeded,
 
-        /// <summary>The phone cannot authenticate.</summary>
-        NotAvailable
+        /// <summary>The finger was not recognised.</summary>
+        Failed
     }
 
     /// <summary>
@@ -113,18 +114,39 @@ namespace Plugin.Fingerprint
     }
 
     /// <summary>
-    /// A phone with no biometric sensor and no device passcode: nothing to authenticate with.
+    /// A phone with an enrolled fingerprint sensor. AuthenticateAsync waits for the user's scan.
     /// </summary>
     public class FingerprintImplementation : IFingerprint
     {
-        private const AuthenticationType Sensor = AuthenticationType.None;
+        private const AuthenticationType Sensor = AuthenticationType.Fingerprint;
+
+        private static TaskCompletionSource<FingerprintAuthenticationResult> _pending;
+
+        /// <summary>
+        /// The reason shown while the sensor waits for a finger, or null when no scan is asked for.
+        /// </summary>
+        public static string PendingReason { get; private set; }
+
+        /// <summary>
+        /// The user puts a finger on the sensor: a matching one authenticates, any other fails.
+        /// Returns false when no scan was asked for.
+        /// </summary>
+        public static bool Scan(bool matched)
+        {
+            var pending = Interlocked.Exchange(ref _pending, null);
+            PendingReason = null;
+            return pending != null && pending.TrySetResult(new FingerprintAuthenticationResult
+            {
+                Status = matched ? FingerprintAuthenticationResultStatus.Succeeded : FingerprintAuthenticationResultStatus.Failed,
+                ErrorMessage = matched ? null : "Fingerprint not recognised."
+            });
+        }
 
         /// <inheritdoc/>
         public Task<AuthenticationType> GetAuthenticationTypeAsync() => Task.FromResult(Sensor);
 
         /// <inheritdoc/>
-        public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) =>
-            Task.FromResult(Sensor != AuthenticationType.None);
+        public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) => Task.FromResult(true);
 
         /// <inheritdoc/>
         public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default)
@@ -133,11 +155,10 @@ namespace Plugin.Fingerprint
             {
                 throw new ArgumentNullException(nameof(authRequestConfig));
             }
-            return Task.FromResult(new FingerprintAuthenticationResult
-            {
-                Status = FingerprintAuthenticationResultStatus.NotAvailable,
-                ErrorMessage = "This phone has no biometric sensor."
-            });
+            var pending = new TaskCompletionSource<FingerprintAuthenticationResult>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _pending = pending;
+            PendingReason = authRequestConfig.Reason;
+            return pending.Task;
         }
     }
 }

@@ -541,8 +541,8 @@ namespace Syncfusion.ListView.XForms
             if (content is ViewCell viewCell)
             {
                 cell = viewCell;
-                cell.Parent = this;
                 cell.BindingContext = item;
+                cell.Parent = this;
                 view = viewCell.View;
             }
             else

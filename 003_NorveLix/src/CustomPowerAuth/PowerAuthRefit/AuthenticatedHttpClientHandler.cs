@@ -13,7 +13,8 @@ namespace NorveLix.CustomPowerAuth.PowerAuthRefit
 {
     /// <summary>
     /// Sends the server calls; when the server answers 401, swaps the stored tokens once through
-    /// Refresh and sends the call again with the new access token.
+    /// Refresh and sends the call again with the new access token. A refused refresh signs the
+    /// member out.
     /// </summary>
     public class AuthenticatedHttpClientHandler : DelegatingHandler
     {
@@ -30,7 +31,9 @@ namespace NorveLix.CustomPowerAuth.PowerAuthRefit
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             var response = await base.SendAsync(request, cancellationToken);
-            if (response.StatusCode != HttpStatusCode.Unauthorized || request.RequestUri.AbsolutePath.EndsWith("/Refresh", StringComparison.OrdinalIgnoreCase))
+            string path = request.RequestUri.AbsolutePath;
+            if (response.StatusCode != HttpStatusCode.Unauthorized || path.EndsWith("/Refresh", StringComparison.OrdinalIgnoreCase)
+                || path.EndsWith("/Login", StringComparison.OrdinalIgnoreCase) || path.EndsWith("/LogOut", StringComparison.OrdinalIgnoreCase))
             {
                 return response;
             }
@@ -44,6 +47,7 @@ namespace NorveLix.CustomPowerAuth.PowerAuthRefit
                 var refreshed = await _mobileApi().Refresh(new RefreshTokenRequest { Token = await SecureStorage.GetAsync(Constants.kToken), RefreshToken = refreshToken });
                 if (!refreshed.IsSuccessStatusCode || refreshed.Content?.Token == null)
                 {
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(Utility.HandleUnautorizedError);
                     return response;
                 }
                 await SecureStorage.SetAsync(Constants.kToken, refreshed.Content.Token);

@@ -164,8 +164,8 @@ namespace NorveLix.Views.Cells
 
             var calendarIcon = new Label
             {
-                Style = (Style)Application.Current.Resources["IconLabelStyle"],
-                Text = (string)Application.Current.Resources["Calendar"],
+                Style = (Application.Current.Resources.TryGetValue("IconLabelStyle", out object iconLabelStyle) ? (Style)iconLabelStyle : null),
+                Text = (Application.Current.Resources.TryGetValue("Calendar", out object calendar) ? (string)calendar : null),
                 FontSize = 26,
                 Margin = new Thickness(0)
             };

@@ -224,8 +224,8 @@ namespace NorveLix.Views.Cells
                 });
             }
 
-            // This closes the drop-down whenever a StatesofLicensurePage sends kDismissDropDowns.
-            Xamarin.Forms.MessagingCenter.Subscribe<Views.MainContent.Profile.StatesofLicensurePage>(this, Services.Constants.kDismissDropDowns, (sender) =>
+            // This closes the drop-down whenever the tracker's TrackerEditCMECEProfilePage sends kDismissDropDowns.
+            Xamarin.Forms.MessagingCenter.Subscribe<Views.MainContent.Tracker.TrackerEditCMECEProfilePage>(this, Services.Constants.kDismissDropDowns, (sender) =>
             {
                 this.ComboBoxStateOfLicName.IsDropDownOpen = false;
 

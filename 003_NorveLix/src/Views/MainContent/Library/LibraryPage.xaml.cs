@@ -207,9 +207,10 @@ namespace NorveLix.Views.MainContent.Library
 
 
 
-            Task.Run(async () => {
-                // The fetch runs off the UI thread, and the loading flag is cleared first so that
-                // FetchLectures is not skipped as already in progress.
+            Device.BeginInvokeOnMainThread(async () => {
+                // The fetch is queued on the UI thread (it shows the loading page and fills the
+                // list), and the loading flag is cleared first so that FetchLectures is not
+                // skipped as already in progress.
                 viewModel.isLoading = false;
                 await viewModel.FetchLectures(-1);
             });

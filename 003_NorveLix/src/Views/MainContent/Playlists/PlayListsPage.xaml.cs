@@ -509,6 +509,8 @@ namespace NorveLix.Views.MainContent.Playlists
             // keep their stored order.
             var sortedList = playListViewModel.PlaylistGroup.downloadedPlaylists.OrderByDescending(i => i.DownloadedDate).ToList();
             playListViewModel.PlaylistGroup.downloadedPlaylists = sortedList;
+            // The group is the same object holding a new list, so the view is cleared first to read it again.
+            downloadedTabContent.BindingContext = null;
             downloadedTabContent.BindingContext = playListViewModel.PlaylistGroup;
             await Utility.HideLoadingPage();
             MessagingCenter.Send(this, "Playlist Group Type Changed", PlaylistGroupType.Downloaded);

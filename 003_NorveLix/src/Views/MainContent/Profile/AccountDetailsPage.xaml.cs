@@ -37,7 +37,7 @@ namespace NorveLix.Views.MainContent.Profile
 
         async void LogOut_Tapped(object sender, EventArgs e)
         {
-            await ((AppShell)Shell.Current).LogOut();
+            await ((ViewModels.ShellViewModel)Shell.Current.BindingContext).LogOut();
         }
     }
 }

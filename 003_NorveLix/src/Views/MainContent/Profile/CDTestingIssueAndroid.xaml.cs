@@ -81,7 +81,7 @@ namespace NorveLix.Views.MainContent.Profile
 							 //False = not repeat
 						 });
 				   });
-			   });
+			   }, cDTestingIssueViewModel);
 		}
 
 		protected override void OnAppearing()
@@ -149,7 +149,7 @@ namespace NorveLix.Views.MainContent.Profile
 			if (cDTestingIssueViewModelObj != null && !cDTestingIssueViewModelObj.IssueObj.ReviewStatus)
 			{
 				await Utility.ShowLoadingPage();
-				var response = await _mobileApi.SetAttestReviewedfield(cDTestingIssueViewModelObj.IssueObj.IssueId, true);
+				var response = await _mobileApi.SetAttestReviewedfield(cDTestingIssueViewModelObj.IssueObj.IssueId, (bool)e.IsChecked);
 				await Utility.HideLoadingPage();
 				if (response)
 				{

@@ -43,8 +43,7 @@ namespace NorveLix.Views.MainContent.Profile
             IsInitialLoad = true;
 
             // The view model raises this after the post-test. The string argument is the body text
-            // for the modal that follows. The subscription has this page as its subscriber, so it
-            // lasts as long as that registration does.
+            // for the modal that follows. Only this page's own view model is listened to.
             MessagingCenter.Subscribe<CDTestingIssueViewModel,string>(this, Constants.kOpenEvaluationSection, async (sender,arg) =>
             {
                 // The message may arrive off the UI thread, and accordion items and navigation
@@ -71,7 +70,7 @@ namespace NorveLix.Views.MainContent.Profile
                         return false;
                     });
                 });
-            });
+            }, cDTestingIssueViewModel);
         }
 
         protected override void OnAppearing()
@@ -400,7 +399,7 @@ namespace NorveLix.Views.MainContent.Profile
                 if (!cDTestingIssueViewModelObj.IssueObj.ReviewStatus)
                 {
                     await Utility.ShowLoadingPage();
-                    var response = await _mobileApi.SetAttestReviewedfield(this.cDTestingIssueViewModelObj.IssueObj.IssueId, true);
+                    var response = await _mobileApi.SetAttestReviewedfield(this.cDTestingIssueViewModelObj.IssueObj.IssueId, (bool)e.IsChecked);
                     await Utility.HideLoadingPage();
 
                     // Test eligibility changes only when the server accepts the attestation.

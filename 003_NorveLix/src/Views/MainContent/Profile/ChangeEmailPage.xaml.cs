@@ -16,6 +16,7 @@ namespace NorveLix.Views.MainContent.Profile
         /// </summary>
         private void Field_TextChanged(object sender, TextChangedEventArgs e)
         {
+            SaveEmailButton.IsEnabled = true;
         }
     }
 }

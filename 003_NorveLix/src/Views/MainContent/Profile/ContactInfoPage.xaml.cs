@@ -111,7 +111,7 @@ namespace NorveLix.Views.MainContent.Profile
                     return;
                 }
 
-                if (GetProfileInfo.State != cmb_State.Text)
+                if (GetProfileInfo.State != ViewModel.SetSelectedState(cmb_State.Text))
                 {
                     // The combo box holds the state's display text; the request needs the code
                     // returned here. If no code is found the state field is left unset but "state"

@@ -200,7 +200,7 @@ namespace NorveLix.Views.MainContent.Profile
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 VisualType = VisualType.Default,
-                Style = (Style)Application.Current.Resources["ToggleSwitchStyle"],
+                Style = (Application.Current.Resources.TryGetValue("ToggleSwitchStyle", out object toggleSwitchStyle) ? (Style)toggleSwitchStyle : null),
                 HorizontalOptions = LayoutOptions.End
             };
             StateSwitch_newcontent.SetBinding(SfSwitch.IsOnProperty, "NotifyNewContent");
@@ -242,7 +242,7 @@ namespace NorveLix.Views.MainContent.Profile
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 VisualType = VisualType.Default,
-                Style = (Style)Application.Current.Resources["ToggleSwitchStyle"],
+                Style = (Application.Current.Resources.TryGetValue("ToggleSwitchStyle", out object yearCreditsSwitchStyle) ? (Style)yearCreditsSwitchStyle : null),
                 HorizontalOptions = LayoutOptions.End
             };
             StateSwitch_yearCredits.SetBinding(SfSwitch.IsOnProperty, "NotifyYearCredits");

@@ -172,12 +172,14 @@ namespace NorveLix.Views.MainContent.Views.Library
         }
 
         /// <summary>
-        /// When the last loaded card shows, the next page is loaded (until TotalCount is reached).
+        /// When the last loaded card of a server list shows, the next page is loaded (until
+        /// TotalCount is reached); downloaded and playlist lists come whole.
         /// </summary>
         async void LibraryListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             var lectures = ViewModel.Lectures;
-            if (ViewModel.isLoading || lectures == null || lectures.Count == 0 || lectures.Count >= lectures[0].TotalCount)
+            if (ViewModel.ViewModelType == LibraryViewType.Downloaded || ViewModel.ViewModelType == LibraryViewType.Playlist
+                || ViewModel.isLoading || lectures == null || lectures.Count == 0 || lectures.Count >= lectures[0].TotalCount)
             {
                 return;
             }
