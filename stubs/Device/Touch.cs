@@ -46,7 +46,7 @@ namespace HeadlessPhone
 
             // A control made of others (a switch or check box drawn with a Forms one) takes the tap on
             // the one part inside it that does.
-            var parts = ((IElementController)element).LogicalChildren.OfType<View>().Where(v => v is Switch || v is CheckBox || v is IButtonController).ToList();
+            var parts = Descendants(element).Where(v => v is Switch || v is CheckBox || v is IButtonController).ToList();
             if (parts.Count == 1 && TapOne(parts[0]))
             {
                 return;
@@ -107,6 +107,18 @@ namespace HeadlessPhone
                     break;
                 default:
                     throw new InvalidOperationException("No entry or search bar to submit");
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                yield return child;
+                foreach (var inner in Descendants(child))
+                {
+                    yield return inner;
+                }
             }
         }
 
