@@ -20,6 +20,7 @@ using Xamarin.Forms.Platform.Android;
 [assembly: Dependency(typeof(AppInfo))]
 [assembly: Dependency(typeof(NotificationReceiver))]
 [assembly: Dependency(typeof(TextMeterImplementation))]
+[assembly: Dependency(typeof(KeyboardHelper))]
 [assembly: ExportRenderer(typeof(MyLabel), typeof(MyLabelRenderer))]
 [assembly: ExportRenderer(typeof(MySearchBar), typeof(MySearchBarRenderer))]
 [assembly: ExportRenderer(typeof(SortByListView), typeof(SortByListViewRenderer))]

@@ -17,6 +17,13 @@ namespace Android.App
     /// </summary>
     public class Activity : Context
     {
+        private readonly Window _window = new Window();
+
+        /// <summary>
+        /// Gets the view that has the focus (the window's content while a field is focused), or null.
+        /// </summary>
+        public View CurrentFocus => Android.Headless.HeadlessPlatform.Focused != null ? _window.DecorView : null;
+
         /// <summary>
         /// Gets or sets the intent that started the activity.
         /// </summary>

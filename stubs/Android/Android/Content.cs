@@ -20,6 +20,11 @@ namespace Android.Content
         public const string NotificationService = "notification";
 
         /// <summary>
+        /// The name of the input method (on-screen keyboard) service.
+        /// </summary>
+        public const string InputMethodService = "input_method";
+
+        /// <summary>
         /// Gets the resources of the application.
         /// </summary>
         public virtual Res.Resources Resources => Res.Resources.System;
@@ -31,7 +36,8 @@ namespace Android.Content
         /// <returns>The service, or null when this platform has none of that name.</returns>
         public virtual object GetSystemService(string name)
         {
-            return name == NotificationService ? NotificationManager.Instance : null;
+            return name == NotificationService ? NotificationManager.Instance
+                : name == InputMethodService ? Android.Views.InputMethods.InputMethodManager.Instance : (object)null;
         }
 
     }

@@ -5,6 +5,20 @@ using System.Collections.Generic;
 namespace Android.OS
 {
     /// <summary>
+    /// A handle on an object of another process (a window's token).
+    /// </summary>
+    public interface IBinder
+    {
+    }
+
+    /// <summary>
+    /// A window's token.
+    /// </summary>
+    public sealed class Binder : IBinder
+    {
+    }
+
+    /// <summary>
     /// A map of string keys to values (saved state, intent extras).
     /// </summary>
     public class Bundle

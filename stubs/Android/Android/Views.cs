@@ -44,6 +44,11 @@ namespace Android.Views
         public int Id { get; set; }
 
         /// <summary>
+        /// Gets the token of the window the view is in.
+        /// </summary>
+        public Android.OS.IBinder WindowToken { get; } = new Android.OS.Binder();
+
+        /// <summary>
         /// Gets the parent, or null.
         /// </summary>
         public IViewParent Parent { get; internal set; }
