@@ -84,6 +84,7 @@ namespace NorveLix
             Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerEditMOCProfilePage), typeof(Views.MainContent.Tracker.TrackerEditMOCProfilePage));
             Routing.RegisterRoute(nameof(Views.MainContent.Tracker.TrackerTranscriptPage), typeof(Views.MainContent.Tracker.TrackerTranscriptPage));
             Routing.RegisterRoute(nameof(Views.MainContent.QuickGuide.QuickGuidePage), typeof(Views.MainContent.QuickGuide.QuickGuidePage));
+            Routing.RegisterRoute(nameof(Views.MainContent.Profile.MyInterestsPage), typeof(Views.MainContent.Profile.MyInterestsPage));
             #endregion
 
             #region CD testing routes

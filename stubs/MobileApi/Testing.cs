@@ -19,7 +19,7 @@ namespace MobileApi
             api.MapGet("/api/Accreditation/v1/GetPrePostTestsForIssue", (Me me, int issueId, int accreditationTestType) => Serve(me, Test(me.S, 0, issueId, accreditationTestType)));
             api.MapPost("/api/Lecture/v1/SubmitPreTest", (Me me, AttemptRequestPreTest rq) => Attempt(me, Test(me.S, rq?.LectureId ?? 0, 0, 1), rq?.AttemptId ?? 0, rq?.Responses, true));
             api.MapPost("/api/Lecture/v2/SubmitPostTest", (Me me, AttemptRequestPostTest rq) => Attempt(me, Test(me.S, rq?.LectureId ?? 0, 0, 2), rq?.AttemptId ?? 0, rq?.Responses, true));
-            api.MapPost("/api/Lecture/v1/SavePostTest", (Me me, AttemptRequestPostTest rq) => Attempt(me, Test(me.S, rq?.LectureId ?? 0, 0, 2), rq?.AttemptId ?? 0, rq?.Responses, false));
+            api.MapPost("/api/Lecture/v1/SavePostTest", (Me me, AttemptRequestPostTest rq) => Attempt(me, (rq?.LectureId ?? 0) == 0 ? IssueTest(me.S, rq?.AccreditationTestId ?? 0) : Test(me.S, rq.LectureId, 0, 2), rq?.AttemptId ?? 0, rq?.Responses, false));
             api.MapPost("/api/Accreditation/v1/SubmitIssuePreTest", (Me me, AttemptRequestPreTest rq) => Attempt(me, IssueTest(me.S, rq?.AccreditationTestId ?? 0), rq?.AttemptId ?? 0, rq?.Responses, true));
             api.MapPost("/api/Accreditation/v1/SubmitIssuePostTest", (Me me, AttemptRequestPostTest rq) => Attempt(me, IssueTest(me.S, rq?.AccreditationTestId ?? 0), rq?.AttemptId ?? 0, rq?.Responses, true));
             api.MapPost("/api/Accreditation/SubmitIssuePostTest", (Me me, AttemptRequestPreTest rq) => Attempt(me, IssueTest(me.S, rq?.AccreditationTestId ?? 0), rq?.AttemptId ?? 0, rq?.Responses, true));
@@ -63,7 +63,7 @@ namespace MobileApi
                     expirationDateCrna = l.ExpiresCrna ?? l.Expires, creationDate = l.Pub, isPartOfBoardReview = l.BoardReview, isFreeContent = l.Free,
                     lectureDetail = new LectureDetail
                     {
-                        lectureId = l.Id, lectureName = l.Name, lectureCredits = l.Credits.ToString("0.##", Store.Inv), lectureLength = l.Length.ToString(Store.Inv),
+                        lectureId = l.Id, lectureName = l.Name, lecturePublicationDate = l.Pub.ToString("yyyy-MM-dd", Store.Inv), lectureCredits = l.Credits.ToString("0.##", Store.Inv), lectureLength = l.Length.ToString(Store.Inv),
                         lectureSpecialty = l.Specialty, lectureSummary = l.Summary, lectureEducationObjectives = l.Objectives, lectureTopics = string.Join(", ", l.Topics),
                         lectureSpeakers = string.Join("; ", l.Speakers.Select(i => me.S.Speakers[i - 1].Name)), isFreeContent = l.Free, isCrna = me.M.IsCrna,
                     },
@@ -125,6 +125,7 @@ namespace MobileApi
             var ci = me.M.Issues.FirstOrDefault(x => x.Issue == t.Issue);
             return ci == null || !ci.Purchased ? "This issue is not part of your CD subscription."
                 : issue.Expires < DateTime.Now ? "This issue has expired."
+                : t.Type == 1 && last?.Submitted == true ? "The pretest was already submitted."
                 : me.M.Attempts.Any(a => a.TestId == t.Id && a.Passed) ? "The post-test was already passed."
                 : null;
         }
@@ -142,7 +143,7 @@ namespace MobileApi
             {
                 Id = t.Id, LectureId = t.Lecture > 0 ? t.Lecture : null, IssueId = t.Issue > 0 ? t.Issue : null, ContentType = (int)(t.Lecture > 0 ? ContentType.Lecture : ContentType.Issue),
                 Description = (t.Type == 1 ? "Pretest" : "Post-test") + " (" + t.Questions.Count + " questions" + (t.Pass > 0 ? ", pass with " + t.Pass.ToString("0", Store.Inv) + "%" : "") + ")",
-                Type = t.Type, PassingScore = t.Pass, Score = last?.Score ?? 0, Submitted = shown, Passed = last?.Passed ?? false, AttemptId = last?.Id ?? 0,
+                Type = t.Type, PassingScore = t.Pass, Score = (last?.Score ?? 0) / 100, Submitted = shown, Passed = last?.Passed ?? false, AttemptId = last?.Id ?? 0,
                 AllowSubmit = blocked == null,
                 Message = blocked ?? (shown ? "Your score: " + last.Score.ToString("0", Store.Inv) + "%." + (t.Type == 2 ? last.Passed ? " Passed." : " Not passed yet." : "") : null),
                 Questions = new ObservableCollection<QuestionDto>(t.Questions.Select((q, qi) => new QuestionDto

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 namespace NorveLix.Themes
 {
     /// <summary>
-    /// The colours, sizes and glyphs of the light look, with the app's styles merged in.
+    /// The colours, sizes and glyphs of the light look.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LightTheme : ResourceDictionary

@@ -549,7 +549,7 @@ namespace NorveLix.ViewModels.CDTesting
             catch (Exception ex)
             {
                 PreTest = null;
-                ex.AnalyticsLogError("Error loading the pretest of a CD issue.");
+                ex.AnalyticsLogError("Error loading the pretest of a CD issue."); System.IO.File.WriteAllText("/tmp/cdt/ex.txt", ex.ToString());
             }
 
             IsPreTestSubmitAllowed = PreTest != null && PreTest.AllowSubmit && !PreTest.Submitted;
@@ -598,7 +598,7 @@ namespace NorveLix.ViewModels.CDTesting
             var credits = IsCRNAUser ? (IssueObj.CreditsCRNA ?? 0) : IssueObj.Credits;
             var tokens = new Dictionary<string, string>
             {
-                { "{score}", Math.Round(PostTest.Score, 0).ToString() },
+                { "{score}", Math.Round(PostTest.Score * 100, 0).ToString() },
                 { "{correctlyAnsweredQuestionsCount}", PostTest.Questions?.Count(q => q.Answers != null && q.Answers.Any(a => a.IsSelected && a.IsRight)).ToString() ?? "0" },
                 { "{totalQuestions}", (PostTest.Questions?.Count ?? 0).ToString() },
                 { "{LectureCreditsCrna}", credits.ToString("0.##") }
