@@ -53,7 +53,8 @@ namespace NorveLix.Droid
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
             Xamarin.Forms.Svg.Droid.SvgImage.Init();
 
-            NorveLix.App.ServiceProvider = ApiServices.BuildServiceProvider();
+            // One set of services a process: the app's singletons keep the client they were made with.
+            NorveLix.App.ServiceProvider ??= ApiServices.BuildServiceProvider();
             CreateNotificationChannel();
 
             LoadApplication(new NorveLix.App());

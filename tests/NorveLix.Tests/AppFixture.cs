@@ -14,11 +14,18 @@ namespace NorveLix.Tests
     /// </summary>
     public sealed class AppFixture : IDisposable
     {
+        /// <summary>
+        /// Access tokens live six seconds, so the app's refresh runs during the tests as it does
+        /// over a long session.
+        /// </summary>
+        public const double TokenMinutes = 0.1;
+
         readonly WebApplication _api;
 
         public AppFixture()
         {
-            _api = MobileApi.Server.Start("http://127.0.0.1:0");
+            _api = MobileApi.Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--TokenMinutes", TokenMinutes.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+            _api.StartAsync().Wait();
             Environment.SetEnvironmentVariable("NORVELIX_API_URL", _api.Urls.First());
         }
 
@@ -28,7 +35,18 @@ namespace NorveLix.Tests
         public Phone StartFresh()
         {
             Xamarin.Essentials.DeviceActions.Reset();
-            return Phone.Start();
+            return Settled(Phone.Start());
+        }
+
+        /// <summary>
+        /// Lets work the app hands to other threads at start (the login page's field reset) finish
+        /// before the test types.
+        /// </summary>
+        public static Phone Settled(Phone phone)
+        {
+            phone.Quiet = TimeSpan.FromMilliseconds(250);
+            phone.WaitIdle();
+            return phone;
         }
 
         /// <summary>

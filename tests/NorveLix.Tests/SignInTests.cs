@@ -109,31 +109,21 @@ namespace NorveLix.Tests
         [Fact]
         public void AnExpiredAccessTokenIsRefreshedOnceAndARefusedRefreshSignsOut()
         {
-            string url = System.Environment.GetEnvironmentVariable("NORVELIX_API_URL");
-            using var shortLived = MobileApi.Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--TokenMinutes", "0.05" });
-            shortLived.StartAsync().Wait();
-            System.Environment.SetEnvironmentVariable("NORVELIX_API_URL", System.Linq.Enumerable.First(shortLived.Urls));
-            try
-            {
-                using var phone = _app.SignIn("alice@example.com", "Alice#2024");
-                Assert.True(phone.WaitFor("shell //main"), phone.Screen());
-                var api = phone.Invoke(() => NorveLix.App.ServiceProvider.GetService<IMobileApi>());
-                string expired = SecureStorage.GetAsync(Constants.kToken).Result;
-                Thread.Sleep(3500);
+            var lifetime = System.TimeSpan.FromMinutes(AppFixture.TokenMinutes).Add(System.TimeSpan.FromSeconds(0.5));
+            using var phone = _app.SignIn("alice@example.com", "Alice#2024");
+            Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+            var api = phone.Invoke(() => NorveLix.App.ServiceProvider.GetService<IMobileApi>());
+            string expired = SecureStorage.GetAsync(Constants.kToken).Result;
+            Thread.Sleep(lifetime);
 
-                Assert.NotNull(Task.Run(() => api.Credits()).Result);
-                Assert.NotEqual(expired, SecureStorage.GetAsync(Constants.kToken).Result);
+            Assert.NotNull(Task.Run(() => api.Credits()).Result);
+            Assert.NotEqual(expired, SecureStorage.GetAsync(Constants.kToken).Result);
 
-                Thread.Sleep(3500);
-                SecureStorage.SetAsync(Constants.kRefreshToken, "refused").Wait();
-                Assert.ThrowsAny<System.Exception>(() => Task.Run(() => api.Credits()).Wait());
-                Assert.True(phone.WaitFor("shell //login"), phone.Screen());
-                Assert.Null(SecureStorage.GetAsync("isLogged").Result);
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("NORVELIX_API_URL", url);
-            }
+            SecureStorage.SetAsync(Constants.kRefreshToken, "refused").Wait();
+            Thread.Sleep(lifetime);
+            Assert.ThrowsAny<System.Exception>(() => Task.Run(() => api.Credits()).Wait());
+            Assert.True(phone.WaitFor("shell //login"), phone.Screen());
+            Assert.Null(SecureStorage.GetAsync("isLogged").Result);
         }
 
         [Fact]
@@ -146,6 +136,35 @@ namespace NorveLix.Tests
 
             Assert.Contains(NorveLix.Resources.AppResource.SystemNoInternetMessage, phone.Toasts);
             Assert.Contains(NorveLix.Resources.AppResource.SystemInternetConnectionRestoredMessage, phone.Toasts);
+        }
+
+        [Fact]
+        public void ForgotPasswordShowsTheSupportNumbersSendsTheResetAndGoesBackToLogin()
+        {
+            using var phone = _app.StartFresh();
+            phone.Tap("ForgotPassword");
+            Assert.Contains("(800) 555-0100", phone.Screen());
+
+            phone.Type("EmailEntry", "alice@example.com");
+            phone.Tap("Submit");
+            Assert.Contains("Password reset instructions were sent to alice@example.com.", phone.Screen());
+            phone.Answer("OK");
+
+            Assert.Contains("page LoginPage", phone.Screen());
+        }
+
+        [Fact]
+        public void LogOutFromTheAccountPageEndsTheSessionAndShowsTheLoginPage()
+        {
+            using var phone = _app.SignIn("alice@example.com", "Alice#2024");
+            Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+
+            phone.Tap(NorveLix.Fonts.WKIconCode.User);
+            phone.Tap("Log Out");
+
+            Assert.True(phone.WaitFor("shell //login"), phone.Screen());
+            Assert.Null(SecureStorage.GetAsync("isLogged").Result);
+            Assert.Null(SecureStorage.GetAsync(Constants.kToken).Result);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace NorveLix.Tests
         {
             _app.SignIn("crna@example.com", "Crna#2024").Dispose();
 
-            using var phone = Phone.Start();
+            using var phone = AppFixture.Settled(Phone.Start());
 
             Assert.True(phone.WaitFor("shell //main"), phone.Screen());
             Assert.Contains(TrackedEvents.Log, line => line.StartsWith("event: User_Logged") && line.Contains("UserId="));

@@ -20,6 +20,8 @@ namespace NorveLix.CustomPowerAuth.PowerAuthRefit
     {
         readonly Func<IMobileApi> _mobileApi;
 
+        readonly SemaphoreSlim _refreshing = new SemaphoreSlim(1, 1);
+
         /// <summary>
         /// The client whose Refresh renews the tokens is handed in lazily, as it is built on this handler.
         /// </summary>
@@ -37,27 +39,35 @@ namespace NorveLix.CustomPowerAuth.PowerAuthRefit
             {
                 return response;
             }
-            string refreshToken = await SecureStorage.GetAsync(Constants.kRefreshToken);
-            if (string.IsNullOrEmpty(refreshToken))
-            {
-                return response;
-            }
+            await _refreshing.WaitAsync(cancellationToken);
             try
             {
-                var refreshed = await _mobileApi().Refresh(new RefreshTokenRequest { Token = await SecureStorage.GetAsync(Constants.kToken), RefreshToken = refreshToken });
-                if (!refreshed.IsSuccessStatusCode || refreshed.Content?.Token == null)
+                // Calls that failed together refresh once: a call that finds the tokens already
+                // swapped by another is sent again with the new access token.
+                string token = await SecureStorage.GetAsync(Constants.kToken);
+                if (token == null || token == request.Headers.Authorization?.Parameter)
                 {
-                    Xamarin.Forms.Device.BeginInvokeOnMainThread(Utility.HandleUnautorizedError);
-                    return response;
+                    string refreshToken = await SecureStorage.GetAsync(Constants.kRefreshToken);
+                    if (string.IsNullOrEmpty(refreshToken))
+                    {
+                        return response;
+                    }
+                    var refreshed = await _mobileApi().Refresh(new RefreshTokenRequest { Token = token, RefreshToken = refreshToken });
+                    if (!refreshed.IsSuccessStatusCode || refreshed.Content?.Token == null)
+                    {
+                        Xamarin.Forms.Device.BeginInvokeOnMainThread(Utility.HandleUnautorizedError);
+                        return response;
+                    }
+                    token = refreshed.Content.Token;
+                    await SecureStorage.SetAsync(Constants.kToken, token);
+                    await SecureStorage.SetAsync(Constants.kRefreshToken, refreshed.Content.RefreshToken);
                 }
-                await SecureStorage.SetAsync(Constants.kToken, refreshed.Content.Token);
-                await SecureStorage.SetAsync(Constants.kRefreshToken, refreshed.Content.RefreshToken);
                 var retry = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
                 foreach (var header in request.Headers)
                 {
                     retry.Headers.TryAddWithoutValidation(header.Key, header.Value);
                 }
-                retry.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", refreshed.Content.Token);
+                retry.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
                 response.Dispose();
                 return await base.SendAsync(retry, cancellationToken);
             }
@@ -65,6 +75,10 @@ namespace NorveLix.CustomPowerAuth.PowerAuthRefit
             {
                 ex.AnalyticsLogError(Constants.kErrorFetchingRefreshToken);
                 return response;
+            }
+            finally
+            {
+                _refreshing.Release();
             }
         }
     }
