@@ -127,15 +127,20 @@ namespace NorveLix.Tests
         }
 
         [Fact]
-        public void GoingOfflineAndBackShowsItsToasts()
+        public void GoingOfflineAndBackShowsItsToastsAndSyncsWhatWasStoredOffline()
         {
-            using var phone = _app.StartFresh();
+            using var phone = _app.SignIn("bob@example.com", "Bob#20245");
+            Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+            var api = phone.Invoke(() => NorveLix.App.ServiceProvider.GetService<IMobileApi>());
 
             phone.Offline();
+            Assert.False(phone.Invoke(() => NorveLix.Utils.InternetConnectivity.Instance.IsConnected));
+            NorveLix.App.Database.SaveLectureAsync(new ApiSDK.MyLibrary.LibraryForSP { LectureId = 109, Bookmark = 30, Status = 1, SyncAPI = true }).Wait();
             phone.Online();
 
             Assert.Contains(NorveLix.Resources.AppResource.SystemNoInternetMessage, phone.Toasts);
             Assert.Contains(NorveLix.Resources.AppResource.SystemInternetConnectionRestoredMessage, phone.Toasts);
+            Assert.True(SpinWait.SpinUntil(() => Task.Run(() => api.GetLibraryLectureByID(109)).Result.Bookmark == 30, 5000));
         }
 
         [Fact]

@@ -33,8 +33,8 @@ namespace NorveLix.Utils
         #endregion
         #region EventHandlers
         /// <summary>
-        /// On restore the alert is awaited before state changes; on loss subscribers are told
-        /// before the alert.
+        /// On restore the alert is awaited before state changes, then what was stored offline is
+        /// synced; on loss subscribers are told before the alert.
         /// </summary>
         static async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
@@ -42,6 +42,7 @@ namespace NorveLix.Utils
             {
                 await Utility.ShortAlert(AppResource.SystemInternetConnectionRestoredMessage);
                 Instance.IsConnected = true;
+                Instance.SyncAPI();
             }
             else
             {
