@@ -6,22 +6,8 @@ namespace ApiSDK
     /// <summary>
     /// The member's contact details and preferences as the server keeps them.
     /// </summary>
-    public class Profile
+    public class Profile : ContactInformation
     {
-        public string Salutation { get; set; }
-        public string Firstname { get; set; }
-        public string Lastname { get; set; }
-        public string MiddleInitial { get; set; }
-        public string Credentials { get; set; }
-        public string Email { get; set; }
-        public string Phone { get; set; }
-        public string Address { get; set; }
-        public string Address2 { get; set; }
-        public string City { get; set; }
-        public string State { get; set; }
-        public string Zip { get; set; }
-        public string Country { get; set; }
-        public string County { get; set; }
         public string Specialty { get; set; }
         public string media_type { get; set; }
         public bool? CDoptOut { get; set; }
