@@ -61,14 +61,17 @@ namespace NorveLix.Utils
         /// </summary>
         public static Task ShowLoadingPage()
         {
-            var service = DependencyService.Get<ILodingPageService>();
-            if (_loadingPage == null)
+            // The platform's dialog may only be touched on the UI thread.
+            return Device.InvokeOnMainThreadAsync(() =>
             {
-                _loadingPage = new LoadingIndicatorType1();
-                service?.InitLoadingPage(_loadingPage);
-            }
-            service?.ShowLoadingPage(_loadingPage);
-            return Task.CompletedTask;
+                var service = DependencyService.Get<ILodingPageService>();
+                if (_loadingPage == null)
+                {
+                    _loadingPage = new LoadingIndicatorType1();
+                    service?.InitLoadingPage(_loadingPage);
+                }
+                service?.ShowLoadingPage(_loadingPage);
+            });
         }
 
         /// <summary>
@@ -76,8 +79,7 @@ namespace NorveLix.Utils
         /// </summary>
         public static Task HideLoadingPage()
         {
-            DependencyService.Get<ILodingPageService>()?.HideLoadingPage();
-            return Task.CompletedTask;
+            return Device.InvokeOnMainThreadAsync(() => DependencyService.Get<ILodingPageService>()?.HideLoadingPage());
         }
 
         /// <summary>

@@ -52,9 +52,9 @@ namespace NorveLix.Views.Cells
         {
             _requirementLabel = new Label { FontFamily = "AvenirHeavy", FontSize = 16 };
             _requirementLabel.SetAppThemeColor(Label.TextColorProperty, Color.FromHex("#086193"), Color.FromHex("#FFFFFF"));
-            _sourceEntry = new MyEntry { FontFamily = "AvenirBook", FontSize = 16, Placeholder = "Enter source" };
+            _sourceEntry = new MyEntry { StyleId = "SourceEntry", FontFamily = "AvenirBook", FontSize = 16, Placeholder = "Enter source" };
             _sourceEntry.TextChanged += (s, e) => Edit(credit => credit.Source = e.NewTextValue);
-            _creditsEntry = new MyEntry { FontFamily = "AvenirBook", FontSize = 16, Placeholder = "Enter credits", Keyboard = Keyboard.Numeric };
+            _creditsEntry = new MyEntry { StyleId = "CreditsEntry", FontFamily = "AvenirBook", FontSize = 16, Placeholder = "Enter credits", Keyboard = Keyboard.Numeric };
             _creditsEntry.TextChanged += (s, e) =>
             {
                 if (decimal.TryParse(e.NewTextValue, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal credits))
