@@ -6,18 +6,24 @@ using Android.OS;
 using Android.Runtime;
 using BelneLio.Droid.Renderer;
 using BelneLio.Droid.Utils;
+using ApiSDK;
+using ApiSDK.Login;
+using Microsoft.Extensions.DependencyInjection;
 using NorveLix.Controls;
 using NorveLix.Interfaces;
+using NorveLix.Services;
 using NorveLix.Services.MD_API_Services;
+using NorveLix.Utils;
 using Plugin.CurrentActivity;
 using Plugin.Fingerprint;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 [assembly: Dependency(typeof(MessageAndroid))]
 [assembly: Dependency(typeof(LodingPageServiceDroid))]
 [assembly: Dependency(typeof(SaveFile))]
-[assembly: Dependency(typeof(AppInfo))]
+[assembly: Dependency(typeof(BelneLio.Droid.Utils.AppInfo))]
 [assembly: Dependency(typeof(NotificationReceiver))]
 [assembly: Dependency(typeof(TextMeterImplementation))]
 [assembly: Dependency(typeof(KeyboardHelper))]
@@ -59,6 +65,7 @@ namespace NorveLix.Droid
 
             LoadApplication(new NorveLix.App());
             HandNotificationOn(Intent);
+            RegisterPhone();
         }
 
         protected override void OnNewIntent(Intent intent)
@@ -81,6 +88,28 @@ namespace NorveLix.Droid
             }
             var channel = new NotificationChannel(CHANNEL_ID, "BelneLio", NotificationImportance.Default);
             ((NotificationManager)GetSystemService(NotificationService)).CreateNotificationChannel(channel);
+        }
+
+        /// <summary>
+        /// Tells the server once which phone (its push token, platform and app version) the app runs on.
+        /// </summary>
+        async void RegisterPhone()
+        {
+            string token = Preferences.Get(Constants.DeviceToken, "");
+            if (string.IsNullOrEmpty(token) || Preferences.Get(Constants.DeviceRegistered, false))
+            {
+                return;
+            }
+            try
+            {
+                var request = new UserPhoneLogRequest { DeviceId = token, DeviceToken = token, Platform = Device.RuntimePlatform, AppVersion = VersionTracking.CurrentVersion };
+                var response = await NorveLix.App.ServiceProvider.GetService<IMobileApi>().AddUserPhoneLog(request, AppManager.Instance.AppName);
+                Preferences.Set(Constants.DeviceRegistered, response.IsSuccessStatusCode);
+            }
+            catch (Exception ex)
+            {
+                ex.AnalyticsLogError("Error while registering the phone for push messages");
+            }
         }
 
         /// <summary>

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Threading;
 using NorveLix.Interfaces;
+using NorveLix.Services;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -45,6 +48,15 @@ namespace NorveLix.Tests
             phone.Push(new Dictionary<string, string> { { "title", "New lecture" }, { "body", "Heart failure update" } });
 
             Assert.DoesNotContain("notification 1", phone.Screen());
+        }
+
+        [Fact]
+        public void ThePhoneKeepsItsPushTokenAndRegistersItWithTheServer()
+        {
+            using var phone = _app.StartFresh();
+
+            Assert.NotEmpty(Preferences.Get(Constants.DeviceToken, ""));
+            Assert.True(SpinWait.SpinUntil(() => Preferences.Get(Constants.DeviceRegistered, false), 5000));
         }
     }
 }

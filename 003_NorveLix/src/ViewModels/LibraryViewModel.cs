@@ -2232,7 +2232,7 @@ namespace NorveLix.ViewModels
         {
             try
             {
-                var deviceId = Preferences.Get(Constants.DeviceId, "");
+                var deviceId = Preferences.Get(Constants.DeviceToken, "");
                 // Both flags are stored only after a successful status, so a failed call can be
                 // retried later.
                 var updateCustomerIdRequest = new UpdateCustomerIDRequest(AppInfo.PackageName, deviceId, false);

@@ -21,6 +21,11 @@ namespace Android.Headless
         private static Intent _launchIntent;
 
         /// <summary>
+        /// The phone's Firebase registration token (one per phone).
+        /// </summary>
+        private static readonly string RegistrationToken = Guid.NewGuid().ToString("N");
+
+        /// <summary>
         /// Gets the activity on top of the task (in the foreground unless the user went home), or null.
         /// </summary>
         public static Activity Activity => Invoke(() => _stack.LastOrDefault());
@@ -56,7 +61,22 @@ namespace Android.Headless
                 _launchIntent = intent;
                 return null;
             });
+            DeliverRegistrationToken(assembly);
             StartActivity(intent.Copy());
+        }
+
+        /// <summary>
+        /// Firebase hands the app's messaging service the phone's registration token when the app starts.
+        /// </summary>
+        private static void DeliverRegistrationToken(Assembly assembly)
+        {
+            var type = assembly.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
+            if (type != null)
+            {
+                var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
+                service.OnCreate();
+                service.OnNewToken(RegistrationToken);
+            }
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Firebase.Messaging (not usable on this platform): the messaging service base and the message
-// with its data payload. The Device delivers messages to the app's service.
+// with its data payload. The Device delivers messages to the app's service; the launcher hands it the registration token.
 using System.Collections.Generic;
 
 namespace Firebase.Messaging
