@@ -52,6 +52,8 @@ namespace NorveLix
             #endregion
 
             #region Playlists and search routes
+            Routing.RegisterRoute("SearchResultsPage", typeof(Views.MainContent.Search.SearchResultPage));
+            Routing.RegisterRoute("ReadyForTesting", typeof(Views.MainContent.Search.ReadyForTestingPage));
             #endregion
 
             #region Tracker and profile routes

@@ -224,7 +224,7 @@ namespace MobileApi
                 {
                     isFreeTrialUser = end != null && !Store.Subscribed(me.M),
                     isExpired = end != null && DateTime.Today > end,
-                    remainingDays = end == null ? 0 : Math.Max(0, (end.Value - DateTime.Today).Days),
+                    remainingDays = end == null ? 0 : (end.Value - DateTime.Today).Days,
                     purchaseUrl = me.Base + "/purchase",
                 });
             });
@@ -340,7 +340,7 @@ namespace MobileApi
         {
             Salutation = m.Salutation, Firstname = m.First, Lastname = m.Last, MiddleInitial = m.Mi, Credentials = m.Credentials, Email = m.Email,
             Phone = m.Phone, Address = m.Address, Address2 = m.Address2, City = m.City, State = m.State, Zip = m.Zip, Country = m.Country,
-            County = m.County, Specialty = m.Specialty, media_type = "MP3", CDoptOut = m.CdOptOut, AutoArchiveOnLectureExpire = m.ArchiveOnExpire,
+            County = m.County, Specialty = m.Specialty, media_type = m.Media, CDoptOut = m.CdOptOut, AutoArchiveOnLectureExpire = m.ArchiveOnExpire,
             AutoArchiveOnLecturePass = m.ArchiveOnPass, AutoArchiveLectureXMonthOldEnabled = m.ArchiveOldEnabled,
             AutoArchiveLectureXMonthOld = m.ArchiveOldMonths, CreditTrackerDefaultTimePeriod = m.Period,
         };

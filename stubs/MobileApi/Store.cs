@@ -438,6 +438,8 @@ namespace MobileApi
         public DateTime? Birth { get; set; }
         public bool CdMember { get; set; }
         public bool? CdOptOut { get; set; }
+        /// <summary>How the member's lectures ship: "CD" or "MP3" (the default).</summary>
+        public string Media { get; set; } = "MP3";
         public bool Autoplay { get; set; }
         public bool ArchiveOnExpire { get; set; }
         public bool ArchiveOnPass { get; set; }

@@ -143,7 +143,7 @@ namespace MobileApi
             {
                 Id = t.Id, LectureId = t.Lecture > 0 ? t.Lecture : null, IssueId = t.Issue > 0 ? t.Issue : null, ContentType = (int)(t.Lecture > 0 ? ContentType.Lecture : ContentType.Issue),
                 Description = (t.Type == 1 ? "Pretest" : "Post-test") + " (" + t.Questions.Count + " questions" + (t.Pass > 0 ? ", pass with " + t.Pass.ToString("0", Store.Inv) + "%" : "") + ")",
-                Type = t.Type, PassingScore = t.Pass, Score = (last?.Score ?? 0) / 100, Submitted = shown, Passed = last?.Passed ?? false, AttemptId = last?.Id ?? 0,
+                Type = t.Type, PassingScore = t.Pass / 100, Score = (last?.Score ?? 0) / 100, Submitted = shown, Passed = last?.Passed ?? false, AttemptId = last?.Id ?? 0,
                 AllowSubmit = blocked == null,
                 Message = blocked ?? (shown ? "Your score: " + last.Score.ToString("0", Store.Inv) + "%." + (t.Type == 2 ? last.Passed ? " Passed." : " Not passed yet." : "") : null),
                 Questions = new ObservableCollection<QuestionDto>(t.Questions.Select((q, qi) => new QuestionDto

@@ -20,9 +20,7 @@ namespace MobileApi
                 {
                     return Results.StatusCode(403);
                 }
-                var tracker = Tracker(me.S, me.M);
-                // The app reads CMECE.AdfCreditsEarned, the SDK model names it JalneviaCreditsEarned: send both.
-                return Server.JsonWith(tracker, o => o["cmece"]!["adfCreditsEarned"] = tracker.CMECE.JalneviaCreditsEarned, me.Json);
+                return Results.Ok(Tracker(me.S, me.M));
             });
             api.MapGet("/api/mobile/V1/Credits", (Me me) => Results.Ok(new CreditScore { Credits = me.M.Credits.Sum(c => c.Credits) }));
             api.MapGet("/api/mobile/V1/AllCredits", (Me me) => Results.Json(me.M.Credits.Sum(c => c.Credits)));

@@ -129,6 +129,11 @@ namespace NorveLix.ViewModels
             if (response != null && response.Content != null && response.Content.Success)
             {
                 Analytics.TrackEvent("Profile_ChangePassword", new System.Collections.Generic.Dictionary<string, string> { { "UserId", UserAttributes.Instance.CustId } });
+                // A stored password (Remember Me, fingerprint) is replaced by the new one.
+                if (password.Trim().Length != 0)
+                {
+                    await SecureStorage.SetAsync("password", NewPassword.Trim());
+                }
 
                 var appName = ResourceService.GetString("AppName");
                 await Utility.ShortAlert("Password successfully changed for " + appName, shortAlertDelay);

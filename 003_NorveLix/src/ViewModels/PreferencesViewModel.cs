@@ -28,7 +28,6 @@ namespace NorveLix.ViewModels
             AutoArchive_Clicked = new Command<object>(async (obj) => await SetAutoArchive(obj));
             Tracker_Clicked = new Command<object>(async (obj) => await ClickCreditTracker(obj));
             Volume_Clicked = new Command<object>(async (obj) => await ClickCDVolume(obj));
-            // Opens the same route as Volume_Clicked.
             CDTestingPage_Clicked = new Command<object>(async (obj) => await CDTestingIssuePage(obj));
             // ".." pops one page off the Shell stack, with animation.
             GoBackCommand = new Command(async (object parameter) => await Shell.Current.GoToAsync("..", true));
@@ -70,7 +69,8 @@ namespace NorveLix.ViewModels
         public Command CDTestingPage_Clicked { get; }
         private async Task SetAutoPlay(object obj) => await Shell.Current.GoToAsync("AutoplayPage");
         private async Task SetNotifications(object obj) => await Shell.Current.GoToAsync("PushNotificationsPage");
-        private async Task ClickCDVolume(object obj) => await Shell.Current.GoToAsync("CDTestingVolumePage");
+        // A volume's page needs the volume, so the row opens the volumes to pick one from.
+        private async Task ClickCDVolume(object obj) => await Shell.Current.GoToAsync("CDTestingPage");
         private async Task ClickCreditTracker(object obj) => await Shell.Current.GoToAsync("TrackerPreferencesPage");
         private async Task CDTestingIssuePage(object obj) => await Shell.Current.GoToAsync("CDTestingVolumePage");
     };

@@ -1274,12 +1274,11 @@ namespace NorveLix.ViewModels
                 {
                     if (ceState.StateReportingDueDate != null)
                     {
-                        // When a due date exists, the default period is the one labelled
-                        // "Reporting". If no key contains "Reporting", Find returns null and
-                        // ToString throws.
-                        SelectedCmeDateRange = ceState.TimePeriod.Keys.ToList().Find(a => a.Contains("Reporting")).ToString();
-                        CreditsEarnedMessage = string.Empty;
-                        CmeRemainingCreditsLabelIsVisible = true;
+                        // When a due date exists, the period shown first is the member's default
+                        // (tracker preferences), else the one labelled "Reporting"; choosing it sets
+                        // the earned message and the remaining label (CMEDateChanged). If no key
+                        // contains "Reporting", Find returns null and ToString throws.
+                        SelectedCmeDateRange = ceState.TimePeriod.Keys.ToList().Find(a => a.Contains(DefaultPeriod)) ?? ceState.TimePeriod.Keys.ToList().Find(a => a.Contains("Reporting")).ToString();
                         SlCountdownIsVisible = true;
                         CountdownNoStateIsVisible = false;
                     }
@@ -1303,6 +1302,12 @@ namespace NorveLix.ViewModels
                 }
             }
         }
+
+        /// <summary>
+        /// The period the member chose to see first (tracker preferences, e.g. "This Year"), or
+        /// "Reporting" when none is saved.
+        /// </summary>
+        private string DefaultPeriod => string.IsNullOrEmpty(creditTracker?.DefaultTimePeriod) ? "Reporting" : creditTracker.DefaultTimePeriod;
 
         public bool IsNoCreditsState(string stateName)
         {
@@ -1716,11 +1721,12 @@ namespace NorveLix.ViewModels
             // missing.
             MocDateRangeList = creditTracker?.MOC?.TimePeriod?.Keys.ToObservableCollection();
 
-            // A board reporting due date makes the "Reporting" period the default and shows the
-            // countdown. If no key contains "Reporting", Find returns null and ToString throws.
+            // A board reporting due date makes the member's default period (else "Reporting") the
+            // one shown first and shows the countdown. If no key contains "Reporting", Find returns
+            // null and ToString throws.
             if (!String.IsNullOrEmpty(creditTracker?.MOC?.MocProfile?.SpecialtyBoardReportingDueDate))
             {
-                SelectedMocDateRange = creditTracker?.MOC?.TimePeriod.Keys.ToList().Find(a => a.Contains("Reporting")).ToString();
+                SelectedMocDateRange = creditTracker?.MOC?.TimePeriod.Keys.ToList().Find(a => a.Contains(DefaultPeriod)) ?? creditTracker?.MOC?.TimePeriod.Keys.ToList().Find(a => a.Contains("Reporting")).ToString();
                 SlCountdownMOC = true;
                 CountdownMOCNoReportingVisible = false;
             }

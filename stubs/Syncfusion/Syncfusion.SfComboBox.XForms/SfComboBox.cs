@@ -200,7 +200,7 @@ namespace Syncfusion.XForms.ComboBox
             _textLabel.SetBinding(Label.FontSizeProperty, new Binding(nameof(TextSize), source: this));
             _textLabel.SetBinding(Label.FontFamilyProperty, new Binding(nameof(FontFamily), source: this));
             _textLabel.SetBinding(Label.FontAttributesProperty, new Binding(nameof(FontAttributes), source: this));
-            _textLabel.GestureRecognizers.Add(new TapGestureRecognizer
+            GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(() =>
                 {

@@ -549,7 +549,7 @@ namespace NorveLix.ViewModels.CDTesting
             catch (Exception ex)
             {
                 PreTest = null;
-                ex.AnalyticsLogError("Error loading the pretest of a CD issue."); System.IO.File.WriteAllText("/tmp/cdt/ex.txt", ex.ToString());
+                ex.AnalyticsLogError("Error loading the pretest of a CD issue.");
             }
 
             IsPreTestSubmitAllowed = PreTest != null && PreTest.AllowSubmit && !PreTest.Submitted;
@@ -840,9 +840,9 @@ namespace NorveLix.ViewModels.CDTesting
             IsPostTestSaveButtonVisible = true;
             IsPostTestSubmitButtonVisible = true;
             IsPostTestRetakeButtonVisible = false;
-            PostTestHeaderText = AppResource.PostTestHeaderDefaultMessage;
             PostTest = null;
             PostTest = retake;
+            SetPostTestHeader(false);
             ValidatePostTestAnswers();
             IsPostSaveValid = false;
         }

@@ -97,12 +97,19 @@ namespace NorveLix.ViewModels.CDTesting
                 OnPropertyChanged("VolumeStr");
             }
         }
-        public CDTestingViewModel()
+        /// <summary>
+        /// Starts loading the volume groups unless <paramref name="loadGroups"/> is false (the volume page
+        /// needs only the issues).
+        /// </summary>
+        public CDTestingViewModel(bool loadGroups = true)
         {
-            Task.Run(() =>
+            if (loadGroups)
             {
-                GetCustomerIssuesGroupData();
-            });
+                Task.Run(() =>
+                {
+                    GetCustomerIssuesGroupData();
+                });
+            }
         }
 
 
@@ -125,8 +132,12 @@ namespace NorveLix.ViewModels.CDTesting
             await Utility.HideLoadingPage();
         }
 
+        private int _issuesLoad;
+
         public async void GetCustomerIssuesObj()
         {
+            // Only the latest of overlapping loads writes the list.
+            var load = System.Threading.Interlocked.Increment(ref _issuesLoad);
             // With no volume chosen, only the ShowAll filter below runs, on whatever list is
             // already loaded.
             if (specialtyVolume != null)
@@ -134,6 +145,10 @@ namespace NorveLix.ViewModels.CDTesting
                 try
                 {
                     var obj = await _mobileApi.CustomerIssuesBySpecialtyVolume(specialtyVolume);
+                    if (load != _issuesLoad)
+                    {
+                        return;
+                    }
                     if (obj != null)
                     {
                         CustomerIssuesObj = obj.CustomerIssues.OrderByDescending(x => x.CreationDate).ToObservableCollection();

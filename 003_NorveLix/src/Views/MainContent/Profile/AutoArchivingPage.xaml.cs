@@ -9,13 +9,13 @@ namespace NorveLix.Views.MainContent.Profile
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AutoArchivingPage : ContentPage
     {
-        AutoArchiveViewModel viewModel = new AutoArchiveViewModel();
+        AutoArchiveViewModel viewModel;
         public AutoArchivingPage()
         {
             InitializeComponent();
-            // Replaces the view model the XAML creates during InitializeComponent, so bindings and
+            // Takes the view model the XAML creates during InitializeComponent, so bindings and
             // these handlers share one instance; it must follow that call.
-            BindingContext = viewModel;
+            viewModel = (AutoArchiveViewModel)BindingContext;
         }
 
         private void SfSwitch_postest(object sender, SwitchStateChangedEventArgs e)

@@ -259,7 +259,7 @@ namespace NorveLix.Views.MainContent.Profile
 			if (e.Index == evaluationItemIndex)
 			{
 				// CRNA users must submit the post-test before the evaluation section can open.
-				if (UserAttributes.Instance.IsCRNAUser == true && cDTestingIssueViewModelObj.IsPostTestSubmitted == false)
+				if (UserAttributes.Instance.IsCRNAUser == true && cDTestingIssueViewModelObj.IsPostTestSubmitted != true)
 				{
 					e.Cancel = true;
 					await Utility.ShortAlert(AppResource.CompletePosttestBeforeEvaluationMessage);

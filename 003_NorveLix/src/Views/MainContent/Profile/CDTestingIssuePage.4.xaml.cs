@@ -88,8 +88,9 @@ namespace NorveLix.Views.MainContent.Profile
             };
             Grid.SetColumn( label, 1 );
 
-            // With no Path, the converter receives the whole choice object.
+            // Path "." hands the whole choice object to the converter.
             label.SetBinding( Label.TextProperty, new Binding {
+                 Path        = ".",
                  Converter   = Resources[ "TestAnswerFormattingConverter" ] as Xamarin.Forms.IValueConverter
             } );
 

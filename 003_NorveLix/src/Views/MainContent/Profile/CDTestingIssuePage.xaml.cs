@@ -578,7 +578,7 @@ namespace NorveLix.Views.MainContent.Profile
                 // CRNA users only. For other users the evaluation opens whatever the post-test
                 // state.
                 if (UserAttributes.Instance.IsCRNAUser == true &&
-                    cDTestingIssueViewModelObj.IsPostTestSubmitted == false)
+                    cDTestingIssueViewModelObj.IsPostTestSubmitted != true)
                 {
                     e.Cancel = true;
                     await Utility.ShortAlert(NorveLix.Resources.AppResource.CompletePosttestBeforeEvaluationMessage);

@@ -23,10 +23,9 @@ namespace NorveLix.Views.MainContent.Profile
             var grp = e.ItemData as CustomerIssuesGroup;
             if (grp != null)
             {
-                // Passes the group's SpecialtyVolume and Volume as query parameters to the route
-                // "CDTestingVolumePage"; the values go in unescaped, so characters like '&' or '='
-                // in them would split the query.
-                await Shell.Current.GoToAsync($"CDTestingVolumePage?specialtyVolume={grp.SpecialtyVolume}&volume={grp.Volume}");
+                // Passes the group's SpecialtyVolume and Volume, escaped, as query parameters to the
+                // route "CDTestingVolumePage".
+                await Shell.Current.GoToAsync($"CDTestingVolumePage?specialtyVolume={Uri.EscapeDataString(grp.SpecialtyVolume ?? "")}&volume={Uri.EscapeDataString(grp.Volume ?? "")}");
             }
         }
 

@@ -12,7 +12,7 @@ namespace NorveLix.Views.MainContent.Profile {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CDTestingVolumePage : ContentPage, IQueryAttributable {
 
-        CDTestingViewModel cDTestingViewModel = new CDTestingViewModel();
+        CDTestingViewModel cDTestingViewModel = new CDTestingViewModel(loadGroups: false);
 
         public CDTestingVolumePage() {
             InitializeComponent();
@@ -22,13 +22,12 @@ namespace NorveLix.Views.MainContent.Profile {
 
         public void ApplyQueryAttributes(IDictionary<string, string> query) {
             try {
-                // A missing key makes the dictionary indexer throw, so the catch below also covers
-                // an absent key; if "specialtyVolume" is missing, "volume" is never read either.
-                if (query["specialtyVolume"] != null) {
-                    this.cDTestingViewModel.SpecialtyVolumeObj = query["specialtyVolume"].ToString();
+                // Opened without a query (e.g. from Preferences) nothing is set and the list stays empty.
+                if (query.TryGetValue("specialtyVolume", out var specialtyVolume) && specialtyVolume != null) {
+                    this.cDTestingViewModel.SpecialtyVolumeObj = Uri.UnescapeDataString(specialtyVolume);
                 }
-                if (query["volume"] != null) {
-                    this.cDTestingViewModel.VolumeStr = query["volume"].ToString();
+                if (query.TryGetValue("volume", out var volume) && volume != null) {
+                    this.cDTestingViewModel.VolumeStr = Uri.UnescapeDataString(volume);
                 }
             } catch (Exception ex) {
                 ex.AnalyticsLogError("Error while applying Filter Attributes CD Testing Volume Page.");

@@ -19,6 +19,14 @@ namespace NorveLix.Views.MainContent.Profile
             CallUsContent.Text = "Please call us at " + NumberUSC + " or " + NumberInt + " to speak to one of our customer representatives.";
         }
 
+        /// <summary>
+        /// Opens the login side's support page: email, call and feedback.
+        /// </summary>
+        private async void FurtherAssistance_Tapped(object sender, EventArgs e)
+        {
+            await Shell.Current.GoToAsync(nameof(ContactSupportPage));
+        }
+
         private async void SfButton_Clicked(object sender, EventArgs e)
         {
             // The "//" prefix makes this an absolute Shell route, so it replaces the navigation

@@ -10,15 +10,15 @@ namespace NorveLix.Views.MainContent.Profile
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyInterestsPage : ContentPage
     {
-        internal RecommendedViewModel ViewModel { get; set; } = new RecommendedViewModel();
+        internal RecommendedViewModel ViewModel { get; set; }
 
         public MyInterestsPage()
         {
             InitializeComponent();
             // This must run after InitializeComponent, which sets its own RecommendedViewModel
-            // from the XAML. Replacing it here makes the bindings and the ViewModel property share
+            // from the XAML. Taking it here makes the bindings and the ViewModel property share
             // one instance.
-            this.BindingContext = ViewModel;
+            ViewModel = (RecommendedViewModel)this.BindingContext;
         }
 
         private void listInterestView_SelectionChanged(object sender, Syncfusion.ListView.XForms.ItemSelectionChangedEventArgs e)

@@ -9,14 +9,14 @@ namespace NorveLix.Views.MainContent.Profile
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PasswordChangePage : ContentPage
     {
-        public PasswordChangeViewModel ViewModel = new PasswordChangeViewModel();
+        public PasswordChangeViewModel ViewModel;
 
         public PasswordChangePage()
         {
             InitializeComponent();
-            // Must follow InitializeComponent, which sets the view model declared in XAML; this
-            // replaces it so ViewModel is the instance the bindings use.
-            BindingContext = ViewModel;
+            // Must follow InitializeComponent, which sets the view model declared in XAML; that
+            // instance is the one the bindings use.
+            ViewModel = (PasswordChangeViewModel)BindingContext;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace NorveLix.Views.MainContent.Profile
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PersonalProfilePage : ContentPage
     {
-        private PersonalProfileViewModel ViewModel = new PersonalProfileViewModel();
+        private PersonalProfileViewModel ViewModel;
         public PersonalProfile PersonalProfileInfo;
         public bool IsBoardCertified;
         public List<string> PropertyChangedList = new List<string>();
@@ -36,8 +36,8 @@ namespace NorveLix.Views.MainContent.Profile
         {
             InitializeComponent();
             var txt_ProfileDesignation = new Syncfusion.XForms.TextInputLayout.SfTextInputLayout();
-            // Replaces the initialised instance with the page's binding context. If that context
-            // is not a PersonalProfileViewModel, ViewModel becomes null.
+            // The view model is the one the XAML declares as the page's binding context. If that
+            // context is not a PersonalProfileViewModel, ViewModel becomes null.
             ViewModel = BindingContext as PersonalProfileViewModel;
             txt_ProfileDesignation.Hint = "Date";
             txt_ProfileDesignation.InputView = new Entry();
@@ -198,6 +198,7 @@ namespace NorveLix.Views.MainContent.Profile
 
             await Utility.ShowLoadingPage();
             var ProfileInfo = new UpdateProfileRequest();
+            PropertyChangedList.Clear();
 
             // Compares against the literal "Yes" used when loading, so the displayed text and the
             // stored flag stay in step.
@@ -226,8 +227,11 @@ namespace NorveLix.Views.MainContent.Profile
                 await Application.Current.MainPage.DisplayAlert("", "Select ABMS certificate", "Ok");
                 return;
             }
-            ProfileInfo.BoardCertified = cbABMSCertificate.Text;
-            PropertyChangedList.Add("BoardCertified");
+            if (PersonalProfileInfo.AmbsBoardCertification != cbABMSCertificate.Text)
+            {
+                ProfileInfo.BoardCertified = cbABMSCertificate.Text;
+                PropertyChangedList.Add("BoardCertified");
+            }
 
             if (string.IsNullOrEmpty(cmb_BoardCertified.Text))
             {
@@ -255,7 +259,8 @@ namespace NorveLix.Views.MainContent.Profile
             // March 5 becomes "03/05/1904 12:00 AM". A missing month or day gives null.
             string dateOfBirth = GetBirthDate(month, cbBirthDay.Text)?.ToString("MM/dd/yyyy h:mm tt", CultureInfo.InvariantCulture);
 
-            if (ProfileInfo.BirthDateString != dateOfBirth)
+            string loadedDateOfBirth = PersonalProfileInfo.BirthDate.Equals(DateTime.MinValue) ? null : GetBirthDate(PersonalProfileInfo.BirthDate.Month.ToString(), PersonalProfileInfo.BirthDate.Day.ToString())?.ToString("MM/dd/yyyy h:mm tt", CultureInfo.InvariantCulture);
+            if (loadedDateOfBirth != dateOfBirth)
             {
 
                 ProfileInfo.BirthDateString = dateOfBirth;

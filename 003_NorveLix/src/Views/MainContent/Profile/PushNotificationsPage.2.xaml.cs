@@ -25,8 +25,8 @@ namespace NorveLix.Views.MainContent.Profile
         private SfComboBox cbTimeRange;
 
         /// <summary>
-        /// Builds the page in code. Each page instance gets a new view model as its BindingContext,
-        /// and every binding below reads from it.
+        /// Builds the page in code, with each named part's StyleId as x:Name would set it. Every
+        /// binding below reads from the view model the page sets as its BindingContext.
         /// </summary>
         private void InitializeComponent()
         {
@@ -38,7 +38,6 @@ namespace NorveLix.Views.MainContent.Profile
             this.SetAppThemeColor(BackgroundColorProperty, Color.FromHex("#FFFFFF"), Color.FromHex("#121212"));
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.NavigationPage.IsNavigationBarTranslucentProperty, true);
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
-            BindingContext = new PushNotificationsViewModel();
 
             var rootLayout = new StackLayout();
             rootLayout.SetAppThemeColor(BackgroundColorProperty, Color.FromHex("#FFF"), Color.FromHex("#121212"));
@@ -111,6 +110,7 @@ namespace NorveLix.Views.MainContent.Profile
 
             SaveButton = new SfButton
             {
+                StyleId = "SaveButton",
                 Text = "Save",
                 FontSize = 16,
                 FontFamily = "AvenirHeavy",
@@ -198,6 +198,7 @@ namespace NorveLix.Views.MainContent.Profile
 
             StateSwitch_newcontent = new SfSwitch
             {
+                StyleId = "StateSwitch_newcontent",
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 VisualType = VisualType.Default,
                 Style = (Application.Current.Resources.TryGetValue("ToggleSwitchStyle", out object toggleSwitchStyle) ? (Style)toggleSwitchStyle : null),
@@ -240,6 +241,7 @@ namespace NorveLix.Views.MainContent.Profile
 
             StateSwitch_yearCredits = new SfSwitch
             {
+                StyleId = "StateSwitch_yearCredits",
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 VisualType = VisualType.Default,
                 Style = (Application.Current.Resources.TryGetValue("ToggleSwitchStyle", out object yearCreditsSwitchStyle) ? (Style)yearCreditsSwitchStyle : null),
@@ -339,6 +341,7 @@ namespace NorveLix.Views.MainContent.Profile
 
             cbTimeRange = new SfComboBox
             {
+                StyleId = "cbTimeRange",
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Margin = new Thickness(3, 0, 0, 0),
                 ShowBorder = false,

@@ -23,7 +23,7 @@ namespace NorveLix.Views.MainContent.Profile
         private async void Postfeedback(string content)
         {
             IsBusy = true;
-            var path = Constants.EnvironmentUrl + "/services/feedback";
+            var path = (Environment.GetEnvironmentVariable("NORVELIX_API_URL") ?? Constants.EnvironmentUrl) + "/services/feedback";
             // Timeout is in milliseconds, so 10000 means 10 seconds; a timed-out call is
             // unsuccessful and shows the failure alert.
             var client = new RestSharp.RestClient(path) { Timeout = 10000, CookieContainer = new System.Net.CookieContainer() };
@@ -49,7 +49,7 @@ namespace NorveLix.Views.MainContent.Profile
             else
             {
                 IsBusy = false;
-                DisplayAlert("Success", "Something went wrong", "Ok");
+                DisplayAlert("Error", "Something went wrong", "Ok");
             }
 
         }

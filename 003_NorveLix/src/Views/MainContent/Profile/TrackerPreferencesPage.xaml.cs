@@ -10,12 +10,13 @@ namespace NorveLix.Views.MainContent.Profile
     public partial class TrackerPreferencesPage : ContentPage
     {
         public ApiSDK.Profile ProfileInfo;
-        private PreferencesTrackerViewModel viewModel = new PreferencesTrackerViewModel();
+        private PreferencesTrackerViewModel viewModel;
         public string ChangedDate;
 
         public TrackerPreferencesPage()
         {
             InitializeComponent();
+            viewModel = (PreferencesTrackerViewModel)BindingContext;
         }
 
         void Btn_Save_Clicked(System.Object sender, System.EventArgs e)

@@ -196,7 +196,7 @@ namespace NorveLix.Views.MainContent.Search
                 FontFamily = "AvenirHeavy",
                 Margin = new Thickness(15, 6),
                 BorderWidth = 1,
-                Style = Application.Current.Resources.TryGetValue("SearchButtonStyle", out var style) ? (Style)style : null
+                Style = (Style)Application.Current.Resources["SearchButtonStyle"]
             };
             // Each call attaches its own handler, so every button routes to a separate discovery
             // action.

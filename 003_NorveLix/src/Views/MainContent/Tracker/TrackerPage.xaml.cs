@@ -20,6 +20,15 @@ namespace NorveLix.Views.MainContent.Tracker
         }
 
         /// <summary>
+        /// Refreshes the header's credit badge each time the tab shows.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            HeaderView.updateCreditScore();
+        }
+
+        /// <summary>
         /// Builds one card per credit item: title, a ": " separator, then the converter's combined
         /// title-and-credit text, all bound to the item's context.
         /// </summary>

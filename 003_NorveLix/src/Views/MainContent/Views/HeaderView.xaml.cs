@@ -31,6 +31,9 @@ namespace NorveLix.Views.MainContent.Views {
             MessagingCenter.Subscribe<AudioPlayerPageViewModel>(this, Constants.kUpdateCreditScore, sender => {
                 updateCreditScore();
             });
+            MessagingCenter.Subscribe<ViewModels.CDTesting.CDTestingIssueViewModel>(this, Constants.kUpdateCreditScore, sender => {
+                updateCreditScore();
+            });
 
             // The banner colours are set in code rather than through AppThemeBinding, so a theme
             // switch has to re-run the trial refresh to recolour them.
