@@ -204,7 +204,7 @@ namespace MobileApi
                 Device(me, rq.DeviceId).LastNotification = rq.LastNotificationDate;
                 return Results.Ok(Done());
             });
-            anon.MapPost("/api/login/v1/UpdateNotificationSchedule", (Me me, NotificationScheduleRequest rq) =>
+            api.MapPost("/api/login/v1/UpdateNotificationSchedule", (Me me, NotificationScheduleRequest rq) =>
             {
                 var devices = me.S.Devices.Values.Where(d => me.M != null && d.Member == me.M.Id).ToList();
                 if (rq == null || devices.Count == 0)

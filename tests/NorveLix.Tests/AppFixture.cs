@@ -50,15 +50,22 @@ namespace NorveLix.Tests
         }
 
         /// <summary>
-        /// Starts the app and signs the member in through the login page.
+        /// Starts the app and signs the member in through the login page, closing the quick guide
+        /// that opens on the first sign-in.
         /// </summary>
-        public Phone SignIn(string email, string password)
+        public Phone SignIn(string email, string password, bool closeQuickGuide = true)
         {
             var phone = StartFresh();
             phone.Type("useremail", email);
             phone.Type("password", password);
             phone.Tap("LoginButton");
             phone.WaitIdle();
+            if (closeQuickGuide && phone.Screen().Contains("page QuickGuidePage"))
+            {
+                // The quick guide opens over the library on the first sign-in; the member closes it.
+                phone.Tap("BtnClose");
+            }
+
             return phone;
         }
 

@@ -51,12 +51,13 @@ namespace NorveLix.Tests
         }
 
         [Fact]
-        public void ThePhoneKeepsItsPushTokenAndRegistersItWithTheServer()
+        public void ThePhoneRegistersItsPushTokenAndTiesItToTheSignedInMember()
         {
-            using var phone = _app.StartFresh();
+            using var phone = _app.SignIn("alice@example.com", "Alice#2024");
 
             Assert.NotEmpty(Preferences.Get(Constants.DeviceToken, ""));
             Assert.True(SpinWait.SpinUntil(() => Preferences.Get(Constants.DeviceRegistered, false), 5000));
+            Assert.True(SpinWait.SpinUntil(() => Preferences.Get("isCustomerIdUpdated", "") == "1", 5000));
         }
     }
 }

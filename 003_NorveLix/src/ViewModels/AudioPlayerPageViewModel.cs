@@ -966,7 +966,7 @@ namespace NorveLix.ViewModels
         private void resetAttributes()
         {
             IsPostTestRetakeButtonVisible = false;
-            PostTestSelectionMode = SelectionMode.None;
+            PostTestSelectionMode = SelectionMode.Multiple;
             IsPostTestRetakeCommandExecuted = false;
             IsPostTestValid = false;
             IsPostSaveValid = false;
@@ -1419,7 +1419,7 @@ namespace NorveLix.ViewModels
             IsPostTestSaveButtonVisible = true;
             IsPostTestSubmitButtonVisible = true;
             IsPostTestRetakeButtonVisible = false;
-            PostTestSelectionMode = SelectionMode.None;
+            PostTestSelectionMode = SelectionMode.Multiple;
 
             var postTestCopy = this.PostTest;
             this.PostTest = null;

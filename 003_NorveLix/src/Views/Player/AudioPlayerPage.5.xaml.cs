@@ -57,7 +57,7 @@ namespace NorveLix.Views.Player
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 IsScrollingEnabled = false,
                 ListViewCachingStrategy = Syncfusion.ListView.XForms.ListViewCachingStrategy.CreateNewTemplate,
-                SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
+                SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Single,
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 ItemTemplate = CreatePreTestAnswerTemplate()
             };

@@ -10,13 +10,12 @@ namespace NorveLix.Views.MainContent.Profile
     public partial class TrackerPreferencesPage : ContentPage
     {
         public ApiSDK.Profile ProfileInfo;
-        private PreferencesTrackerViewModel viewModel;
+        private PreferencesTrackerViewModel viewModel = new PreferencesTrackerViewModel();
         public string ChangedDate;
 
         public TrackerPreferencesPage()
         {
             InitializeComponent();
-            viewModel = (PreferencesTrackerViewModel)BindingContext;
         }
 
         void Btn_Save_Clicked(System.Object sender, System.EventArgs e)
