@@ -163,11 +163,13 @@ namespace MobileApi
 
         private static string Peers(Store s, TestSeed t, int qi)
         {
+            var answers = s.Members.SelectMany(m => m.Attempts.Where(a => a.TestId == t.Id && a.Submitted)).Select(a => a.Answers.GetValueOrDefault(t.QuestionId(qi))).Where(x => x != null).ToList();
             if (Right(t, qi).Count == 0)
             {
-                return null;
+                // An opinion question (no right answer): the answer most members chose.
+                var top = answers.SelectMany(x => x).GroupBy(x => x).OrderByDescending(g => g.Count()).FirstOrDefault();
+                return top == null ? null : (100 * top.Count() / answers.Count) + "% of members answered \"" + t.Questions[qi].Skip(1).Where((a, ai) => t.AnswerId(qi, ai) == top.Key).First() + "\".";
             }
-            var answers = s.Members.SelectMany(m => m.Attempts.Where(a => a.TestId == t.Id && a.Submitted)).Select(a => a.Answers.GetValueOrDefault(t.QuestionId(qi))).Where(x => x != null).ToList();
             var right = answers.Count(x => x.SetEquals(Right(t, qi)));
             return answers.Count == 0 ? null : (100 * right / answers.Count) + "% of members answered this correctly.";
         }

@@ -39,6 +39,8 @@ namespace NorveLix.Views.MainContent.Search
         public MostPopularPage()
         {
             InitializeComponent();
+            LibraryTab.OnViewAppeared();
+            CatalogTab.OnViewAppeared();
 
             ((TabBar)Shell.Current.CurrentItem).PropertyChanged += (o, e) =>
             {

@@ -41,6 +41,7 @@ namespace NorveLix.Views.MainContent.Search
         public ReadyForTestingPage()
         {
             InitializeComponent();
+            CatalogTab.OnViewAppeared();
             (Shell.Current.CurrentItem as TabBar).PropertyChanged += (o, e) =>
             {
                 if (e.PropertyName == "CurrentItem")

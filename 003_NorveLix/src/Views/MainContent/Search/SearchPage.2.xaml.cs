@@ -105,6 +105,7 @@ namespace NorveLix.Views.MainContent.Search
 
             SearchKeyword = new MySearchBar
             {
+                StyleId = nameof(SearchKeyword),
                 Placeholder = "Search by name, specialty, topic",
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };

@@ -34,6 +34,12 @@ namespace NorveLix.Views.MainContent.Views {
             MessagingCenter.Subscribe<ViewModels.CDTesting.CDTestingIssueViewModel>(this, Constants.kUpdateCreditScore, sender => {
                 updateCreditScore();
             });
+            MessagingCenter.Subscribe<Search.MostPopularPage>(this, Constants.kUpdateCreditScore, sender => {
+                updateCreditScore();
+            });
+            MessagingCenter.Subscribe<Search.ReadyForTestingPage>(this, Constants.kUpdateCreditScore, sender => {
+                updateCreditScore();
+            });
 
             // The banner colours are set in code rather than through AppThemeBinding, so a theme
             // switch has to re-run the trial refresh to recolour them.

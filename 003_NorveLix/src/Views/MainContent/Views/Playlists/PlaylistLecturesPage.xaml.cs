@@ -37,6 +37,7 @@ namespace NorveLix.Views.MainContent.Views.Playlists
 			isDownloadedPlayList = isDownloadedPlaylist;
 			this.NewLecturesLib.Playlist = playlist;
 			this.NewLecturesLib.IsDownloadedPlaylistLectures = isDownloadedPlayList;
+			this.NewLecturesLib.OnViewAppeared();
 			setUpSubscribers();
 			setUpPublishers();
 
