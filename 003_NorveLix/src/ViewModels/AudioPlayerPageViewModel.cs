@@ -59,6 +59,7 @@ namespace NorveLix.ViewModels
             set
             {
                 lecture = value;
+                LastBookMark = 0;
                 OnPropertyChanged(nameof(Lecture));
 
                 // replace span tags mistakenly added in the backend with empty string

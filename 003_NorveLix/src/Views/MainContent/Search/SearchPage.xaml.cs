@@ -103,9 +103,9 @@ namespace NorveLix.Views.MainContent.Search
                 // A value of 0 means ordinary browsing. Any positive ID is carried into the
                 // results page so chosen lectures go to that playlist.
                 if(playlistIDToAddLectures > 0)
-                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={query}&playlistIDToAddLectures={playlistIDToAddLectures}&SearchType={0}");
+                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={Uri.EscapeDataString(query)}&playlistIDToAddLectures={playlistIDToAddLectures}&SearchType={0}");
                 else
-                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={query}&SearchType={0}");
+                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={Uri.EscapeDataString(query)}&SearchType={0}");
             }
             else
             {
