@@ -24,6 +24,8 @@ namespace NorveLix.Tests
 
         public AppFixture()
         {
+            // A fresh phone has no lectures stored on it from an earlier run.
+            System.IO.File.Delete(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), NorveLix.Services.Constants.kDatabaseName));
             _api = MobileApi.Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--TokenMinutes", TokenMinutes.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             _api.StartAsync().Wait();
             Environment.SetEnvironmentVariable("NORVELIX_API_URL", _api.Urls.First());

@@ -133,6 +133,11 @@ namespace NorveLix.Tests
             Assert.True(phone.WaitFor("shell //main"), phone.Screen());
             var api = phone.Invoke(() => NorveLix.App.ServiceProvider.GetService<IMobileApi>());
 
+            foreach (var pending in NorveLix.App.Database.GetLectureAsyncToSync().Result)
+            {
+                NorveLix.App.Database.ResetLectureSyncAsync(pending.LectureId).Wait();
+            }
+
             phone.Offline();
             Assert.False(phone.Invoke(() => NorveLix.Utils.InternetConnectivity.Instance.IsConnected));
             NorveLix.App.Database.SaveLectureAsync(new ApiSDK.MyLibrary.LibraryForSP { LectureId = 109, Bookmark = 30, Status = 1, SyncAPI = true }).Wait();
