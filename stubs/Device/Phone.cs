@@ -253,6 +253,56 @@ namespace HeadlessPhone
         }
 
         /// <summary>
+        /// Pulls a list (or the pull-to-refresh view holding it) down until it refreshes: a pullable view
+        /// raises its refresh, a ListView or RefreshView starts refreshing.
+        /// </summary>
+        /// <param name="name">The x:Name of the list or of the pullable view.</param>
+        public void Pull(string name)
+        {
+            Act(() =>
+            {
+                for (Element e = Find(name).Element; e != null; e = e.Parent)
+                {
+                    var pull = e.GetType().GetMethod("Pull", System.Type.EmptyTypes);
+                    if (pull != null)
+                    {
+                        pull.Invoke(e, null);
+                        return;
+                    }
+
+                    if (e is ListView listView && listView.IsPullToRefreshEnabled)
+                    {
+                        listView.BeginRefresh();
+                        return;
+                    }
+
+                    if (e is RefreshView refreshView)
+                    {
+                        refreshView.IsRefreshing = true;
+                        return;
+                    }
+                }
+
+                throw new InvalidOperationException(name + " can't be pulled to refresh");
+            });
+        }
+
+        /// <summary>
+        /// Swipes a carousel to its next (left) or previous (right) item.
+        /// </summary>
+        /// <param name="name">The x:Name of the carousel, or its index among the lists on the top layer.</param>
+        /// <param name="left">Whether the finger moves left (to the next item).</param>
+        public void Swipe(string name, bool left = true)
+        {
+            Act(() =>
+            {
+                var carousel = FindList(name).Element as CarouselView ?? throw new InvalidOperationException(name + " is not a carousel");
+                var count = Lists.Rows(carousel).Count;
+                carousel.Position = Math.Max(0, Math.Min(count - 1, carousel.Position + (left ? 1 : -1)));
+            });
+        }
+
+        /// <summary>
         /// Loses the network: Xamarin.Essentials Connectivity reports NetworkAccess.None.
         /// </summary>
         public void Offline()
@@ -457,6 +507,13 @@ namespace HeadlessPhone
                     case "scroll":
                         Scroll(Required(rest));
                         break;
+                    case "pull":
+                        Pull(Required(rest));
+                        break;
+                    case "swipe":
+                        var swipeArgs = Words(rest).ToList();
+                        Swipe(Required(swipeArgs.FirstOrDefault()), swipeArgs.Skip(1).FirstOrDefault() != "right");
+                        break;
                     case "offline":
                         Offline();
                         break;
@@ -494,7 +551,7 @@ namespace HeadlessPhone
         /// Gets the list of commands.
         /// </summary>
         public static string Commands => "Commands: tap <name|text> | row <list-name|index> <index|text> | type <name> <text> | submit [name] | back | "
-            + "answer <button> | prompt <text> | scroll <list-name|index> | offline | online | sleep | resume | push key=value ... (\"quotes\" keep spaces) | "
+            + "answer <button> | prompt <text> | scroll <list-name|index> | pull <name> | swipe <list-name|index> [left|right] | offline | online | sleep | resume | push key=value ... (\"quotes\" keep spaces) | "
             + "notification <n> | finger ok|fail | screen | quit";
 
         /// <summary>

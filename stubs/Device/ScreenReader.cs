@@ -342,6 +342,10 @@ namespace HeadlessPhone
                     if (Lists.IsList(element))
                     {
                         value.Add("rows=" + Lists.Rows(element).Count);
+                        if (element is CarouselView carousel)
+                        {
+                            value.Add("position=" + carousel.Position);
+                        }
                     }
                     else if (fromForms && node.Name == null && !tappable)
                     {

@@ -236,6 +236,14 @@ namespace NorveLix.Tests
             Assert.Equal(4, images.Count);
             Assert.All(images, url => Assert.DoesNotContain("-dark", url));
 
+            // The member pages through the images; the indicator follows.
+            phone.Swipe("0");
+            phone.Swipe("0");
+            Assert.Contains("CarouselView rows=4 position=2", phone.Screen());
+            Assert.Equal(2, phone.Invoke(() => phone.CurrentPage.FindByName<IndicatorView>("indicatorView").Position));
+            phone.Swipe("0", left: false);
+            Assert.Contains("position=1", phone.Screen());
+
             phone.Tap("BtnClose");
             Assert.True(phone.WaitFor("page SupportPage"), phone.Screen());
         }
