@@ -28,6 +28,11 @@ namespace HeadlessPhone
         public static int InFlight => Volatile.Read(ref _instance._inFlight);
 
         /// <summary>
+        /// Gets the requests the app has sent, as "METHOD url", oldest first.
+        /// </summary>
+        public static System.Collections.Concurrent.ConcurrentQueue<string> Requests { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        /// <summary>
         /// Gets the time since a request was last sent or answered (its body is read after the answer).
         /// </summary>
         public static TimeSpan SinceLastEvent => TimeSpan.FromMilliseconds(_clock.ElapsedMilliseconds - Interlocked.Read(ref _instance._lastEventMs));
@@ -46,6 +51,11 @@ namespace HeadlessPhone
         {
             if (value.Key == "System.Net.Http.HttpRequestOut.Start")
             {
+                if (value.Value?.GetType().GetProperty("Request")?.GetValue(value.Value) is System.Net.Http.HttpRequestMessage request)
+                {
+                    Requests.Enqueue(request.Method + " " + request.RequestUri);
+                }
+
                 Interlocked.Increment(ref _inFlight);
                 Interlocked.Exchange(ref _lastEventMs, _clock.ElapsedMilliseconds);
             }

@@ -72,6 +72,11 @@ namespace HeadlessPhone
         public Page CurrentPage => Invoke(() => Android.Headless.Screen.Overlays.LastOrDefault(o => o.Page != null)?.Page ?? HeadlessPlatform.VisiblePages().LastOrDefault());
 
         /// <summary>
+        /// Gets the HTTP requests the app has sent ("METHOD url"), oldest first.
+        /// </summary>
+        public IReadOnlyList<string> Requests => HttpTracker.Requests.ToList();
+
+        /// <summary>
         /// Gets the texts of every toast shown since the phone started, oldest first.
         /// </summary>
         public IReadOnlyList<string> Toasts => Android.Headless.Screen.Toasts.Select(t => t.Text).ToList();
