@@ -389,9 +389,33 @@ namespace HeadlessPhone
                     return "source=" + uri.Uri;
                 case null:
                     return null;
+                case StreamImageSource stream when Resource(stream.Stream, 3) is string resource:
+                    return "source=" + resource;
                 default:
                     return "source=" + source.GetType().Name;
             }
+        }
+
+        /// <summary>
+        /// The embedded resource name an ImageSource.FromResource stream reads (held by the delegates it wraps), or null.
+        /// </summary>
+        private static string Resource(System.Delegate reader, int depth)
+        {
+            foreach (var field in reader?.Target?.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) ?? new FieldInfo[0])
+            {
+                var value = field.GetValue(reader.Target);
+                if (value is string name && name.Contains('.'))
+                {
+                    return name;
+                }
+
+                if (value is System.Delegate inner && depth > 1 && Resource(inner, depth - 1) is string found)
+                {
+                    return found;
+                }
+            }
+
+            return null;
         }
 
         private static T Property<T>(object target, string name)

@@ -12,8 +12,8 @@ namespace MobileApi
     /// <summary>Generated media files and the routes that serve them (no bearer token: players and downloaders fetch them plainly).</summary>
     internal static class Media
     {
-        /// <summary>Seconds of the sample clip of every lecture.</summary>
-        public const int SampleSeconds = 10;
+        /// <summary>Seconds of the sample clip of every lecture (the app's sample player counts 90 seconds).</summary>
+        public const int SampleSeconds = 90;
 
         /// <summary>Maps the file routes, the share and purchase pages and the feedback post.</summary>
         public static void Map(RouteGroupBuilder anon)
@@ -21,7 +21,7 @@ namespace MobileApi
             anon.MapGet("/media/lectures/{id:int}.wav", (Me me, int id) =>
             {
                 var l = me.S.Lecture(id);
-                return l == null || !Valid(me) ? Results.NotFound() : Results.File(Wav(l.Length, 220 + l.Id % 12 * 20), "audio/wav", enableRangeProcessing: true);
+                return l == null || !Valid(me) ? Results.NotFound() : Results.File(new Paced(Wav(l.Length, 220 + l.Id % 12 * 20)), "audio/wav", enableRangeProcessing: true);
             });
             anon.MapGet("/media/samples/{id:int}.wav", (Me me, int id) =>
             {
@@ -60,6 +60,25 @@ namespace MobileApi
                 me.S.Feedback.Add((me.M?.Id ?? 0, value.GetString(), DateTime.Now));
                 return Results.Ok("Thank you for your feedback.");
             });
+        }
+
+        /// <summary>A lecture file read at a phone network's pace, so a long download takes seconds, as on a phone, and can be cancelled.</summary>
+        private sealed class Paced : MemoryStream
+        {
+            private const int BytesPerSecond = 2_000_000;
+
+            public Paced(byte[] data) : base(data, false)
+            {
+            }
+
+            public override Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancel) => ReadAsync(buffer.AsMemory(offset, count), cancel).AsTask();
+
+            public override async ValueTask<int> ReadAsync(Memory<byte> buffer, CancellationToken cancel = default)
+            {
+                var n = Read(buffer.Span[..Math.Min(buffer.Length, BytesPerSecond / 20)]);
+                await Task.Delay(n * 1000 / BytesPerSecond, cancel);
+                return n;
+            }
         }
 
         /// <summary>An absolute link to a served file, valid for the given time, signed with the server key.</summary>

@@ -2333,9 +2333,10 @@ namespace NorveLix.ViewModels
 
             await CrossMediaManager.Current.Play(audioUrl);
             MiniAudioPlayerViewModel.GetMiniAudioPlayer().IsPlaying = true;
-            // This is the same load-then-pause pattern as the downloaded path. The seek to the
-            // bookmark runs after it, so the position is correct before the user presses play.
-            if (!LectureStatusCompletedIOS && !Constants.PlaySingle && !Constants.PlayAll)
+            // This is the same load-then-pause pattern as the downloaded path (a sample plays at
+            // once). The seek to the bookmark runs after it, so the position is correct before the
+            // user presses play.
+            if (!isSample && !LectureStatusCompletedIOS && !Constants.PlaySingle && !Constants.PlayAll)
             {
                 await CrossMediaManager.Current.Pause();
                 IsPlaying = false;
