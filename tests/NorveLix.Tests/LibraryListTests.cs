@@ -13,7 +13,7 @@ namespace NorveLix.Tests
     /// Library lists and lecture actions from the phone against the server stand-in: pull to refresh, paging,
     /// catalog samples, downloads, and the library offline. Members (seed): libpage@ (22 lectures, 21 listed:
     /// one expired), libpull@ (auto-archive on pass; "Library Paging Part 1" passed), libdown@ (Parts 4, 5 and
-    /// the half-hour Part 10), bob@ (trial ended: catalog cards offer a sample).
+    /// the hour-long Part 10), bob@ (trial ended: catalog cards offer a sample).
     /// </summary>
     [Collection("app")]
     public class LibraryListTests
@@ -51,6 +51,9 @@ namespace NorveLix.Tests
             return Regex.Match(phone.Screen(), "#NameLbl \"" + lecture + "\"[^#]*(?:#(?!NameLbl)[^#]*)*?#DownloadImgBtn source=\\S*?\\.(\\w+)\\.png").Groups[1].Value;
         }
 
+        /// <summary>
+        /// Opens a tab and waits for its list.
+        /// </summary>
         static void Pick(Phone phone, string tab)
         {
             phone.Tap(tab);
@@ -163,7 +166,7 @@ namespace NorveLix.Tests
         }
 
         [Fact]
-        public void ADownloadInProgressShowsItsProgressAndCanBeCancelled()
+        public void ADownloadInProgressShowsItsProgressKeepsOthersWaitingAndCanBeCancelled()
         {
             using var phone = OpenLibrary("libdown@example.com", "Libdown#2024");
             phone.Tap("SortButton");
@@ -171,11 +174,13 @@ namespace NorveLix.Tests
             phone.WaitIdle();
             Assert.Equal("Library Paging Part 10", Names(phone).First());
 
-            // The half-hour lecture takes seconds to come in; the member does not wait for it.
+            // The hour-long lecture takes seconds to come in; the member does not wait for it.
             phone.Timeout = TimeSpan.FromSeconds(1);
             phone.Tap("DownloadImgBtn");
             Assert.True(phone.WaitFor("#DownloadCircleProgressView", TimeSpan.FromSeconds(5)), phone.Screen());
             Assert.Matches("#DownloadCircleProgressView.*\\n\\s+ProgressBar progress=0\\.\\d*[1-9]", phone.Screen());
+            phone.Tap("DownloadImgBtn");
+            Assert.Contains("Web client is busy, Please try again later", phone.Toasts);
             phone.Tap("DownloadCircleProgressView");
             phone.Timeout = TimeSpan.FromSeconds(20);
             phone.WaitIdle();
@@ -221,6 +226,9 @@ namespace NorveLix.Tests
             }
         }
 
+        /// <summary>
+        /// Waits up to five seconds for the condition.
+        /// </summary>
         static bool SpinWait(Func<bool> condition)
         {
             return System.Threading.SpinWait.SpinUntil(condition, 5000);
