@@ -1,7 +1,8 @@
 // Stand-in for Plugin.InAppBilling (CrossInAppBilling, IInAppBilling, ItemType, PurchaseState,
 // PurchaseError, InAppBillingProduct, InAppBillingPurchase, InAppBillingPurchaseException): a
-// store that sells nothing. It connects, knows no products, so every purchase fails as
-// "item unavailable" and nothing is ever purchased or consumed.
+// store that takes no payment. It connects and lists the products of its shelf (products.json,
+// store id and price), but a purchase of a listed product comes back unpaid (no purchase), one
+// of any other fails as "item unavailable", and nothing is ever purchased or consumed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,7 +100,7 @@ namespace Plugin.InAppBilling
         /// <summary>The products among <paramref name="productIds"/> that the store sells.</summary>
         Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds);
 
-        /// <summary>Buys <paramref name="productId"/>; null when the user cancels.</summary>
+        /// <summary>Buys <paramref name="productId"/>; null when no payment is made (the user cancels).</summary>
         Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType);
 
         /// <summary>Consumes a purchase so it can be bought again; true when consumed.</summary>
@@ -120,10 +121,18 @@ namespace Plugin.InAppBilling
     }
 
     /// <summary>
-    /// A store that sells nothing: it has no products, so it takes no purchases.
+    /// A store that takes no payment: it lists its shelf's products, and no purchase is ever paid.
     /// </summary>
     public class InAppBillingImplementation : IInAppBilling
     {
+        private static readonly Lazy<List<InAppBillingProduct>> _shelf = new Lazy<List<InAppBillingProduct>>(() =>
+        {
+            using var stream = typeof(InAppBillingImplementation).Assembly.GetManifestResourceStream("Plugin.InAppBilling.products.json");
+            using var json = System.Text.Json.JsonDocument.Parse(stream);
+            return json.RootElement.GetProperty("products").EnumerateArray()
+                .Select(p => new InAppBillingProduct { ProductId = p.GetProperty("productId").GetString(), LocalizedPrice = p.GetProperty("localizedPrice").GetString() }).ToList();
+        });
+
         private volatile bool _connected;
 
         /// <inheritdoc/>
@@ -144,13 +153,18 @@ namespace Plugin.InAppBilling
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds)
         {
             EnsureConnected();
-            return Task.FromResult(Enumerable.Empty<InAppBillingProduct>());
+            return Task.FromResult<IEnumerable<InAppBillingProduct>>(_shelf.Value.Where(p => productIds.Contains(p.ProductId)).ToList());
         }
 
         /// <inheritdoc/>
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType)
         {
             EnsureConnected();
+            if (_shelf.Value.Any(p => p.ProductId == productId))
+            {
+                // Listed, but the store takes no payment: the purchase comes back unpaid.
+                return Task.FromResult<InAppBillingPurchase>(null);
+            }
             throw new InAppBillingPurchaseException(PurchaseError.ItemUnavailable, $"The store does not sell {productId}.");
         }
 

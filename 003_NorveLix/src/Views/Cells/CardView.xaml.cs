@@ -586,6 +586,15 @@ namespace NorveLix.Views.Cells
                     e.AnalyticsLogError("Error while hadling Card View udpate progress message.");
                 }
             });
+            // The purchase status of this card's lecture lays the card out again (pending, bought, or buyable).
+            MessagingCenter.Subscribe<object, PurchaseStatus>(this, Constants.kProductPurchasedStatus, (sender, arg) => MainThread.BeginInvokeOnMainThread(() =>
+            {
+                if (LectureObj != null && LectureObj.LectureId == arg.LectureId)
+                {
+                    LectureObj.PurchaseState = (int)(arg.status == PurchaseStatusType.started ? InAppPurchaseState.Purchasing : arg.status == PurchaseStatusType.Completed ? InAppPurchaseState.Purchased : InAppPurchaseState.Failed);
+                    OnBindingContextChanged();
+                }
+            }));
         }
 
         /// <summary>
