@@ -215,5 +215,100 @@ namespace NorveLix.Tests
                 return 0;
             });
         }
+
+        /// <summary>
+        /// The options the showing overflow sheet offers, top to bottom.
+        /// </summary>
+        static List<string> SheetOptions(Phone phone)
+        {
+            string screen = phone.Screen();
+            screen = screen.Substring(screen.IndexOf("overlay OverflowActionSheet"));
+            return Regex.Matches(screen, "row \\d+\\s+Label \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
+        }
+
+        [Fact]
+        public void TheOverflowSheetOffersTheActionsOfTheListItIsOpenedFrom()
+        {
+            using var phone = OpenLibrary();
+            Overflow(phone, Sepsis);
+            Assert.Equal(new[] { "More Information", "Add to Playlist", "Rate", "Archive" }, SheetOptions(phone));
+            phone.Tap("Cancel");
+            phone.Tap("Archived");
+            phone.WaitIdle();
+            Overflow(phone, "Heart Failure Update 2025");
+            Assert.Equal(new[] { "More Information", "Rate", "Unarchive" }, SheetOptions(phone));
+            phone.Tap("Cancel");
+            OpenPlaylist(phone, "Trim List");
+            Overflow(phone, "Preventing Medical Errors");
+            Assert.Equal(new[] { "More Information", "Remove from Playlist", "Rate", "Share", "Archive" }, SheetOptions(phone));
+            phone.Tap("Cancel");
+            Assert.DoesNotContain("overlay OverflowActionSheet", phone.Screen());
+
+            phone.Back();
+            OpenCatalog(phone, "sepsis");
+            Assert.Contains("ImageButton #MoreInformationImageButton", phone.Screen());
+            Assert.DoesNotContain("#OverflowImageButton", phone.Screen());
+        }
+
+        [Fact]
+        public void ARatingNeedsAMinuteListenedAndCancelSendsNone()
+        {
+            using var phone = OpenLibrary();
+            Overflow(phone, Afib);
+            phone.Tap("Rate");
+            phone.WaitIdle();
+            Assert.Contains("overlay OverflowActionSheet", phone.Screen());
+            Assert.DoesNotContain("overlay RateActionSheet", phone.Screen());
+            phone.Tap("Cancel");
+
+            Overflow(phone, Sepsis);
+            phone.Tap("Rate");
+            Assert.True(phone.WaitFor("overlay RateActionSheet"), phone.Screen());
+            phone.Tap("RateImage2");
+            phone.Tap("Cancel");
+            phone.WaitIdle();
+            Assert.DoesNotContain("overlay RateActionSheet", phone.Screen());
+            Assert.DoesNotContain("Rating updated.", phone.Toasts);
+        }
+
+        [Fact]
+        public void TheSheetsShowOneAtATimeOverTheActivityAndBackLeavesThemOpen()
+        {
+            using var phone = OpenLibrary();
+            phone.Tap("SortButton");
+            Assert.True(phone.WaitFor("overlay SortByActionSheet"), phone.Screen());
+            phone.Back();
+            Assert.Contains("overlay SortByActionSheet", phone.Screen());
+            phone.Tap("Cancel");
+
+            Overflow(phone, Sepsis);
+            phone.Back();
+            Assert.Contains("overlay OverflowActionSheet", phone.Screen());
+            phone.Tap("Rate");
+            Assert.True(phone.WaitFor("overlay RateActionSheet"), phone.Screen());
+            phone.Back();
+            var overlays = phone.Invoke(() => Android.Headless.Screen.Overlays.Select(o => o.Page.GetType().Name + " " + o.Cancelable).ToList());
+            Assert.Equal(new[] { "RateActionSheet False" }, overlays);
+            phone.Tap("Cancel");
+            Assert.Empty(phone.Invoke(() => Android.Headless.Screen.Overlays.ToList()));
+        }
+
+        [Fact]
+        public void LecturesAlreadyInThePlaylistAreRefusedWithTheServersReason()
+        {
+            using var phone = OpenLibrary();
+            Overflow(phone, "Safe Opioid Prescribing");
+            phone.Tap("Add to Playlist");
+            phone.Row("LibraryListView", "Safe Opioid Prescribing");
+            phone.Tap("MultiSelectSubmitButton");
+            Assert.True(phone.WaitFor("#AddToPlaylistPopUp"), phone.Screen());
+            phone.Tap("Weekend Listening");
+            phone.Tap("PopUpSaveButton");
+            phone.WaitIdle();
+
+            Assert.Contains("The lectures are already in the playlist.", phone.Toasts);
+            Assert.Equal(Android.Widget.ToastLength.Short, phone.Invoke(() => Android.Headless.Screen.Toasts.Last().Length));
+            Assert.Contains("#AddToPlaylistPopUp", phone.Screen());
+        }
     }
 }
