@@ -9,7 +9,7 @@ namespace NorveLix.Tests
     /// <summary>
     /// The Playlists tab against the server stand-in: its tabs, the member's playlists, their edits, downloads,
     /// playing, their lectures, the group tabs and auto-updating playlists saved from a search. alice's playlists
-    /// are only read; crna's are created and changed here.
+    /// are only read; crna's and playlists1's are created and changed here.
     /// </summary>
     [Collection("app")]
     public class PlaylistTests
@@ -88,6 +88,40 @@ namespace NorveLix.Tests
             phone.WaitIdle();
         }
 
+        /// <summary>
+        /// Taps the element with the given x:Name in the list row showing the given text (a lecture's
+        /// overflow button, a card's download image): buttons click, other views fire their taps.
+        /// </summary>
+        static void TapInRow(Phone phone, string text, string name, bool wait = true)
+        {
+            phone.Invoke(() =>
+            {
+                var cells = Descendants(phone.CurrentPage).OfType<Xamarin.Forms.ListView>()
+                    .SelectMany(l => ((Xamarin.Forms.ITemplatedItemsView<Xamarin.Forms.Cell>)l).TemplatedItems).OfType<Xamarin.Forms.ViewCell>().Select(c => (Xamarin.Forms.Element)c.View);
+                var row = Descendants(phone.CurrentPage).Where(e => e.GetType().Name == "ListViewItemHost").Concat(cells)
+                    .First(h => Descendants(h).OfType<Xamarin.Forms.Label>().Any(l => l.Text == text));
+                var element = Descendants(row).OfType<Xamarin.Forms.View>().First(v => v.StyleId == name);
+                if (element is Xamarin.Forms.ImageButton button)
+                {
+                    ((Xamarin.Forms.IButtonController)button).SendClicked();
+                }
+                else
+                {
+                    element.GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>().ToList().ForEach(t => t.SendTapped(element));
+                }
+                return 0;
+            });
+            if (wait)
+            {
+                phone.WaitIdle();
+            }
+        }
+
+        static List<string> Lectures(Phone phone)
+        {
+            return Regex.Matches(phone.Screen(), "#NameLbl \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
+        }
+
         static void Overflow(Phone phone, string playlist, string option)
         {
             TapOnCard(phone, playlist, "OverflowX.png");
@@ -106,7 +140,7 @@ namespace NorveLix.Tests
         }
 
         [Fact]
-        public void ThePlaylistsTabShowsItsTabsAndHidesRenroriaDuringTheTrial()
+        public void ThePlaylistsTabShowsItsTabsAndTheGroupTabsTheServerLists()
         {
             string alice;
             using (var phone = OpenPlaylists())
@@ -119,6 +153,8 @@ namespace NorveLix.Tests
             {
                 Assert.Contains("Button \"" + tab + "\"", alice);
             }
+            // The trial member has no RENRORIA playlists on the server, so its tab list leaves RENRORIA out; the
+            // app's own trial gate (PlayListsPage setUpTabs) applies to the PrisaNex app only, not to BelneLio.
             Assert.DoesNotContain("By RENRORIA", trial.Screen());
             Assert.Contains("Button \"By BelneLio\"", trial.Screen());
             Assert.Empty(trial.Errors);
@@ -193,11 +229,10 @@ namespace NorveLix.Tests
             phone.Tap("UnArchive Playlist");
             phone.WaitIdle();
 
+            Assert.Contains("Playlist unarchived.", phone.Toasts);
+            Assert.DoesNotContain("Shelved", Playlists(phone));
             phone.Tap("My Playlists");
             Assert.True(phone.WaitFor("#playListLabel \"Shelved\""), phone.Screen());
-            phone.Tap("Archived");
-            phone.WaitIdle();
-            Assert.DoesNotContain("Shelved", Playlists(phone));
             Assert.Empty(phone.Errors);
         }
 
@@ -250,9 +285,13 @@ namespace NorveLix.Tests
             phone.WaitIdle();
             phone.Tap("Regional Review");
             Assert.True(phone.WaitFor("page PlaylistLecturesPage"), phone.Screen());
+            phone.WaitIdle();
+            string first = Lectures(phone).First();
             phone.Tap("Play All");
             CloseDisclosures(phone);
-            Assert.Matches("#LectureName \"(Opioid-Sparing Anesthesia|Ultrasound-Guided Nerve Blocks)\"", phone.Screen());
+            Assert.True(phone.WaitFor("page AudioPlayerPage"), phone.Screen());
+            Assert.Contains("#LectureName \"" + first + "\"", phone.Screen());
+            Assert.Contains(first, new[] { "Opioid-Sparing Anesthesia", "Ultrasound-Guided Nerve Blocks" });
             Assert.Empty(phone.Errors);
         }
 
@@ -265,6 +304,107 @@ namespace NorveLix.Tests
             phone.Tap("Subscriptions");
             Assert.True(phone.WaitFor("page SubGroupPlaylistsPage"), phone.Screen());
             Assert.Contains("Anesthesia Essentials", Playlists(phone));
+            phone.Back();
+            Assert.True(phone.WaitFor("page PlayListsPage"), phone.Screen());
+
+            phone.Tap("Collections");
+            Assert.True(phone.WaitFor("page SubGroupCollectionsPage"), phone.Screen());
+            Assert.Contains("\"2 Playlists\"", phone.Screen());
+            phone.Tap("Primary Care");
+            Assert.True(phone.WaitFor("page SubGroupPlaylistsPage"), phone.Screen());
+            Assert.Equal(new[] { "Infections in the Office", "Safety and Prescribing" }, Playlists(phone).OrderBy(n => n));
+            phone.Back();
+            phone.Back();
+            Assert.True(phone.WaitFor("page PlayListsPage"), phone.Screen());
+
+            foreach (var (tab, group, playlist) in new[] { ("By RENRORIA", "Cardiology", "RENRORIA Cardiology Series"),
+                ("By Melririx", "Pain", "MELRIRIX Pain Series"), ("By Continuum", "Ethics", "CONTINUUM Ethics") })
+            {
+                phone.Tap(tab);
+                phone.WaitIdle();
+                phone.Tap(group);
+                Assert.True(phone.WaitFor("page SubGroupPlaylistsPage"), phone.Screen());
+                Assert.Equal(new[] { playlist }, Playlists(phone));
+                phone.Back();
+                Assert.True(phone.WaitFor("page PlayListsPage"), phone.Screen());
+            }
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void APlaylistDownloadShowsItsProgressAndCanBeCancelled()
+        {
+            using var phone = OpenPlaylists("playlists1@example.com", "Playlists#2024");
+            TapInRow(phone, "Full Course Load", "DownloadImgBtn", wait: false);
+            double progress = -1;
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => phone.Invoke(() =>
+            {
+                // The progress ring fills while the lectures download; tapping it cancels.
+                var ring = Descendants(phone.CurrentPage).OfType<Xamarin.Forms.Controls.CircularProgressBar>().FirstOrDefault(r => r.IsVisible && ((Xamarin.Forms.View)r.Parent).IsVisible && r.Progress > 0);
+                progress = ring?.Progress ?? -1;
+                ring?.GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>().ToList().ForEach(t => t.SendTapped(ring));
+                return ring != null;
+            }), 20000), phone.Screen());
+            phone.WaitIdle();
+
+            Assert.True(progress > 0 && progress < 100, progress.ToString());
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => phone.Toasts.Contains("Playlist download cancelled."), 10000), phone.Screen());
+            Assert.DoesNotContain("Download complete.", phone.Toasts);
+            phone.Tap("Downloaded");
+            phone.WaitIdle();
+            Assert.DoesNotContain("Full Course Load", Playlists(phone));
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void AnOpenedPlaylistRemovesALecturesDownloadAndThenTheLecture()
+        {
+            using var phone = OpenPlaylists("playlists1@example.com", "Playlists#2024");
+            Overflow(phone, "Night Reading", "Download");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => phone.Toasts.Contains("Download complete."), 20000), phone.Screen());
+            phone.Tap("Night Reading");
+            Assert.True(phone.WaitFor("page PlaylistLecturesPage"), phone.Screen());
+            phone.WaitIdle();
+            Assert.Contains("\"4 Courses\"", phone.Screen());
+
+            phone.Tap("OverflowImageButton");
+            phone.Tap("Remove Download");
+            phone.WaitIdle();
+            string lecture = Lectures(phone).First();
+            phone.Row("LibraryListView", "0");
+            phone.Tap("MultiSelectSubmitButton");
+            phone.WaitIdle();
+            Assert.Contains("Download removed.", phone.Toasts);
+
+            TapInRow(phone, lecture, "OverflowImageButton");
+            phone.Tap("Remove from Playlist");
+            phone.WaitIdle();
+            phone.Row("LibraryListView", lecture);
+            phone.Tap("MultiSelectSubmitButton");
+            phone.WaitIdle();
+            Assert.Contains("Lecture removed from the playlist.", phone.Toasts);
+            Assert.DoesNotContain(lecture, Lectures(phone));
+            Assert.Equal(3, Lectures(phone).Count);
+            Assert.Contains("\"3 Courses\"", phone.Screen());
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void AnEmptyPlaylistNeitherOpensNorDownloads()
+        {
+            using var phone = OpenPlaylists("crna@example.com", "Crna#2024");
+            Create(phone, "Empty Shelf");
+            phone.Tap("Empty Shelf");
+            phone.WaitIdle();
+            Assert.Contains("There are no lectures in this playlist.", phone.Toasts);
+            Assert.Contains("page PlayListsPage", phone.Screen());
+
+            Overflow(phone, "Empty Shelf", "Download");
+            Assert.True(phone.WaitFor("No lectures are available for download."), phone.Screen());
+            phone.Answer("OK");
+            phone.Tap("Downloaded");
+            phone.WaitIdle();
+            Assert.DoesNotContain("Empty Shelf", Playlists(phone));
             Assert.Empty(phone.Errors);
         }
 

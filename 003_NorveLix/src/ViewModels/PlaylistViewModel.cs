@@ -146,7 +146,8 @@ namespace NorveLix.ViewModels
 
             // Cancelling clears the queue and the counters but leaves the WebClients in the bag.
             // Each cancelled transfer then raises DownloadFileCompleted with Cancelled set, and
-            // that handler removes the partial playlist.
+            // that handler removes the partial playlist; downloadPlaylist removes it too when its
+            // lecture loop sees the cancel.
             MessagingCenter.Subscribe<PlaylistView, PlaylistModels.PlayList>(this, Constants.kDownloadPlaylistCancelled, async (sender, playlistItem) =>
             {
                 try
@@ -411,8 +412,12 @@ namespace NorveLix.ViewModels
                         }
 
                     }
+                    // A cancel seen here removes what this run stored so far, also when no transfer was left to cancel.
                     if (!isDownloadInProgress)
+                    {
+                        await deletePlaylistDownload(playList.playListID);
                         return;
+                    }
                     // Covers the case where nothing was queued, for example when every lecture was
                     // already local. The empty queue then runs the completion check. If a transfer
                     // is still running, fetchWebClient returns null and this call does nothing.
@@ -473,6 +478,9 @@ namespace NorveLix.ViewModels
         {
             try
             {
+                // After a cancel no transfer starts, even for a lecture the loop queued meanwhile.
+                if (!isDownloadInProgress)
+                    return;
                 if (downloadUrls.Any())
                 {
                     var client = fetchWebClient();

@@ -369,8 +369,17 @@ namespace NorveLix.Views.MainContent.Playlists
                 myPlaylistsContent.ParentPage = this;
                 myPlaylistsContent.updateListItemSource(playlistGroup);
                 numberOfTabs++;
-                playlistGroupType = PlaylistGroupType.My;
-                MessagingCenter.Send(this, "Playlist Group Type Changed", PlaylistGroupType.My);
+                // Another tab left selected (e.g. Archived after an unarchive) is reloaded too, so it is not stale.
+                var selectedTab = playlistsTabView.Items[playlistsTabView.SelectedIndex];
+                if (selectedTab != myPlaylistsTab && selectedTab.IsVisible)
+                {
+                    setTabContent(selectedTab.Title);
+                }
+                else
+                {
+                    playlistGroupType = PlaylistGroupType.My;
+                    MessagingCenter.Send(this, "Playlist Group Type Changed", PlaylistGroupType.My);
+                }
             }
 
             else
