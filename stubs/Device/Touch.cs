@@ -71,12 +71,21 @@ namespace HeadlessPhone
         }
 
         /// <summary>
-        /// Types into a field (or the first field inside the element): focus, then the text replaces its text.
+        /// Types into a field (or the first field inside the element): focus, then the text replaces its text; a slider is dragged to the value.
         /// </summary>
         /// <param name="element">The element.</param>
         /// <param name="text">The text.</param>
         public static void Type(Element element, string text)
         {
+            if (element is Slider slider)
+            {
+                // A finger drags the slider's thumb to the value typed and lifts it.
+                ((ISliderController)slider).SendDragStarted();
+                slider.Value = double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+                ((ISliderController)slider).SendDragCompleted();
+                return;
+            }
+
             var field = FieldIn(element) ?? throw new InvalidOperationException("'" + ScreenReader.NameOf(element) + "' takes no text");
             EnsureEnabled(field, ScreenReader.NameOf(field) ?? field.GetType().Name);
             field.Focus();

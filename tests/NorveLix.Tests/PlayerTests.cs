@@ -1,5 +1,9 @@
 using System;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using HeadlessPhone;
+using NorveLix.Resources;
 using Xunit;
 
 namespace NorveLix.Tests
@@ -88,6 +92,7 @@ namespace NorveLix.Tests
         public void PostTestFailedIsRetakenAndPassedEarningTheCredit()
         {
             using var phone = SignInToLibrary();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Between(phone.Screen(), "#CreditScoreValue \"", "\"") != "0", 10000), phone.Screen());
             double credits = double.Parse(Between(phone.Screen(), "#CreditScoreValue \"", "\""), System.Globalization.CultureInfo.InvariantCulture);
             Open(phone, "Sepsis: The First Hour");
             phone.Tap("Post-test");
@@ -105,7 +110,7 @@ namespace NorveLix.Tests
             phone.WaitIdle();
             string screen = phone.Screen();
 
-            Assert.Contains("The post-test was already passed.", screen);
+            Assert.Contains("You passed with 100% (3 of 3).", screen);
             Assert.DoesNotContain("PostTestRetakeBtn", screen);
             phone.Tap("MinimizeButton");
             Assert.True(phone.WaitFor("#CreditScoreValue \"" + (credits + 1.25).ToString("0.0#", System.Globalization.CultureInfo.InvariantCulture) + "\""), phone.Screen());
@@ -146,6 +151,309 @@ namespace NorveLix.Tests
             Assert.Empty(phone.Errors);
         }
 
+        [Fact]
+        public void TheSliderSeeksAndTheBookmarkIsReportedAfterThirtySecondsAndOnAMoveBack()
+        {
+            const string lecture = "Atrial Fibrillation: Rate or Rhythm";
+            using (var phone = Open(SignInToLibrary(Player1, Player1Password), lecture))
+            {
+                phone.Type("LectureLength", "40");
+                Assert.True(phone.WaitFor("#LectureStatus \"00:00:40\""), phone.Screen());
+                // Twenty seconds on from the last bookmark is not reported.
+                phone.Type("LectureLength", "60");
+                Assert.True(phone.WaitFor("#LectureStatus \"00:01:00\""), phone.Screen());
+            }
+
+            using (var phone = SignInToLibrary(Player1, Player1Password))
+            {
+                Assert.Equal(40 / 75d, CardProgress(phone, lecture), 3);
+                phone.Tap(lecture);
+                Assert.True(phone.WaitFor("#LectureStatus \"00:00:40\""), phone.Screen());
+                Assert.DoesNotContain("page MoreInformationPage", phone.Screen());
+                phone.Type("LectureLength", "10");
+                Assert.True(phone.WaitFor("#LectureStatus \"00:00:10\""), phone.Screen());
+                Assert.Empty(phone.Errors);
+            }
+
+            using var again = SignInToLibrary(Player1, Player1Password);
+            Assert.Equal(10 / 75d, CardProgress(again, lecture), 3);
+        }
+
+        [Fact]
+        public void AutoplayMovesOnToTheNextLectureWhenOneEndsAndMarksItListened()
+        {
+            using (var phone = SignInToLibrary(Player1, Player1Password))
+            {
+                // The member's autoplay preference is read from the server on the Auto Play page.
+                phone.Tap(NorveLix.Fonts.WKIconCode.User);
+                phone.Tap("Preferences");
+                phone.Tap("Auto Play");
+                Assert.True(phone.WaitFor("#StateSwitch_AutoPlay [x]"), phone.Screen());
+                phone.Back();
+                phone.Back();
+                phone.Tap(NorveLix.Fonts.WKIconCode.ArrowLeft);
+                Open(phone, "Massive Transfusion in Trauma");
+                phone.Type("LectureLength", "82");
+                phone.Tap("playpauseimage");
+                // The next lecture's first play opens its disclosures.
+                Assert.True(phone.WaitFor("page MoreInformationPage", TimeSpan.FromSeconds(30)), phone.Screen());
+                phone.Tap("btnClose");
+                Assert.True(phone.WaitFor("#LectureName \"Antibiotic Stewardship in Primary Care\""), phone.Screen());
+                Assert.Empty(phone.Errors);
+            }
+
+            using var again = SignInToLibrary(Player1, Player1Password);
+            Assert.Equal(1, CardProgress(again, "Massive Transfusion in Trauma"));
+        }
+
+        [Fact]
+        public void PlayingAPlaylistsLectureMakesItTheLastPlayedPlaylist()
+        {
+            string[] before;
+            using (var phone = Playlists(Player1, Player1Password))
+            {
+                before = ByLastPlayed(phone);
+                Assert.Equal(2, before.Length);
+                phone.Tap(before[1]);
+                Assert.True(phone.WaitFor("#NameLbl"), phone.Screen());
+                phone.WaitIdle();
+                phone.Tap("Play All");
+                CloseDisclosures(phone);
+                Assert.True(phone.WaitFor("#LectureName"), phone.Screen());
+                System.Threading.Thread.Sleep(1500);
+                phone.Tap("playpauseimage");
+                phone.WaitIdle();
+                Assert.Empty(phone.Errors);
+            }
+
+            using var again = Playlists(Player1, Player1Password);
+            Assert.Equal(new[] { before[1], before[0] }, ByLastPlayed(again));
+        }
+
+        [Fact]
+        public void ADownloadedLecturePlaysOfflineFromItsFileItsTestsLoadBackOnlineAndItsBookmarkSyncsAtTheNextStart()
+        {
+            const string lecture = "Heart Failure Update 2025";
+            using (var phone = SignInToLibrary(Player1, Player1Password))
+            {
+                Assert.Equal(lecture, Between(phone.Screen(), "#NameLbl \"", "\""));
+                phone.Tap("DownloadImgBtn");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => phone.Toasts.Contains("Download complete."), 20000), phone.Screen());
+                // The first play, online, marks it in progress.
+                Open(phone, lecture);
+                phone.Tap("MinimizeButton");
+                phone.WaitIdle();
+
+                phone.Offline();
+                phone.Tap("Downloaded");
+                phone.WaitIdle();
+                Open(phone, lecture);
+                Assert.True(phone.WaitFor("#LectureTotalDur \"00:02:00\""), phone.Screen());
+                Assert.EndsWith("107.mp3", phone.Invoke(() => MediaManager.CrossMediaManager.Current.Queue.Current.MediaUri));
+                phone.Type("LectureLength", "45");
+                Assert.True(phone.WaitFor("#LectureStatus \"00:00:45\""), phone.Screen());
+                phone.Tap("Post-test");
+                Assert.Contains(AppResource.SystemAppFunctionalityNotAvailableInOfflineModeMessage, phone.Toasts);
+
+                phone.Online();
+                phone.Tap("Post-test");
+                Assert.True(phone.WaitFor("Which is one of the four pillars of HFrEF therapy?"), phone.Screen());
+                Assert.Empty(phone.Errors);
+            }
+
+            // The bookmark written offline goes to the server when the app starts again.
+            using (var restarted = AppFixture.Settled(Phone.Start()))
+            {
+                restarted.WaitIdle();
+                System.Threading.Thread.Sleep(1500);
+            }
+
+            using var again = SignInToLibrary(Player1, Player1Password);
+            Assert.Equal(45 / 120d, CardProgress(again, lecture), 3);
+        }
+
+        [Fact]
+        public void DisclosuresOpenOnTheFirstPlayAndTheSectionsShowTheLecturesTexts()
+        {
+            var phone = SignInToLibrary("crna@example.com", "Crna#2024");
+            Assert.True(phone.WaitFor("Managing the Difficult Airway"), phone.Screen());
+            phone.Tap("Managing the Difficult Airway");
+            Assert.True(phone.WaitFor("page MoreInformationPage"), phone.Screen());
+            Assert.Contains("#lblTitle \"Disclosures\"", phone.Screen());
+            string disclosures = Between(phone.Screen(), "#lblBody \"", "\"");
+            phone.Tap("btnClose");
+            Assert.True(phone.WaitFor("#LectureName \"Managing the Difficult Airway\""), phone.Screen());
+
+            phone.Tap("Disclosures");
+            Assert.True(phone.WaitFor("#LblObjective \"Apply the difficult airway algorithm; choose between video and direct laryngoscopy.\""), phone.Screen());
+            Assert.Contains("#LblDisclosures \"" + disclosures + "\"", phone.Screen());
+            phone.Tap("Summary & Recommended Readings");
+            Assert.True(phone.WaitFor("#LblSummary \"A stepwise approach to the anticipated and unanticipated difficult airway.\""), phone.Screen());
+            Assert.Contains("#LblReadings", phone.Screen());
+            Assert.Empty(phone.Errors);
+            phone.Dispose();
+        }
+
+        [Fact]
+        public void TheStarsShowTheLecturesRatingWithAHalfStar()
+        {
+            using var phone = Open(SignInToLibrary(Player1, Player1Password), "Antibiotic Stewardship in Primary Care");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Stars(phone).Length == 5, 5000), phone.Screen());
+
+            Assert.Equal(new[] { "CardStarFilledX.png", "CardStarFilledX.png", "CardStarFilledX.png", "CardStarHalfFilledLightX.png", "CardStarEmptyX.png" }, Stars(phone));
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void ACrnaMemberEvaluatesTheLectureOncePassingItsPostTest()
+        {
+            using var phone = Open(SignInToLibrary("crna@example.com", "Crna#2024"), "Safe Opioid Prescribing");
+            phone.Tap("Evaluation");
+            Assert.Contains(AppResource.CompletePosttestBeforeEvaluationMessage, phone.Toasts);
+            phone.Tap("Post-test");
+            Assert.True(phone.WaitFor("Answer the questions below to earn 2 CRNA credits."), phone.Screen());
+            phone.Tap("The prescription monitoring program");
+            phone.Tap("Overdose risk is raised");
+            phone.Tap("PostTestSubmitBtn");
+            Assert.True(phone.WaitFor("page MoreInformationPage"), phone.Screen());
+            Assert.Contains("#lblBody \"You scored 100% (2 of 2).\"", phone.Screen());
+            phone.Tap("btnClose");
+
+            if (!phone.WaitFor("Strongly agree", TimeSpan.FromSeconds(2)))
+            {
+                phone.Tap("Evaluation");
+            }
+            Assert.True(phone.WaitFor("AANA ID: AANA-778812"), phone.Screen());
+            phone.Tap("Strongly agree");
+            phone.Row("2", "Excellent");
+            phone.Tap("EvaluationSubmitBtn");
+            Assert.Contains("You have to answer all multiple choice questions", phone.Screen());
+            phone.Answer("Close");
+            phone.Row("1", "Good");
+            phone.Tap("Yes");
+            phone.Tap("EvaluationSubmitBtn");
+            Assert.True(phone.WaitFor("Thanks, your comments have been successfully submitted."), phone.Screen());
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void TheFreeTrialsOnePostTestIsOfferedUntilUsedThenAnUpgrade()
+        {
+            using (var phone = Open(SignInToLibrary("trial@example.com", "Trial#2024"), "Sepsis: The First Hour"))
+            {
+                phone.Tap("Post-test");
+                Assert.True(phone.WaitFor("Lactate"), phone.Screen());
+                Assert.DoesNotContain("Upgrade here", phone.Screen());
+            }
+
+            using var used = Open(SignInToLibrary("playertrial@example.com", Player1Password), "Sepsis: The First Hour");
+            used.Tap("Post-test");
+            Assert.True(used.WaitFor("Upgrade here to access more post test"), used.Screen());
+            Assert.DoesNotContain("Lactate", used.Screen());
+            Assert.Empty(used.Errors);
+        }
+
+        [Fact]
+        public void TheSamplePlayerPlaysPausesAndCloses()
+        {
+            using var phone = _app.SignIn("bob@example.com", "Bob#20245");
+            phone.Tap("Search");
+            Assert.True(phone.WaitFor("page SearchPage"), phone.Screen());
+            phone.Tap("Most Popular");
+            phone.Tap("Catalog");
+            Assert.True(phone.WaitFor("#SampleImgBtn"), phone.Screen());
+            phone.Tap("SampleImgBtn");
+            Assert.True(phone.WaitFor("page SampleAudioPlayerPage"), phone.Screen());
+            Assert.True(phone.WaitFor("#playpauseimage source=Pause_Icon.png"), phone.Screen());
+            Assert.NotEqual("\"\"", Between(phone.Screen(), "#lblName ", "\n").Trim());
+
+            phone.Tap("playpauseimage");
+            Assert.True(phone.WaitFor("#playpauseimage source=Play_Icon.png"), phone.Screen());
+            phone.Tap("btnClose");
+            phone.WaitIdle();
+            Assert.DoesNotContain("page SampleAudioPlayerPage", phone.Screen());
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void LoggingOutStopsPlayback()
+        {
+            using var phone = OpenLecture("Preventing Medical Errors");
+            phone.Tap("playpauseimage");
+            Assert.True(phone.Invoke(() => MediaManager.CrossMediaManager.Current.State) == MediaManager.Player.MediaPlayerState.Playing);
+            phone.Tap("MinimizeButton");
+            phone.Tap(NorveLix.Fonts.WKIconCode.User);
+            phone.Tap("Log Out");
+            Assert.True(phone.WaitFor("shell //login"), phone.Screen());
+
+            Assert.Equal(MediaManager.Player.MediaPlayerState.Stopped, phone.Invoke(() => MediaManager.CrossMediaManager.Current.State));
+            Assert.Empty(phone.Errors);
+        }
+
+        const string Player1 = "player1@example.com";
+        const string Player1Password = "Player#2024";
+
+        /// <summary>
+        /// The pictures of the player's five rating stars (unnamed images: their resource names are read
+        /// from the image sources on the phone).
+        /// </summary>
+        static string[] Stars(Phone phone)
+        {
+            return phone.Invoke(() =>
+            {
+                var stars = ((Xamarin.Forms.StackLayout)((Xamarin.Forms.ContentPage)phone.CurrentPage).FindByName("StackLayoutRating")).Children;
+                return stars.OfType<Xamarin.Forms.Image>().Select(i => ResourceName(i.Source)).ToArray();
+            });
+        }
+
+        /// <summary>
+        /// The embedded resource an image source made by ImageSource.FromResource loads (kept by its loader).
+        /// </summary>
+        static string ResourceName(object target, int depth = 0)
+        {
+            if (target == null || depth > 4)
+            {
+                return null;
+            }
+
+            foreach (var field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                var value = field.GetValue(target);
+                var found = value is string text && text.StartsWith("NorveLix.Resources.Images.") ? text.Substring("NorveLix.Resources.Images.".Length)
+                    : value is Delegate d ? ResourceName(d.Target, depth + 1) : value != null && value.GetType().Name.Contains("DisplayClass") ? ResourceName(value, depth + 1) : null;
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return target is Xamarin.Forms.StreamImageSource stream ? ResourceName(stream.Stream?.Target, depth + 1) : null;
+        }
+
+        static double CardProgress(Phone phone, string lecture)
+        {
+            Assert.True(phone.WaitFor(lecture), phone.Screen());
+            return double.Parse(Between(Between(phone.Screen(), "#NameLbl \"" + lecture + "\"", "#PlayImageButton"), "progress=", "\n"), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        Phone Playlists(string email, string password)
+        {
+            var phone = SignInToLibrary(email, password);
+            phone.Tap("Playlists");
+            Assert.True(phone.WaitFor("page PlayListsPage"), phone.Screen());
+            phone.WaitIdle();
+            return phone;
+        }
+
+        static string[] ByLastPlayed(Phone phone)
+        {
+            phone.Tap("SortLbl");
+            phone.Tap("Last Played");
+            Assert.True(phone.WaitFor("Sort by: Last Played"), phone.Screen());
+            phone.WaitIdle();
+            return Regex.Matches(phone.Screen(), "#playListLabel \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
+        }
+
         static void CloseDisclosures(Phone phone)
         {
             if (phone.WaitFor("page MoreInformationPage", TimeSpan.FromSeconds(3)))
@@ -168,9 +476,9 @@ namespace NorveLix.Tests
             return Open(SignInToLibrary(), name);
         }
 
-        Phone SignInToLibrary()
+        Phone SignInToLibrary(string email = "alice@example.com", string password = "Alice#2024")
         {
-            var phone = _app.SignIn("alice@example.com", "Alice#2024");
+            var phone = _app.SignIn(email, password);
             if (phone.WaitFor("page QuickGuidePage", TimeSpan.FromSeconds(3)))
             {
                 phone.Tap("BtnClose");

@@ -1786,7 +1786,7 @@ namespace NorveLix.ViewModels
                 {
                     if (!postTest.Submitted)
                     {
-                        PostTestHeaderText = AppResource.CRNAPostTestDefaultMessage;
+                        PostTestHeaderText = Utility.ReplaceTokens(AppResource.CRNAPostTestDefaultMessage, tokenMessages);
                     }
                     else
                     {
