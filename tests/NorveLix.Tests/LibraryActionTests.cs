@@ -306,8 +306,7 @@ namespace NorveLix.Tests
             phone.Tap("PopUpSaveButton");
             phone.WaitIdle();
 
-            Assert.Contains("The lectures are already in the playlist.", phone.Toasts);
-            Assert.Equal(Android.Widget.ToastLength.Short, phone.Invoke(() => Android.Headless.Screen.Toasts.Last().Length));
+            Assert.Equal(Android.Widget.ToastLength.Short, phone.Invoke(() => Android.Headless.Screen.Toasts.Single(t => t.Text == "The lectures are already in the playlist.").Length));
             Assert.Contains("#AddToPlaylistPopUp", phone.Screen());
         }
     }
