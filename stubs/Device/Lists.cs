@@ -121,12 +121,18 @@ namespace HeadlessPhone
         }
 
         /// <summary>
-        /// Scrolls a list to its end: every ListView row appears; an ItemsView reports the scroll and, when it
+        /// Scrolls a list to its end: every ListView row appears; an SfListView shows its last row; an ItemsView reports the scroll and, when it
         /// has a threshold, that the remaining items reached it.
         /// </summary>
         /// <param name="list">The list.</param>
         public static void Scroll(Element list)
         {
+            if (list is Syncfusion.ListView.XForms.SfListView sfList)
+            {
+                sfList.ScrollTo(sfList.ItemViews.LastOrDefault()?.ItemData, ScrollToPosition.End);
+                return;
+            }
+
             var rows = Rows(list);
             switch (list)
             {

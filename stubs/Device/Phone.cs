@@ -651,6 +651,13 @@ namespace HeadlessPhone
             }
 
             var nodes = TopLayer().Where(n => n.Element != null).ToList();
+            var at = query.LastIndexOf('@');
+            if (at > 0 && int.TryParse(query.Substring(at + 1), out var nth) && nodes.Where(n => n.Name == query.Substring(0, at)).ElementAtOrDefault(nth) is { } nthNode)
+            {
+                // "name@n": the n-th element (0 = first) of that x:Name, e.g. the switch of a list's second row.
+                return nthNode;
+            }
+
             var found = nodes.FirstOrDefault(n => n.Name == query)
                 ?? nodes.FirstOrDefault(n => n.Text == query)
                 ?? nodes.FirstOrDefault(n => string.Equals(n.Name, query, StringComparison.OrdinalIgnoreCase) || string.Equals(n.Text, query, StringComparison.OrdinalIgnoreCase))
@@ -660,7 +667,7 @@ namespace HeadlessPhone
 
         private Node FindList(string query)
         {
-            var lists = TopLayer().Where(n => n.Element != null && n.Row == null && Lists.IsList(n.Element)).ToList();
+            var lists = TopLayer().Where(n => n.Element != null && n.Row == null && (Lists.IsList(n.Element) || n.Element is Syncfusion.ListView.XForms.SfListView)).ToList();
             var found = int.TryParse(query, out var index) ? lists.ElementAtOrDefault(index) : lists.FirstOrDefault(n => n.Name == query);
             return found ?? throw new InvalidOperationException("No list '" + query + "' on the screen (" + lists.Count + " lists)");
         }

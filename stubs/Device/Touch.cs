@@ -36,7 +36,14 @@ namespace HeadlessPhone
             }
 
             EnsureEnabled(element, label);
-            for (var e = element; e != null && !(e is Page); e = e.Parent)
+            // A switch or check box drawn with a Forms one takes the tap itself, also inside a list row.
+            var toggles = Descendants(element).Where(v => v is Switch || v is CheckBox).ToList();
+            if (TapOne(element) || toggles.Count == 1 && TapOne(toggles[0]))
+            {
+                return;
+            }
+
+            for (var e = element.Parent; e != null && !(e is Page); e = e.Parent)
             {
                 if (TapOne(e))
                 {

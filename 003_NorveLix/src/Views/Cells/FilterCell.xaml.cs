@@ -76,6 +76,11 @@ namespace NorveLix.Views.Cells
             set => SetValue(SelectedBackgroundColorProperty, value);
         }
 
+        /// <summary>
+        /// True while the switch is being turned back by the locked-filters message.
+        /// </summary>
+        bool _switchingBack;
+
         public FilterCell()
         {
             InitializeComponent();
@@ -89,9 +94,10 @@ namespace NorveLix.Views.Cells
                     if (Model.type == arg.type)
                     {
                         // This toggles rather than sets, so two messages restore the original
-                        // state. The change reaches the switch through its IsOn binding, which
-                        // raises StateChanged, so the model is updated and SwitchCommand runs as
-                        // if the user had flipped it.
+                        // state. The change reaches the switch through its IsOn binding; the
+                        // StateChanged it raises is skipped, or SwitchCommand would send this
+                        // message again without end.
+                        _switchingBack = true;
                         IsSwitchEnabled = !IsSwitchEnabled;
                     }
                 }
@@ -152,6 +158,11 @@ namespace NorveLix.Views.Cells
         {
             try
             {
+                if (_switchingBack)
+                {
+                    _switchingBack = false;
+                    return;
+                }
                 var model = Model;
                 // Writes the new state into the model flag paired with this option type. Other
                 // types are passed to the command unchanged.

@@ -85,7 +85,7 @@ namespace NorveLix.Views.MainContent.Views.Library
         {
             ViewModel = new LibraryViewModel();
             ViewModel.SelectedLectureItems = new ObservableCollection<LibraryForSP>();
-            ViewModel.SortByActionSheet.SortByModelList = Utility.Instance().LibrarySortModels;
+            SetLibraryType(LibraryType);
             ViewModel.PropertyChanged += ViewModel_PropertyChanged;
             InitializeComponent();
             LibraryListView.ItemTemplate = CreateLectureCardTemplate();
