@@ -145,6 +145,7 @@ namespace MobileApi
                 Description = (t.Type == 1 ? "Pretest" : "Post-test") + " (" + t.Questions.Count + " questions" + (t.Pass > 0 ? ", pass with " + t.Pass.ToString("0", Store.Inv) + "%" : "") + ")",
                 Type = t.Type, PassingScore = t.Pass / 100, Score = (last?.Score ?? 0) / 100, Submitted = shown, Passed = last?.Passed ?? false, AttemptId = last?.Id ?? 0,
                 AllowSubmit = blocked == null,
+                // A passed lecture post-test carries no message: the app shows the score it was passed with.
                 Message = t.Lecture > 0 && last?.Passed == true ? null : blocked ?? (shown ? "Your score: " + last.Score.ToString("0", Store.Inv) + "%." + (t.Type == 2 ? last.Passed ? " Passed." : " Not passed yet." : "") : null),
                 Questions = new ObservableCollection<QuestionDto>(t.Questions.Select((q, qi) => new QuestionDto
                 {

@@ -184,6 +184,14 @@ namespace NorveLix.Tests
         {
             using (var phone = SignInToLibrary(Player1, Player1Password))
             {
+                // Until the preference is read, a lecture that ends stays in the player, rewound.
+                Open(phone, "Recognizing Implicit Bias");
+                phone.Type("LectureLength", "52");
+                phone.Tap("playpauseimage");
+                Assert.True(phone.WaitFor("#LectureStatus \"00:00:00\"", TimeSpan.FromSeconds(15)), phone.Screen());
+                Assert.Contains("#LectureName \"Recognizing Implicit Bias\"", phone.Screen());
+                phone.Tap("MinimizeButton");
+
                 // The member's autoplay preference is read from the server on the Auto Play page.
                 phone.Tap(NorveLix.Fonts.WKIconCode.User);
                 phone.Tap("Preferences");
@@ -334,6 +342,42 @@ namespace NorveLix.Tests
             phone.Tap("EvaluationSubmitBtn");
             Assert.True(phone.WaitFor("Thanks, your comments have been successfully submitted."), phone.Screen());
             Assert.Empty(phone.Errors);
+
+            // Passing reported the lecture complete: its card shows the tick.
+            using var again = SignInToLibrary("crna@example.com", "Crna#2024");
+            Assert.True(again.WaitFor("Safe Opioid Prescribing"), again.Screen());
+            Assert.Contains("#CreditCompletedImage source=", Between(again.Screen(), "#NameLbl \"Safe Opioid Prescribing\"", "#PlayImageButton"));
+        }
+
+        [Fact]
+        public void ANonCmeMemberSeesTheNoticeInPlaceOfThePostTestTrackerAndTranscript()
+        {
+            using var phone = SignInToLibrary("playernoncme@example.com", Player1Password);
+            // The access details are kept per session: a new session starts without them.
+            SendLogOut(phone);
+            try
+            {
+                Open(phone, "Safe Opioid Prescribing");
+                phone.Tap("Post-test");
+                Assert.True(phone.WaitFor("Post-tests are part of CME subscriptions."), phone.Screen());
+                Assert.DoesNotContain("Naloxone", phone.Screen());
+                phone.Tap("MinimizeButton");
+                phone.Tap("Tracker");
+                Assert.True(phone.WaitFor("The credit tracker is part of CME subscriptions."), phone.Screen());
+                phone.Tap(NorveLix.Fonts.WKIconCode.User);
+                phone.Tap("Transcript");
+                Assert.True(phone.WaitFor("Transcripts are part of CME subscriptions."), phone.Screen());
+                Assert.Empty(phone.Errors);
+            }
+            finally
+            {
+                SendLogOut(phone);
+            }
+        }
+
+        static void SendLogOut(Phone phone)
+        {
+            phone.Invoke(() => { Xamarin.Forms.MessagingCenter.Send(new Xamarin.Forms.ContentPage(), NorveLix.Services.Constants.kLogOut); return 0; });
         }
 
         [Fact]

@@ -966,6 +966,7 @@ namespace NorveLix.ViewModels
 
         private void resetAttributes()
         {
+            ShowUpgradeMessage = false;
             IsPostTestRetakeButtonVisible = false;
             PostTestSelectionMode = SelectionMode.Multiple;
             IsPostTestRetakeCommandExecuted = false;
