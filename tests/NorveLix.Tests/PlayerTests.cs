@@ -283,7 +283,7 @@ namespace NorveLix.Tests
         [Fact]
         public void DisclosuresOpenOnTheFirstPlayAndTheSectionsShowTheLecturesTexts()
         {
-            var phone = SignInToLibrary("crna@example.com", "Crna#2024");
+            using var phone = SignInToLibrary("crna@example.com", "Crna#2024");
             Assert.True(phone.WaitFor("Managing the Difficult Airway"), phone.Screen());
             phone.Tap("Managing the Difficult Airway");
             Assert.True(phone.WaitFor("page MoreInformationPage"), phone.Screen());
@@ -299,7 +299,6 @@ namespace NorveLix.Tests
             Assert.True(phone.WaitFor("#LblSummary \"A stepwise approach to the anticipated and unanticipated difficult airway.\""), phone.Screen());
             Assert.Contains("#LblReadings", phone.Screen());
             Assert.Empty(phone.Errors);
-            phone.Dispose();
         }
 
         [Fact]
