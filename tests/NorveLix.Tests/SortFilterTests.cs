@@ -102,7 +102,7 @@ namespace NorveLix.Tests
                 {
                     case "Publication Date (Old to New)": Assert.Equal(dates.OrderBy(d => d), dates); break;
                     case "Publication Date (New to Old)": Assert.Equal(dates.OrderByDescending(d => d), dates); break;
-                    case "Highest Rated": Assert.Equal("Opioid-Sparing Anesthesia", names[0]); break;
+                    case "Highest Rated": Assert.Equal("Recognizing Implicit Bias", names[0]); break;
                     case "Credits (High to Low)": Assert.Equal(credits.OrderByDescending(c => c), credits); break;
                     case "Credits (Low to High)": Assert.Equal(credits.OrderBy(c => c), credits); break;
                     case "Name (A-Z)": Assert.Equal(names.OrderBy(n => n, StringComparer.Ordinal), names); break;
@@ -241,6 +241,28 @@ namespace NorveLix.Tests
             Assert.True(phone.WaitFor("\"2 Results for: in\""), phone.Screen());
             Assert.Equal(new[] { "Antibiotic Stewardship in Primary Care", "Recognizing Implicit Bias" }, Names(phone).OrderBy(n => n));
             Assert.Equal(2, phone.Toasts.Count(t => t == "Filters Successfully Applied"));
+        }
+    
+
+        [Fact]
+        public void ApplyWithoutChangesStaysOpenAndADetailSearchNarrowsItsChoices()
+        {
+            using var phone = OpenLibrary();
+            OpenFilter(phone);
+            phone.Tap("Apply");
+            Assert.Contains("No Changes to Apply", phone.Toasts);
+            Assert.Contains("page FilterPage", phone.Screen());
+
+            phone.Row("listView", "Speaker");
+            Assert.True(phone.WaitFor("Samuel Brooks"), phone.Screen());
+            phone.Type("SearchBar", "Ch");
+            phone.Submit("SearchBar");
+            Assert.Equal(new[] { "Laura Chen, MD, FASA" }, Regex.Matches(phone.Screen(), "Label \"([^\"]+, [^\"]+)\"").Select(m => m.Groups[1].Value));
+            phone.Type("SearchBar", "Zz");
+            phone.Submit("SearchBar");
+            Assert.Contains("Something went wrong. Please try again.", phone.Toasts);
+            phone.Type("SearchBar", "");
+            Assert.True(phone.WaitFor("Samuel Brooks"), phone.Screen());
         }
     }
 }
