@@ -121,8 +121,8 @@ namespace HeadlessPhone
         }
 
         /// <summary>
-        /// Scrolls a list to its end: every ListView row appears; an SfListView shows its last row; an ItemsView reports the scroll and, when it
-        /// has a threshold, that the remaining items reached it.
+        /// Scrolls a list to its end: every ListView row appears; an SfListView shows its last row; an ItemsView
+        /// reports the scroll and, when it has a threshold, that the remaining items reached it.
         /// </summary>
         /// <param name="list">The list.</param>
         public static void Scroll(Element list)
