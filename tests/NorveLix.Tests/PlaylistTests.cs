@@ -350,6 +350,7 @@ namespace NorveLix.Tests
             Assert.True(progress > 0 && progress < 100, progress.ToString());
             Assert.True(System.Threading.SpinWait.SpinUntil(() => phone.Toasts.Contains("Playlist download cancelled."), 10000), phone.Screen());
             Assert.DoesNotContain("Download complete.", phone.Toasts);
+            Assert.False(Regex.IsMatch(phone.Screen(), "(?m)^alert"), phone.Screen());
             phone.Tap("Downloaded");
             phone.WaitIdle();
             Assert.DoesNotContain("Full Course Load", Playlists(phone));

@@ -478,9 +478,12 @@ namespace NorveLix.ViewModels
         {
             try
             {
-                // After a cancel no transfer starts, even for a lecture the loop queued meanwhile.
+                // After a cancel no transfer starts, and what a file finished meanwhile stored is removed.
                 if (!isDownloadInProgress)
+                {
+                    await deletePlaylistDownload(playList.playListID);
                     return;
+                }
                 if (downloadUrls.Any())
                 {
                     var client = fetchWebClient();
@@ -651,8 +654,8 @@ namespace NorveLix.ViewModels
             {
                 ((WebClient)sender).DownloadFileCompleted -= client_DownloadFileCompleted;
                 // A cancelled transfer removes everything stored for the playlist, not only the
-                // current file.
-                if (e.Cancelled)
+                // current file; so does one that finished as the cancel came (the cancel cleared its lecture).
+                if (e.Cancelled || !isDownloadInProgress)
                 {
                     await deletePlaylistDownload(playList.playListID);
                     return;
@@ -678,7 +681,8 @@ namespace NorveLix.ViewModels
 
                 await UtilityExtension.LoadLibraryProperties(lectureObj);
                 var isDownloaded = await App.Database.SaveLectureAsync(lectureObj);
-                if (isDownloaded != 1)
+                // A cancel may remove the rows while they are saved; downloadFile then removes the rest.
+                if (isDownloaded != 1 && isDownloadInProgress)
                 {
                     throw new Exception("Error while saving audio in local storage");
                 }
@@ -693,7 +697,7 @@ namespace NorveLix.ViewModels
 
                 var isListSaved = await App.Database.SavePlayListAsync(playList);
 
-                if (isListSaved != 1)
+                if (isListSaved != 1 && isDownloadInProgress)
                 {
                     throw new Exception(AppResource.SystemSomethingWrongMessage);
                 }
