@@ -29,7 +29,7 @@ namespace NorveLix.Views.MainContent.Views
             PlaylistSubGroupItem tapped = e.ItemData as PlaylistSubGroupItem;
             // Collections entry is matched by name text; items must be PlaylistSubGroupItem with a
             // non-null SubGroupName.
-            if (tapped.SubGroupName.Contains("Collections")) // Special case, it should display "collections" cards
+            if (tapped.SubGroupName.Contains(">Collections<")) // Special case, it should display "collections" cards
             {
                 // Reload the current page with a cards called "GroupItems"
 
