@@ -213,8 +213,8 @@ namespace NorveLix.Tests
                 Assert.Contains("Downloaded lectures are available offline.", phone.Toasts);
                 Assert.Equal(downloaded, Names(phone));
 
-                Assert.Equal("Library Paging Part 5", downloaded.First());
-                phone.Tap("MainGrid");
+                // Lectures other members downloaded on this phone are listed too.
+                phone.Tap("MainGrid@" + downloaded.IndexOf("Library Paging Part 5"));
                 Assert.True(phone.WaitFor("page AudioPlayerPage"), phone.Screen());
                 Assert.Contains("#LectureName \"Library Paging Part 5\"", phone.Screen());
                 Assert.EndsWith("7105.mp3", phone.Invoke(() => CrossMediaManager.Current.Queue.Current.MediaUri));
