@@ -10,8 +10,8 @@ namespace NorveLix.Tests
 {
     /// <summary>
     /// The audio player, opened as a member does: Library tab, tap a lecture's card. Members (seed): alice@
-    /// (lecture 103 "Ultrasound-Guided Nerve Blocks" bookmarked at 35 s of 70 s; lecture 104 "Sepsis: The First
-    /// Hour" never played, with a pre-test and a post-test).
+    /// (lecture 104 "Sepsis: The First Hour" never played, with a pre-test and a post-test); playerbookmark@ (lecture
+    /// 112 "Recognizing Implicit Bias" bookmarked at 35 s of 55 s).
     /// </summary>
     [Collection("app")]
     public class PlayerTests
@@ -26,18 +26,19 @@ namespace NorveLix.Tests
         [Fact]
         public void ACardTapOpensTheLecturePausedAtItsBookmark()
         {
-            using var phone = SignInToLibrary();
-            Assert.True(phone.WaitFor("Ultrasound-Guided Nerve Blocks"), phone.Screen());
-            double progress = double.Parse(Between(Between(phone.Screen(), "\"Ultrasound-Guided Nerve Blocks\"", "#PlayImageButton"), "progress=", "\n"), System.Globalization.CultureInfo.InvariantCulture);
-            Open(phone, "Ultrasound-Guided Nerve Blocks");
-            string at = TimeSpan.FromSeconds(Math.Round(progress * 70)).ToString("hh\\:mm\\:ss");
+            // Its own member and lecture: a lecture another test downloads plays from the device's copy and its bookmark.
+            using var phone = SignInToLibrary("playerbookmark@example.com", Player1Password);
+            Assert.True(phone.WaitFor("Recognizing Implicit Bias"), phone.Screen());
+            double progress = double.Parse(Between(Between(phone.Screen(), "\"Recognizing Implicit Bias\"", "#PlayImageButton"), "progress=", "\n"), System.Globalization.CultureInfo.InvariantCulture);
+            Open(phone, "Recognizing Implicit Bias");
+            string at = TimeSpan.FromSeconds(Math.Round(progress * 55)).ToString("hh\\:mm\\:ss");
             Assert.True(phone.WaitFor("#LectureStatus \"" + at + "\""), phone.Screen());
             System.Threading.Thread.Sleep(1500);
             string screen = phone.Screen();
 
             Assert.Contains("#LectureStatus \"" + at + "\"", screen);
-            Assert.Contains("#LectureName \"Ultrasound-Guided Nerve Blocks\"", screen);
-            Assert.Contains("#LectureTotalDur \"00:01:10\"", screen);
+            Assert.Contains("#LectureName \"Recognizing Implicit Bias\"", screen);
+            Assert.Contains("#LectureTotalDur \"00:00:55\"", screen);
             Assert.Empty(phone.Errors);
         }
 
@@ -332,11 +333,12 @@ namespace NorveLix.Tests
             }
             Assert.True(phone.WaitFor("AANA ID: AANA-778812"), phone.Screen());
             phone.Tap("Strongly agree");
-            phone.Row("2", "Excellent");
+            // Lists on the page: 0 the evaluation's SfListView, 1 the objectives question, 2 and 3 the two speakers.
+            phone.Row("3", "Excellent");
             phone.Tap("EvaluationSubmitBtn");
             Assert.Contains("You have to answer all multiple choice questions", phone.Screen());
             phone.Answer("Close");
-            phone.Row("1", "Good");
+            phone.Row("2", "Good");
             phone.Tap("Yes");
             phone.Tap("EvaluationSubmitBtn");
             Assert.True(phone.WaitFor("Thanks, your comments have been successfully submitted."), phone.Screen());
