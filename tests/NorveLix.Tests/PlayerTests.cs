@@ -279,6 +279,8 @@ namespace NorveLix.Tests
 
             using var again = SignInToLibrary(Player1, Player1Password);
             Assert.Equal(45 / 120d, CardProgress(again, lecture), 3);
+            // The member removes the download, so the phone holds no lecture of this test for the next ones.
+            NorveLix.Models.LectureGroup.DeleteMultipleDownloadedLectures(new System.Collections.Generic.List<int> { 107 }).GetAwaiter().GetResult();
         }
 
         [Fact]
