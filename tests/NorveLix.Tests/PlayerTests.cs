@@ -229,6 +229,8 @@ namespace NorveLix.Tests
                 phone.Tap("Play All");
                 CloseDisclosures(phone);
                 Assert.True(phone.WaitFor("#LectureName"), phone.Screen());
+                // Play All plays at once: the tap pauses (which records the playlist) once the player shows it playing.
+                Assert.True(phone.WaitFor("#playpauseimage source=NorveLix.Resources.Images.CourseFlowPauseButtonExpanded.png"), phone.Screen());
                 System.Threading.Thread.Sleep(1500);
                 phone.Tap("playpauseimage");
                 phone.WaitIdle();
