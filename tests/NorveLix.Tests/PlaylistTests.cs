@@ -388,6 +388,8 @@ namespace NorveLix.Tests
             Assert.Equal(3, Lectures(phone).Count);
             Assert.Contains("\"3 Courses\"", phone.Screen());
             Assert.Empty(phone.Errors);
+            // The other lectures' downloads go too, so later tests find none of them on the phone.
+            NorveLix.Models.LectureGroup.DeleteMultipleDownloadedLectures(new List<int> { 104, 105, 106, 108 }).GetAwaiter().GetResult();
         }
 
         [Fact]
