@@ -58,6 +58,7 @@ namespace NorveLix.Tests
         public Phone SignIn(string email, string password, bool closeQuickGuide = true)
         {
             var phone = StartFresh();
+            Assert.True(phone.WaitFor("#useremail"), phone.Screen());
             phone.Type("useremail", email);
             phone.Type("password", password);
             phone.Tap("LoginButton");

@@ -146,6 +146,8 @@ namespace NorveLix.Tests
             Assert.Contains(NorveLix.Resources.AppResource.SystemNoInternetMessage, phone.Toasts);
             Assert.Contains(NorveLix.Resources.AppResource.SystemInternetConnectionRestoredMessage, phone.Toasts);
             Assert.True(SpinWait.SpinUntil(() => Task.Run(() => api.GetLibraryLectureByID(109)).Result.Bookmark == 30, 5000));
+            // The stored row has no file: later tests would take lecture 109 for a download.
+            NorveLix.App.Database.DeleteLectureAsync(109).Wait();
         }
 
         [Fact]
