@@ -22,8 +22,14 @@ namespace NorveLix.Tests
 
         readonly WebApplication _api;
 
+        /// <summary>
+        /// The day the server read its seed, whose dates count from it.
+        /// </summary>
+        public static DateTime SeedDay { get; private set; }
+
         public AppFixture()
         {
+            SeedDay = DateTime.Today;
             // A fresh phone has no lectures stored on it from an earlier run.
             System.IO.File.Delete(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), NorveLix.Services.Constants.kDatabaseName));
             _api = MobileApi.Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--TokenMinutes", TokenMinutes.ToString(System.Globalization.CultureInfo.InvariantCulture) });

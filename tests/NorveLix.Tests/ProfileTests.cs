@@ -242,7 +242,7 @@ namespace NorveLix.Tests
         {
             using (var phone = SignIn("trial@example.com", "Trial#2024"))
             {
-                Assert.True(phone.WaitFor("You have 11 days left for your free trial."), phone.Screen());
+                Assert.True(phone.WaitFor($"You have {11 - (DateTime.Today - AppFixture.SeedDay).Days} days left for your free trial."), phone.Screen());
                 Assert.Equal(Color.FromHex("#105083"), BannerColor(phone));
                 phone.Tap("Buy Now");
                 Assert.Contains(Xamarin.Essentials.DeviceActions.Log, l => l.Contains("/purchase"));
