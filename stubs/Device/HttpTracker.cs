@@ -1,5 +1,6 @@
 // Stand-in for an Android phone and its user (stubs/Device): counts HTTP requests in flight (from the HttpClient
-// diagnostics events), so the phone can wait until the app's network calls have answered.
+// diagnostics events), so the phone can wait until the app's network calls have answered. Audio file downloads go on
+// as on a phone and are not waited for.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -49,13 +50,20 @@ namespace HeadlessPhone
         /// <inheritdoc/>
         public void OnNext(KeyValuePair<string, object> value)
         {
+            var request = value.Value?.GetType().GetProperty("Request")?.GetValue(value.Value) as System.Net.Http.HttpRequestMessage;
+            if (value.Key == "System.Net.Http.HttpRequestOut.Start" && request != null)
+            {
+                Requests.Enqueue(request.Method + " " + request.RequestUri);
+            }
+
+            if (System.IO.Path.GetExtension(request?.RequestUri?.AbsolutePath) is ".wav" or ".mp3" && request.Headers.Range == null)
+            {
+                // A whole audio file: a download (a player reads only ranges of it).
+                return;
+            }
+
             if (value.Key == "System.Net.Http.HttpRequestOut.Start")
             {
-                if (value.Value?.GetType().GetProperty("Request")?.GetValue(value.Value) is System.Net.Http.HttpRequestMessage request)
-                {
-                    Requests.Enqueue(request.Method + " " + request.RequestUri);
-                }
-
                 Interlocked.Increment(ref _inFlight);
                 Interlocked.Exchange(ref _lastEventMs, _clock.ElapsedMilliseconds);
             }

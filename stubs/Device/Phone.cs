@@ -1,7 +1,7 @@
 // Stand-in for an Android phone and its user (stubs/Device): the phone as a library. Launches the app's
 // MainLauncher activity on the stand-in Android platform, waits for the UI loop and the app's HTTP calls to settle,
 // prints the screen and takes the user's input (tap, row, type, submit, back, answer, prompt, scroll,
-// offline/online, sleep/resume, push, notification).
+// offline/online, sleep/resume, push, notification, wait).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +28,7 @@ namespace HeadlessPhone
         private readonly List<Exception> _pendingErrors = new List<Exception>();
         private int _toastsPrinted;
         private int _urisPrinted;
+        private int _actionsPrinted;
 
         private Phone(Assembly app)
         {
@@ -150,10 +151,10 @@ namespace HeadlessPhone
         }
 
         /// <summary>
-        /// Taps an element found by x:Name or shown text (a button, a tappable view, a list row, a tab, a
-        /// toolbar item, a switch or check box); the top dialog over the activity takes taps first.
+        /// Taps an element found by x:Name, the picture it shows or shown text (a button, an image button, a tappable
+        /// view, a list row, a tab, a toolbar item, a switch or check box); the top dialog over the activity takes taps first.
         /// </summary>
-        /// <param name="nameOrText">The x:Name, or the text shown.</param>
+        /// <param name="nameOrText">The x:Name or picture, or the text shown.</param>
         public void Tap(string nameOrText)
         {
             Act(() => Touch.Tap(Find(nameOrText).Element, nameOrText));
@@ -305,6 +306,16 @@ namespace HeadlessPhone
                 var count = Lists.Rows(carousel).Count;
                 carousel.Position = Math.Max(0, Math.Min(count - 1, carousel.Position + (left ? 1 : -1)));
             });
+        }
+
+        /// <summary>
+        /// Lets time pass (a download goes on), then waits for the app to settle.
+        /// </summary>
+        /// <param name="seconds">The seconds.</param>
+        public void Wait(double seconds)
+        {
+            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+            WaitIdle();
         }
 
         /// <summary>
@@ -495,7 +506,7 @@ namespace HeadlessPhone
                         break;
                     case "type":
                         var typeArgs = Split2(rest);
-                        Type(typeArgs.Item1, typeArgs.Item2);
+                        Type(typeArgs.Item1, typeArgs.Item2 == "\"\"" ? string.Empty : typeArgs.Item2);
                         break;
                     case "submit":
                         Submit(rest.Length == 0 ? null : rest);
@@ -540,6 +551,9 @@ namespace HeadlessPhone
                     case "finger":
                         Finger(Required(rest) == "ok");
                         break;
+                    case "wait":
+                        Wait(double.Parse(Required(rest), System.Globalization.CultureInfo.InvariantCulture));
+                        break;
                     default:
                         throw new InvalidOperationException("Unknown command '" + verb + "'. " + Commands);
                 }
@@ -555,9 +569,9 @@ namespace HeadlessPhone
         /// <summary>
         /// Gets the list of commands.
         /// </summary>
-        public static string Commands => "Commands: tap <name|text> | row <list-name|index> <index|text> | type <name> <text> | submit [name] | back | "
+        public static string Commands => "Commands: tap <name|picture|text> | row <list-name|index> <index|text> | type <name> <text|\"\"> | submit [name] | back | "
             + "answer <button> | prompt <text> | scroll <list-name|index> | pull <name> | swipe <list-name|index> [left|right] | offline | online | sleep | resume | push key=value ... (\"quotes\" keep spaces) | "
-            + "notification <n> | finger ok|fail | screen | quit";
+            + "notification <n> | finger ok|fail | wait <seconds> | screen | quit";
 
         /// <summary>
         /// Finishes the app's activity.
@@ -657,13 +671,14 @@ namespace HeadlessPhone
 
             var nodes = TopLayer().Where(n => n.Element != null).ToList();
             var at = query.LastIndexOf('@');
-            if (at > 0 && int.TryParse(query.Substring(at + 1), out var nth) && nodes.Where(n => n.Name == query.Substring(0, at)).ElementAtOrDefault(nth) is { } nthNode)
+            if (at > 0 && int.TryParse(query.Substring(at + 1), out var nth)
+                && nodes.Where(n => n.Name == query.Substring(0, at) || n.Picture == query.Substring(0, at)).ElementAtOrDefault(nth) is { } nthNode)
             {
-                // "name@n": the n-th element (0 = first) of that x:Name, e.g. the switch of a list's second row.
+                // "name@n": the n-th element (0 = first) of that x:Name or picture, e.g. the switch of a list's second row.
                 return nthNode;
             }
 
-            var found = nodes.FirstOrDefault(n => n.Name == query)
+            var found = nodes.FirstOrDefault(n => n.Name == query || n.Picture == query)
                 ?? nodes.FirstOrDefault(n => n.Text == query)
                 ?? nodes.FirstOrDefault(n => string.Equals(n.Name, query, StringComparison.OrdinalIgnoreCase) || string.Equals(n.Text, query, StringComparison.OrdinalIgnoreCase))
                 ?? nodes.FirstOrDefault(n => n.Text?.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0);
@@ -782,6 +797,13 @@ namespace HeadlessPhone
             }
 
             _urisPrinted = uris.Count;
+            var actions = Xamarin.Essentials.DeviceActions.Log;
+            foreach (var action in actions.Skip(Math.Min(_actionsPrinted, actions.Count)))
+            {
+                text.AppendLine(action);
+            }
+
+            _actionsPrinted = actions.Count;
             lock (_errors)
             {
                 foreach (var error in _pendingErrors)

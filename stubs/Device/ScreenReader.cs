@@ -31,6 +31,9 @@ namespace HeadlessPhone
         /// <summary>Gets or sets the text shown, or null.</summary>
         public string Text { get; set; }
 
+        /// <summary>Gets or sets the picture an image or image button shows, as printed after "source=", or null.</summary>
+        public string Picture { get; set; }
+
         /// <summary>Gets or sets the list of a row node.</summary>
         public Element List { get; set; }
 
@@ -325,15 +328,15 @@ namespace HeadlessPhone
                     value.Add(busy.IsRunning ? "running" : "stopped");
                     break;
                 case ImageButton imageButton:
-                    value.Add(Source(imageButton.Source));
+                    node.Picture = Source(imageButton.Source);
                     break;
                 case Image image:
-                    if (node.Name == null && !tappable)
+                    node.Picture = Source(image.Source);
+                    if (node.Name == null && !tappable && node.Picture == null)
                     {
                         return null;
                     }
 
-                    value.Add(Source(image.Source));
                     break;
                 case WebView web:
                     value.Add((web.Source as UrlWebViewSource)?.Url);
@@ -356,11 +359,14 @@ namespace HeadlessPhone
                         node.Text = Property<string>(element, "Text");
                         var isChecked = Property<bool?>(element, "IsChecked") ?? Property<bool?>(element, "IsOn");
                         value.Add(isChecked == null ? null : isChecked.Value ? "[x]" : "[ ]");
+                        var progress = Property<double?>(element, "Progress");
+                        value.Add(progress == null ? null : "progress=" + progress.Value.ToString(CultureInfo.InvariantCulture));
                     }
 
                     break;
             }
 
+            value.Add(node.Picture == null ? null : "source=" + node.Picture);
             var visual = element as VisualElement;
             value.Add(visual != null && !visual.IsEnabled ? "(disabled)" : null);
             value.Add(visual != null && visual.IsFocused ? "(focused)" : null);
@@ -384,15 +390,15 @@ namespace HeadlessPhone
             switch (source)
             {
                 case FileImageSource file:
-                    return "source=" + file.File;
+                    return file.File;
                 case UriImageSource uri:
-                    return "source=" + uri.Uri;
+                    return uri.Uri?.ToString();
                 case null:
                     return null;
                 case StreamImageSource stream when Resource(stream.Stream, 3) is string resource:
-                    return "source=" + resource;
+                    return resource;
                 default:
-                    return "source=" + source.GetType().Name;
+                    return source.GetType().Name;
             }
         }
 

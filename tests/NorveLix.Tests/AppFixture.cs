@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using HeadlessPhone;
 using Microsoft.AspNetCore.Builder;
 using Xunit;
@@ -76,6 +77,19 @@ namespace NorveLix.Tests
             }
 
             return phone;
+        }
+
+        /// <summary>
+        /// What a Device tap takes ("name@n") for the element of that x:Name or picture in the list row or card
+        /// that shows the text.
+        /// </summary>
+        public static string InRow(Phone phone, string text, string nameOrPicture)
+        {
+            var lines = phone.Screen().Split('\n');
+            var target = new Regex("(#|source=)" + Regex.Escape(nameOrPicture) + "(\\s|$)");
+            var row = Array.FindLastIndex(lines, Array.FindIndex(lines, l => l.Contains("\"" + text + "\"")), l => Regex.IsMatch(l, "^\\s*(row \\d|ListViewItemHost)"));
+            var at = Array.FindIndex(lines, row, target.IsMatch);
+            return nameOrPicture + "@" + lines.Take(at).Count(target.IsMatch);
         }
 
         public void Dispose()

@@ -65,12 +65,7 @@ namespace NorveLix.Tests
         /// </summary>
         static void Overflow(Phone phone, string lecture)
         {
-            phone.Invoke(() =>
-            {
-                var button = Descendants(Card(phone, lecture).View).OfType<ImageButton>().First(b => (b.Source as FileImageSource)?.File == "OverflowX.png");
-                ((IButtonController)button).SendClicked();
-                return 0;
-            });
+            phone.Tap(AppFixture.InRow(phone, lecture, "OverflowX.png"));
             Assert.True(phone.WaitFor("overlay OverflowActionSheet"), phone.Screen());
         }
 
@@ -149,7 +144,7 @@ namespace NorveLix.Tests
             phone.Tap("Share");
             phone.WaitIdle();
 
-            Assert.Contains(Xamarin.Essentials.DeviceActions.Log, l => Regex.IsMatch(l, "^share: " + Regex.Escape(Sepsis) + " http://127\\.0\\.0\\.1:\\d+/share/104\\?playlist=\\d+$"));
+            Assert.Matches("(?m)^share: " + Regex.Escape(Sepsis) + " http://127\\.0\\.0\\.1:\\d+/share/104\\?playlist=\\d+$", phone.Screen());
         }
 
         /// <summary>

@@ -174,16 +174,13 @@ namespace NorveLix.Tests
             phone.WaitIdle();
             Assert.Equal("Library Paging Part 10", Names(phone).First());
 
-            // The hour-long lecture takes seconds to come in; the member does not wait for it.
-            phone.Timeout = TimeSpan.FromSeconds(1);
+            // The hour-long lecture takes seconds to come in; the phone goes on meanwhile.
             phone.Tap("DownloadImgBtn");
             Assert.True(phone.WaitFor("#DownloadCircleProgressView", TimeSpan.FromSeconds(5)), phone.Screen());
             Assert.Matches("#DownloadCircleProgressView.*\\n\\s+ProgressBar progress=0\\.\\d*[1-9]", phone.Screen());
             phone.Tap("DownloadImgBtn");
             Assert.Contains("Web client is busy, Please try again later", phone.Toasts);
             phone.Tap("DownloadCircleProgressView");
-            phone.Timeout = TimeSpan.FromSeconds(20);
-            phone.WaitIdle();
 
             Assert.DoesNotContain("#DownloadCircleProgressView", phone.Screen());
             Assert.Equal("DownloadOffX", DownloadIcon(phone, "Library Paging Part 10"));

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using HeadlessPhone;
 using NorveLix.Resources;
@@ -443,40 +442,12 @@ namespace NorveLix.Tests
         const string Player1Password = "Player#2024";
 
         /// <summary>
-        /// The pictures of the player's five rating stars (unnamed images: their resource names are read
-        /// from the image sources on the phone).
+        /// The pictures of the player's rating stars as the screen shows them.
         /// </summary>
         static string[] Stars(Phone phone)
         {
-            return phone.Invoke(() =>
-            {
-                var stars = ((Xamarin.Forms.StackLayout)((Xamarin.Forms.ContentPage)phone.CurrentPage).FindByName("StackLayoutRating")).Children;
-                return stars.OfType<Xamarin.Forms.Image>().Select(i => ResourceName(i.Source)).ToArray();
-            });
-        }
-
-        /// <summary>
-        /// The embedded resource an image source made by ImageSource.FromResource loads (kept by its loader).
-        /// </summary>
-        static string ResourceName(object target, int depth = 0)
-        {
-            if (target == null || depth > 4)
-            {
-                return null;
-            }
-
-            foreach (var field in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                var value = field.GetValue(target);
-                var found = value is string text && text.StartsWith("NorveLix.Resources.Images.") ? text.Substring("NorveLix.Resources.Images.".Length)
-                    : value is Delegate d ? ResourceName(d.Target, depth + 1) : value != null && value.GetType().Name.Contains("DisplayClass") ? ResourceName(value, depth + 1) : null;
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-
-            return target is Xamarin.Forms.StreamImageSource stream ? ResourceName(stream.Stream?.Target, depth + 1) : null;
+            var rating = Regex.Match(phone.Screen(), "(?m)^( *)StackLayout #StackLayoutRating\\n((\\1 +.*\\n)*)").Groups[2].Value;
+            return Regex.Matches(rating, "Image source=NorveLix\\.Resources\\.Images\\.(\\S+)").Select(m => m.Groups[1].Value).ToArray();
         }
 
         static double CardProgress(Phone phone, string lecture)

@@ -35,34 +35,6 @@ namespace NorveLix.Tests
             return Regex.Matches(phone.Screen(), "#playListLabel \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
         }
 
-        /// <summary>
-        /// Taps the index-th image button showing the given picture (the playlist cards' overflow and play
-        /// buttons carry no name).
-        /// </summary>
-        static void TapImage(Phone phone, string file, int index = 0)
-        {
-            phone.Invoke(() =>
-            {
-                var button = Descendants(phone.CurrentPage).OfType<Xamarin.Forms.ImageButton>()
-                    .Where(b => (b.Source as Xamarin.Forms.FileImageSource)?.File == file).ElementAt(index);
-                ((Xamarin.Forms.IButtonController)button).SendClicked();
-                return 0;
-            });
-            phone.WaitIdle();
-        }
-
-        static IEnumerable<Xamarin.Forms.Element> Descendants(Xamarin.Forms.Element element)
-        {
-            foreach (var child in ((Xamarin.Forms.IElementController)element).LogicalChildren.ToArray())
-            {
-                yield return child;
-                foreach (var d in Descendants(child))
-                {
-                    yield return d;
-                }
-            }
-        }
-
         static void CloseDisclosures(Phone phone)
         {
             if (phone.WaitFor("page MoreInformationPage", System.TimeSpan.FromSeconds(3)))
@@ -72,51 +44,6 @@ namespace NorveLix.Tests
         }
 
 
-        /// <summary>
-        /// Taps the image button showing the given picture on the card of the named playlist.
-        /// </summary>
-        static void TapOnCard(Phone phone, string playlist, string file)
-        {
-            phone.Invoke(() =>
-            {
-                var card = Descendants(phone.CurrentPage).Where(e => e.GetType().Name == "ListViewItemHost")
-                    .First(h => Descendants(h).OfType<Xamarin.Forms.Label>().Any(l => l.Text == playlist));
-                var button = Descendants(card).OfType<Xamarin.Forms.ImageButton>().First(b => (b.Source as Xamarin.Forms.FileImageSource)?.File == file);
-                ((Xamarin.Forms.IButtonController)button).SendClicked();
-                return 0;
-            });
-            phone.WaitIdle();
-        }
-
-        /// <summary>
-        /// Taps the element with the given x:Name in the list row showing the given text (a lecture's
-        /// overflow button, a card's download image): buttons click, other views fire their taps.
-        /// </summary>
-        static void TapInRow(Phone phone, string text, string name, bool wait = true)
-        {
-            phone.Invoke(() =>
-            {
-                var cells = Descendants(phone.CurrentPage).OfType<Xamarin.Forms.ListView>()
-                    .SelectMany(l => ((Xamarin.Forms.ITemplatedItemsView<Xamarin.Forms.Cell>)l).TemplatedItems).OfType<Xamarin.Forms.ViewCell>().Select(c => (Xamarin.Forms.Element)c.View);
-                var row = Descendants(phone.CurrentPage).Where(e => e.GetType().Name == "ListViewItemHost").Concat(cells)
-                    .First(h => Descendants(h).OfType<Xamarin.Forms.Label>().Any(l => l.Text == text));
-                var element = Descendants(row).OfType<Xamarin.Forms.View>().First(v => v.StyleId == name);
-                if (element is Xamarin.Forms.ImageButton button)
-                {
-                    ((Xamarin.Forms.IButtonController)button).SendClicked();
-                }
-                else
-                {
-                    element.GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>().ToList().ForEach(t => t.SendTapped(element));
-                }
-                return 0;
-            });
-            if (wait)
-            {
-                phone.WaitIdle();
-            }
-        }
-
         static List<string> Lectures(Phone phone)
         {
             return Regex.Matches(phone.Screen(), "#NameLbl \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
@@ -124,7 +51,7 @@ namespace NorveLix.Tests
 
         static void Overflow(Phone phone, string playlist, string option)
         {
-            TapOnCard(phone, playlist, "OverflowX.png");
+            phone.Tap(AppFixture.InRow(phone, playlist, "OverflowX.png"));
             Assert.True(phone.WaitFor("overlay OverflowActionSheet"), phone.Screen());
             phone.Tap(option);
             phone.WaitIdle();
@@ -225,7 +152,7 @@ namespace NorveLix.Tests
             Assert.DoesNotContain("Shelved", Playlists(phone));
             phone.Tap("Archived");
             Assert.True(phone.WaitFor("#playListLabel \"Shelved\""), phone.Screen());
-            TapOnCard(phone, "Shelved", "OverflowX.png");
+            phone.Tap(AppFixture.InRow(phone, "Shelved", "OverflowX.png"));
             phone.Tap("UnArchive Playlist");
             phone.WaitIdle();
 
@@ -278,7 +205,7 @@ namespace NorveLix.Tests
         public void PlayingAPlaylistFromItsCardOpensThePlayer()
         {
             using var phone = OpenPlaylists();
-            TapOnCard(phone, "Morning Commute", "LibCardPlayX.png");
+            phone.Tap(AppFixture.InRow(phone, "Morning Commute", "LibCardPlayX.png"));
             CloseDisclosures(phone);
             Assert.True(phone.WaitFor("#LectureName \"Managing the Difficult Airway\""), phone.Screen());
             phone.Tap("MinimizeButton");
@@ -335,19 +262,10 @@ namespace NorveLix.Tests
         public void APlaylistDownloadShowsItsProgressAndCanBeCancelled()
         {
             using var phone = OpenPlaylists("playlists1@example.com", "Playlists#2024");
-            TapInRow(phone, "Full Course Load", "DownloadImgBtn", wait: false);
-            double progress = -1;
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => phone.Invoke(() =>
-            {
-                // The progress ring fills while the lectures download; tapping it cancels.
-                var ring = Descendants(phone.CurrentPage).OfType<Xamarin.Forms.Controls.CircularProgressBar>().FirstOrDefault(r => r.IsVisible && ((Xamarin.Forms.View)r.Parent).IsVisible && r.Progress > 0);
-                progress = ring?.Progress ?? -1;
-                ring?.GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>().ToList().ForEach(t => t.SendTapped(ring));
-                return ring != null;
-            }), 20000), phone.Screen());
-            phone.WaitIdle();
-
-            Assert.True(progress > 0 && progress < 100, progress.ToString());
+            // The lectures come in over seconds; the ring fills meanwhile and a tap on it cancels.
+            phone.Tap(AppFixture.InRow(phone, "Full Course Load", "DownloadImgBtn"));
+            Assert.Matches("#DownloadCircleProgress progress=[1-9]", phone.Screen());
+            phone.Tap("DownloadCircleProgress");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => phone.Toasts.Contains("Playlist download cancelled."), 10000), phone.Screen());
             Assert.DoesNotContain("Download complete.", phone.Toasts);
             Assert.False(Regex.IsMatch(phone.Screen(), "(?m)^alert"), phone.Screen());
@@ -377,7 +295,7 @@ namespace NorveLix.Tests
             phone.WaitIdle();
             Assert.Contains("Download removed.", phone.Toasts);
 
-            TapInRow(phone, lecture, "OverflowImageButton");
+            phone.Tap(AppFixture.InRow(phone, lecture, "OverflowImageButton"));
             phone.Tap("Remove from Playlist");
             phone.WaitIdle();
             phone.Row("LibraryListView", lecture);

@@ -190,10 +190,10 @@ namespace NorveLix.Tests
             phone.Back();
 
             phone.Tap("Email us");
-            Assert.Contains("email: to=support@belnelio.example subject=BelneLio app support body=", Xamarin.Essentials.DeviceActions.Log);
+            Assert.Contains("email: to=support@belnelio.example subject=BelneLio app support body=\n", phone.Screen());
             phone.Tap("Call us");
             phone.Answer("US & Canada: (800) 555-0100");
-            Assert.Contains("dial: 8005550100", Xamarin.Essentials.DeviceActions.Log);
+            Assert.Contains("dial: 8005550100\n", phone.Screen());
         }
 
         [Fact]
@@ -219,10 +219,10 @@ namespace NorveLix.Tests
             phone.Tap("Forgot Password?");
             phone.Tap("NEED FURTHER ASSISTANCE?");
             phone.Tap("Email Us");
-            Assert.Contains("email: to=support@belnelio.example subject=BelneLio app support body=", Xamarin.Essentials.DeviceActions.Log);
+            Assert.Contains("email: to=support@belnelio.example subject=BelneLio app support body=\n", phone.Screen());
             phone.Tap("Call Us");
             phone.Answer("International: +1 (555) 555-0100");
-            Assert.Contains("dial: +15555550100", Xamarin.Essentials.DeviceActions.Log);
+            Assert.Contains("dial: +15555550100\n", phone.Screen());
         }
 
         [Fact]

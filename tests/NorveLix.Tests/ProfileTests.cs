@@ -245,7 +245,7 @@ namespace NorveLix.Tests
                 Assert.True(phone.WaitFor($"You have {11 - (DateTime.Today - AppFixture.SeedDay).Days} days left for your free trial."), phone.Screen());
                 Assert.Equal(Color.FromHex("#105083"), BannerColor(phone));
                 phone.Tap("Buy Now");
-                Assert.Contains(Xamarin.Essentials.DeviceActions.Log, l => l.Contains("/purchase"));
+                Assert.Matches("(?m)^browser: .*/purchase", phone.Screen());
             }
             int mailed = Microsoft.AppCenter.TrackedEvents.Log.Count(l => l.StartsWith("event: Free_Trial_Expiry_Email_Sent"));
             using (var phone = SignIn("bob@example.com", "Bob#20245"))

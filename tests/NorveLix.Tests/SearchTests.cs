@@ -75,6 +75,21 @@ namespace NorveLix.Tests
         }
 
         [Fact]
+        public void EmptyingTheKeywordOnTheResultsPageHidesTheKeyboard()
+        {
+            using var phone = OpenSearch();
+            phone.Type("SearchKeyword", "airway");
+            phone.Submit("SearchKeyword");
+            Assert.True(phone.WaitFor("page SearchResultPage"), phone.Screen());
+            Assert.Matches("#SearchKeyword \"a\".*\\(focused\\)", phone.Run("type SearchKeyword a"));
+
+            string screen = phone.Run("type SearchKeyword \"\"");
+            Assert.Contains("page SearchResultPage", screen);
+            Assert.Matches("#SearchKeyword \"\"[^\\n(]*\\n", screen);
+            Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
         public void MostPopularListsLecturesOnItsLibraryAndCatalogTabs()
         {
             using var phone = OpenSearch();

@@ -183,7 +183,7 @@ namespace NorveLix.Tests
             Assert.StartsWith("The PDF has been saved to ", saved);
             string pdf = File.ReadAllText(saved.Substring("The PDF has been saved to ".Length));
             Assert.Contains($"Period: 01/01/{Year} - {DateTime.Today:MM/dd/yyyy}   Specialty: Anesthesiology", pdf);
-            Assert.Contains(DeviceActions.Log, line => line.StartsWith("share-file:") && line.Contains("Transcript.pdf"));
+            Assert.Matches("(?m)^share-file: .*Transcript\\.pdf", phone.Screen());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the Android main looper (not usable on this platform): the one UI thread of the headless phone, a
-// SynchronizationContext that runs posted work in order and records what throws.
+// SynchronizationContext that runs posted work in order and records what throws. A file transfer's progress reports,
+// and the work they set off, go on as on a phone without keeping the loop busy.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,11 +15,12 @@ namespace Android.Headless
     public sealed class MainLoop : SynchronizationContext
     {
         private static readonly Lazy<MainLoop> _main = new Lazy<MainLoop>(() => new MainLoop());
-        private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+        private static readonly AsyncLocal<bool> _fromTransfer = new AsyncLocal<bool>();
+        private readonly BlockingCollection<(SendOrPostCallback Callback, object State, bool Transfer)> _queue = new BlockingCollection<(SendOrPostCallback, object, bool)>();
         private readonly List<Exception> _errors = new List<Exception>();
         private readonly Stopwatch _clock = Stopwatch.StartNew();
         private readonly Thread _thread;
-        private volatile bool _running;
+        private int _work;
         private long _lastWorkMs;
 
         private MainLoop()
@@ -43,12 +45,12 @@ namespace Android.Headless
         public bool IsLoopThread => Thread.CurrentThread == _thread;
 
         /// <summary>
-        /// Gets a value indicating whether work is queued or running.
+        /// Gets a value indicating whether work is queued or running (other than a file transfer's progress).
         /// </summary>
-        public bool IsBusy => _running || _queue.Count > 0;
+        public bool IsBusy => Volatile.Read(ref _work) > 0;
 
         /// <summary>
-        /// Gets the time since the last work item finished.
+        /// Gets the time since the last work item (other than a file transfer's progress) finished.
         /// </summary>
         public TimeSpan SinceLastWork => TimeSpan.FromMilliseconds(_clock.ElapsedMilliseconds - Interlocked.Read(ref _lastWorkMs));
 
@@ -59,7 +61,14 @@ namespace Android.Headless
         /// <param name="state">Its state.</param>
         public override void Post(SendOrPostCallback d, object state)
         {
-            _queue.Add((d, state));
+            // A download's progress report (WebClient posts it here) and what its handlers post in turn.
+            var transfer = state is System.ComponentModel.ProgressChangedEventArgs || _fromTransfer.Value;
+            if (!transfer)
+            {
+                Interlocked.Increment(ref _work);
+            }
+
+            _queue.Add((d, state, transfer));
         }
 
         /// <summary>
@@ -163,9 +172,9 @@ namespace Android.Headless
         private void Run()
         {
             SetSynchronizationContext(this);
-            foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+            foreach (var (callback, state, transfer) in _queue.GetConsumingEnumerable())
             {
-                _running = true;
+                _fromTransfer.Value = transfer;
                 try
                 {
                     callback(state);
@@ -179,8 +188,11 @@ namespace Android.Headless
                 }
                 finally
                 {
-                    Interlocked.Exchange(ref _lastWorkMs, _clock.ElapsedMilliseconds);
-                    _running = false;
+                    if (!transfer)
+                    {
+                        Interlocked.Exchange(ref _lastWorkMs, _clock.ElapsedMilliseconds);
+                        Interlocked.Decrement(ref _work);
+                    }
                 }
             }
         }
