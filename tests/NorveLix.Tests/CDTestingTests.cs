@@ -282,13 +282,13 @@ namespace NorveLix.Tests
         }
 
         /// <summary>
-        /// Signs in, opens the account page (the header's person icon goes to //Account) and taps "CD Testing".
+        /// Signs in, opens the account page from the header's user icon and taps "CD Testing".
         /// </summary>
         Phone OpenCDTesting(string email, string password)
         {
             var phone = _app.SignIn(email, password);
             Assert.True(phone.WaitFor("shell //main"), phone.Screen());
-            phone.Invoke(() => Shell.Current.GoToAsync("//Account"));
+            phone.Tap(WKIconCode.User);
             phone.Tap("CD Testing");
             Assert.True(phone.WaitFor("Volume 35"), phone.Screen());
             return phone;

@@ -83,7 +83,8 @@ namespace NorveLix.Tests
             var icon = (Android.Widget.ImageView)bar.Control.FindViewById(bar.Control.Resources.GetIdentifier("android:id/search_mag_icon", null, null));
             Assert.Equal(Color.FromHex("#146999").ToAndroid(), icon.ColorFilter);
 
-            phone.Invoke(() => Shell.Current.GoToAsync("//Account"));
+            phone.Tap("Library");
+            phone.Tap(NorveLix.Fonts.WKIconCode.User);
             phone.Tap("CD Testing");
             phone.Tap("Volume 35");
             var label = phone.Invoke(() => Find<MyLabel>(phone.CurrentPage).First(l => l.AutoSizeMaxTextSize > 0));
