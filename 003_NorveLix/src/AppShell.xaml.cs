@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.AppCenter.Analytics;
 using NorveLix.Services;
 using Xamarin.Forms;
@@ -98,6 +99,20 @@ namespace NorveLix
             #region Player routes
             Routing.RegisterRoute(nameof(Views.Player.AudioPlayerPage), typeof(Views.Player.AudioPlayerPage));
             #endregion
+        }
+
+        /// <summary>
+        /// Puts a new content in each main tab, so the tabs' pages are made anew for the member who signs in next.
+        /// </summary>
+        public void RenewMainTabs()
+        {
+            // A tab whose page was never made has nothing to renew (and XF cannot remove its content).
+            foreach (var section in MainTabBar.Items.Where(s => ((IShellContentController)s.Items[0]).Page != null))
+            {
+                var content = section.Items[0];
+                section.Items.Add(new ShellContent { Route = content.Route, Title = content.Title, ContentTemplate = content.ContentTemplate });
+                section.Items.Remove(content);
+            }
         }
 
         /// <summary>

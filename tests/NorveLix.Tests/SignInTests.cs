@@ -178,5 +178,29 @@ namespace NorveLix.Tests
             Assert.Null(SecureStorage.GetAsync("isLogged").Result);
             Assert.Null(SecureStorage.GetAsync(Constants.kToken).Result);
         }
+
+        [Fact]
+        public void AMemberSigningInAfterAnotherLoggedOutSeesNoLectureOfTheOther()
+        {
+            // playerbookmark@'s one lecture, opened and minimized to the mini player, is not in alice@'s library.
+            using var phone = _app.SignIn("playerbookmark@example.com", "Player#2024");
+            Assert.True(phone.WaitFor("Recognizing Implicit Bias"), phone.Screen());
+            phone.Tap("Recognizing Implicit Bias");
+            if (phone.WaitFor("page MoreInformationPage", System.TimeSpan.FromSeconds(3)))
+            {
+                phone.Tap("btnClose");
+            }
+
+            phone.Tap("MinimizeButton");
+            phone.Tap(NorveLix.Fonts.WKIconCode.User);
+            phone.Tap("Log Out");
+            Assert.True(phone.WaitFor("shell //login"), phone.Screen());
+            phone.Type("useremail", "alice@example.com");
+            phone.Type("password", "Alice#2024");
+            phone.Tap("LoginButton");
+
+            Assert.True(phone.WaitFor("Sepsis: The First Hour"), phone.Screen());
+            Assert.DoesNotContain("Recognizing Implicit Bias", phone.Screen());
+        }
     }
 }

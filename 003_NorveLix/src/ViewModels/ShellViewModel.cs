@@ -14,7 +14,7 @@ namespace NorveLix.ViewModels
     {
         /// <summary>
         /// Signs the member out: ends the session on the server, tells the app's caches and the player,
-        /// forgets the tokens and shows the login page.
+        /// empties the mini player, forgets the tokens, shows the login page and renews the main tabs.
         /// </summary>
         public async Task LogOut()
         {
@@ -27,10 +27,14 @@ namespace NorveLix.ViewModels
                 ex.AnalyticsLogError(Constants.kErrorLogout);
             }
             MessagingCenter.Send(Shell.Current?.CurrentPage as ContentPage ?? new ContentPage(), Constants.kLogOut);
+            // The mini player keeps no lecture of this member for the next one.
+            MiniAudioPlayerViewModel.SetAudioPlayerInstance(null);
+            MiniAudioPlayerViewModel.GetMiniAudioPlayer().LectureName = null;
             SecureStorage.Remove("isLogged");
             SecureStorage.Remove(Constants.kToken);
             SecureStorage.Remove(Constants.kRefreshToken);
             await Shell.Current.GoToAsync("//login");
+            ((AppShell)Shell.Current).RenewMainTabs();
         }
     }
 }
