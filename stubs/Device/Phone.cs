@@ -116,6 +116,7 @@ namespace HeadlessPhone
             MainLoop.Main.TakeErrors();
             var phone = new Phone(app ?? FindApp());
             _ = HttpTracker.InFlight;
+            MainLoop.Main.Invoke(() => AppProcess.End(phone.App));
             Launcher.Launch(phone.App);
             phone.WaitIdle();
             return phone;
@@ -349,10 +350,15 @@ namespace HeadlessPhone
 
         /// <summary>
         /// Comes back to the app: the activity restarts and resumes (or the app is launched again when its
-        /// activity finished).
+        /// activity finished, in a new process).
         /// </summary>
         public void Resume()
         {
+            if (Launcher.Activity == null)
+            {
+                MainLoop.Main.Invoke(() => AppProcess.End(App));
+            }
+
             Launcher.Resume();
             WaitIdle();
         }

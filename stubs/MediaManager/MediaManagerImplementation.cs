@@ -131,6 +131,26 @@ namespace MediaManager
             }
         }
 
+        /// <summary>
+        /// Hook for the stand-in phone: the app's process ended, and its player with it. The player stops
+        /// without an event, empties its queue and drops every handler, as a new process finds it. Not a
+        /// member of the real library.
+        /// </summary>
+        public void EndProcess()
+        {
+            lock (_lock)
+            {
+                StateChanged = null;
+                MediaItemFinished = null;
+                PropertyChanged = null;
+                _loads++;
+                _queue.Clear();
+                _speed = 1;
+                _previousPosition = TimeSpan.Zero;
+                ChangeState(MediaPlayerState.Stopped, TimeSpan.Zero);
+            }
+        }
+
         /// <inheritdoc/>
         public void Init()
         {

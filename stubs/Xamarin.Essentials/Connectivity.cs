@@ -103,6 +103,18 @@ namespace Xamarin.Essentials
         }
 
         /// <summary>
+        /// Hook for the stand-in phone: the app's process ended, and its handlers with it; the network
+        /// stays as it is. Not a member of the real library.
+        /// </summary>
+        public static void EndProcess()
+        {
+            lock (_lock)
+            {
+                _connectivityChanged = null;
+            }
+        }
+
+        /// <summary>
         /// Drops every handler and turns the network back on without an event (used by
         /// <see cref="DeviceActions.Reset"/>).
         /// </summary>

@@ -42,5 +42,19 @@ namespace NorveLix.Tests
             Assert.Contains(TrackedEvents.Log, line => line.StartsWith("event: User_Logged") && line.Contains("UserId="));
             Assert.True(phone.Invoke(() => NorveLix.Utils.UserAttributes.Instance.IsCRNAUser == true));
         }
+
+        [Fact]
+        public void AfterARestartGoingOfflineShowsItsToastOnce()
+        {
+            using var phone = _app.SignIn("alice@example.com", "Alice#2024");
+            phone.Back();
+            phone.Resume();
+            Assert.True(phone.WaitFor("shell //main"), phone.Screen());
+
+            phone.Offline();
+            phone.Online();
+
+            Assert.Single(phone.Toasts, NorveLix.Resources.AppResource.SystemNoInternetMessage);
+        }
     }
 }

@@ -49,16 +49,6 @@ namespace NorveLix.Views.Cells
             InitializeComponent();
             MessagingCenter.Subscribe<PlayListsPage, PlaylistGroupType>(this, "Playlist Group Type Changed", (sender, selectedPlaylistGroup) =>
             {
-                // A playlists page of an app no longer shown (an earlier sign-in, still subscribed) does not set this card.
-                Element root = sender;
-                while (root.Parent != null)
-                {
-                    root = root.Parent;
-                }
-                if (root != Application.Current)
-                {
-                    return;
-                }
                 if (selectedPlaylistGroup != PlaylistGroupType.MyPlaylists)
                 {
                     createdDate.IsVisible = false;
