@@ -171,6 +171,9 @@ namespace NorveLix.Tests
                 phone.Tap(lecture);
                 Assert.True(phone.WaitFor("#LectureStatus \"00:00:40\""), phone.Screen());
                 Assert.DoesNotContain("page MoreInformationPage", phone.Screen());
+                // A new phone runs a new app, whose last reported bookmark starts at nothing: a move on is reported first.
+                phone.Type("LectureLength", "70");
+                Assert.True(phone.WaitFor("#LectureStatus \"00:01:10\""), phone.Screen());
                 phone.Type("LectureLength", "10");
                 Assert.True(phone.WaitFor("#LectureStatus \"00:00:10\""), phone.Screen());
                 Assert.Empty(phone.Errors);
