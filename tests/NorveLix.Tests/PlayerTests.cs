@@ -360,31 +360,17 @@ namespace NorveLix.Tests
         public void ANonCmeMemberSeesTheNoticeInPlaceOfThePostTestTrackerAndTranscript()
         {
             using var phone = SignInToLibrary("playernoncme@example.com", Player1Password);
-            // The access details are kept per session: a new session starts without them.
-            SendLogOut(phone);
-            try
-            {
-                Open(phone, "Safe Opioid Prescribing");
-                phone.Tap("Post-test");
-                Assert.True(phone.WaitFor("Post-tests are part of CME subscriptions."), phone.Screen());
-                Assert.DoesNotContain("Naloxone", phone.Screen());
-                phone.Tap("MinimizeButton");
-                phone.Tap("Tracker");
-                Assert.True(phone.WaitFor("The credit tracker is part of CME subscriptions."), phone.Screen());
-                phone.Tap(NorveLix.Fonts.WKIconCode.User);
-                phone.Tap("Transcript");
-                Assert.True(phone.WaitFor("Transcripts are part of CME subscriptions."), phone.Screen());
-                Assert.Empty(phone.Errors);
-            }
-            finally
-            {
-                SendLogOut(phone);
-            }
-        }
-
-        static void SendLogOut(Phone phone)
-        {
-            phone.Invoke(() => { Xamarin.Forms.MessagingCenter.Send(new Xamarin.Forms.ContentPage(), NorveLix.Services.Constants.kLogOut); return 0; });
+            Open(phone, "Safe Opioid Prescribing");
+            phone.Tap("Post-test");
+            Assert.True(phone.WaitFor("Post-tests are part of CME subscriptions."), phone.Screen());
+            Assert.DoesNotContain("Naloxone", phone.Screen());
+            phone.Tap("MinimizeButton");
+            phone.Tap("Tracker");
+            Assert.True(phone.WaitFor("The credit tracker is part of CME subscriptions."), phone.Screen());
+            phone.Tap(NorveLix.Fonts.WKIconCode.User);
+            phone.Tap("Transcript");
+            Assert.True(phone.WaitFor("Transcripts are part of CME subscriptions."), phone.Screen());
+            Assert.Empty(phone.Errors);
         }
 
         [Fact]

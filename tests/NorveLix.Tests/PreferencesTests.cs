@@ -22,15 +22,12 @@ namespace NorveLix.Tests
         }
 
         /// <summary>
-        /// Signs the member in and opens the account page from the header's user icon. The app's
-        /// caches live as long as the process, as on a phone where one member signs out before the
-        /// next signs in, so the sign-out message clears them first.
+        /// Signs the member in and opens the account page from the header's user icon.
         /// </summary>
         Phone Account(string email, string password)
         {
             var phone = _app.SignIn(email, password);
             Assert.True(phone.WaitFor("shell //main"), phone.Screen());
-            phone.Invoke(() => { MessagingCenter.Send(new ContentPage(), Constants.kLogOut); return 0; });
             phone.Tap(WKIconCode.User);
             Assert.True(phone.WaitFor("page AccountDetailsPage"), phone.Screen());
             return phone;

@@ -23,9 +23,7 @@ namespace NorveLix.Tests
         }
 
         /// <summary>
-        /// Signs the member in (with Remember Me if asked). The app's caches live as long as the
-        /// process, as on a phone where one member signs out before the next signs in, so the
-        /// sign-out message clears them first.
+        /// Signs the member in (with Remember Me if asked).
         /// </summary>
         Phone SignIn(string email, string password, bool rememberMe = false)
         {
@@ -44,7 +42,6 @@ namespace NorveLix.Tests
                 // The quick guide opens over the library on the first sign-in; the member closes it.
                 phone.Tap("BtnClose");
             }
-            phone.Invoke(() => { MessagingCenter.Send(new ContentPage(), Constants.kLogOut); return 0; });
             return phone;
         }
 

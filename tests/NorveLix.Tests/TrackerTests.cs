@@ -31,14 +31,12 @@ namespace NorveLix.Tests
         }
 
         /// <summary>
-        /// Signs the member in and shows the tracker tab. The app's caches live as long as the process, as on a
-        /// phone where one member signs out before the next signs in, so the sign-out message clears them first.
+        /// Signs the member in and shows the tracker tab.
         /// </summary>
         Phone Tracker(string email, string password)
         {
             var phone = _app.SignIn(email, password);
             Assert.True(phone.WaitFor("shell //main"), phone.Screen());
-            phone.Invoke(() => { MessagingCenter.Send(new ContentPage(), Constants.kLogOut); return 0; });
             if (!phone.Screen().Contains("page TrackerPage"))
             {
                 phone.Tap("Tracker");
