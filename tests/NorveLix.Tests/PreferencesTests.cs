@@ -89,6 +89,28 @@ namespace NorveLix.Tests
             Assert.Equal(new[] { "Cardiology" }, Chosen(phone));
         }
 
+        [Fact]
+        public void UntickingOneInterestAndTickingAnotherSavesTheTappedOnes()
+        {
+            using var phone = Account("crna@example.com", "Crna#2024");
+            phone.Tap("Preferences");
+            phone.Tap("My Interests");
+            Assert.True(phone.WaitFor("Trauma"), phone.Screen());
+            phone.Tap("Pain Management");
+            phone.Tap("Trauma");
+            phone.Tap("Save");
+            Assert.True(phone.WaitFor("page PreferencesPage"), phone.Screen());
+            phone.Tap("My Interests");
+            Assert.True(phone.WaitFor("Trauma"), phone.Screen());
+            Assert.Equal(new[] { "Trauma" }, Chosen(phone));
+
+            // The member's interests go back as the seed has them.
+            phone.Tap("Trauma");
+            phone.Tap("Pain Management");
+            phone.Tap("Save");
+            Assert.True(phone.WaitFor("page PreferencesPage"), phone.Screen());
+        }
+
         /// <summary>
         /// The interests whose radio button shows checked.
         /// </summary>

@@ -26,8 +26,8 @@ namespace NorveLix.Views.MainContent.Profile
             try
             {
                 // Items are matched by Name, so duplicate names resolve to the first. Under
-                // SingleDeselect a tap either adds or removes an item, and both cases toggle it.
-                var index = ViewModel.InterestsInfo.ToList().FindIndex(a => (e.AddedItems.Count > 0 && a.Name == (e.AddedItems.FirstOrDefault() as MyInterests).Name) || (e.RemovedItems.Count > 0 && a.Name == (e.RemovedItems.FirstOrDefault() as MyInterests).Name));
+                // SingleDeselect a tap on a new item also removes the one selected before, so the tapped item is the added one.
+                var index = ViewModel.InterestsInfo.ToList().FindIndex(a => a.Name == ((e.AddedItems.Count > 0 ? e.AddedItems : e.RemovedItems).FirstOrDefault() as MyInterests).Name);
                 ViewModel.InterestsInfo[index].IsSelected = !ViewModel.InterestsInfo[index].IsSelected;
                 ViewModel.IsSaveBtnEnabled = true;
             }
