@@ -332,6 +332,23 @@ namespace NorveLix.Tests
         }
 
         [Fact]
+        public void ALectureOfAByBelneLioPlaylistOffersNoRemovalFromIt()
+        {
+            using var phone = OpenPlaylists();
+            phone.Tap("By BelneLio");
+            phone.WaitIdle();
+            phone.Tap("Subscriptions");
+            Assert.True(phone.WaitFor("page SubGroupPlaylistsPage"), phone.Screen());
+            phone.Tap("Anesthesia Essentials");
+            Assert.True(phone.WaitFor("page PlaylistLecturesPage"), phone.Screen());
+            phone.WaitIdle();
+            TapInRow(phone, Lectures(phone).First(), "OverflowImageButton");
+            Assert.Contains("More Information", phone.Screen());
+            Assert.DoesNotContain("Remove from Playlist", phone.Screen());
+            phone.Back();
+        }
+
+        [Fact]
         public void APlaylistDownloadShowsItsProgressAndCanBeCancelled()
         {
             using var phone = OpenPlaylists("playlists1@example.com", "Playlists#2024");

@@ -2278,7 +2278,7 @@ namespace NorveLix.ViewModels
                                 PlayListsPage PlaylistPage = (playlistPage as SubGroupPlaylistsPage).ParentPage;
                                 if (PlaylistPage != null && PlaylistPage.GetType().Equals(typeof(PlayListsPage)))
                                 {
-                                    Syncfusion.XForms.TabView.SfTabView sTab = PlaylistPage.FindByName("playlistsTabView") as SfTabView;
+                                    Syncfusion.XForms.TabView.SfTabView sTab = PlaylistPage.playlistsTabView;
                                     if (sTab != null)
                                     {
                                         SfTabItem currentTab = sTab.Items.Where(d => d.IsSelected == true).FirstOrDefault();

@@ -15,7 +15,7 @@ namespace NorveLix.Views.MainContent.Playlists
         private SfPullToRefresh pullToRefresh;
         private Grid LayoutView;
         private HeaderView HeaderView;
-        private SfTabView playlistsTabView, downloadedplaylistsTabView;
+        internal SfTabView playlistsTabView, downloadedplaylistsTabView;
         private SfTabItem myPlaylistsTab, byRENRORIATab, byBelneLioTab, byMelririxTab, byContinuumTab, downloadedTab, archivedTab, offlinedownloadedTab;
         private MyPlayLists myPlaylistsContent;
         private RENRORIA byRENRORIAConent;
