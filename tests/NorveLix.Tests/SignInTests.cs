@@ -166,6 +166,17 @@ namespace NorveLix.Tests
         }
 
         [Fact]
+        public void ForgotPasswordForAnEmailNoMemberHasShowsTheServersMessage()
+        {
+            using var phone = _app.StartFresh();
+            phone.Tap("ForgotPassword");
+            phone.Type("EmailEntry", "nobody@example.com");
+            phone.Tap("Submit");
+            Assert.Contains("No account uses that email address.", phone.Screen());
+            phone.Answer("OK");
+        }
+
+        [Fact]
         public void LogOutFromTheAccountPageEndsTheSessionAndShowsTheLoginPage()
         {
             using var phone = _app.SignIn("alice@example.com", "Alice#2024");

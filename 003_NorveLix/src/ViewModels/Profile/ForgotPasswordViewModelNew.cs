@@ -73,7 +73,7 @@ namespace NorveLix.ViewModels
                 {
                     var response = await _mobileApi.ForgotPassword(request);
                     success = response.IsSuccessStatusCode && response.Content != null && response.Content.Success;
-                    message = response.Content?.Message;
+                    message = (response.Content ?? Newtonsoft.Json.JsonConvert.DeserializeObject<ForgotpasswordResult>((response.Error as Refit.ApiException)?.Content ?? "{}"))?.Message;
                 }
                 if (success)
                 {
