@@ -56,6 +56,17 @@ namespace NorveLix.Tests
         }
 
         [Fact]
+        public void AFixedEmailLosesItsFormatMessageAtTheNextTap()
+        {
+            using var phone = _app.SignIn("dr.kim-at-clinic", "wrong-password");
+            Assert.Contains(Constants.kErrorEmailInvalidFormat, phone.Screen());
+            phone.Type("useremail", "alice@example.com");
+            phone.Tap("LoginButton");
+            Assert.True(phone.WaitFor("Invalid email or password."), phone.Screen());
+            Assert.DoesNotContain(Constants.kErrorEmailInvalidFormat, phone.Screen());
+        }
+
+        [Fact]
         public void RememberMeNeedsBothFieldsAndFillsThemInOnTheNextVisit()
         {
             using var phone = _app.StartFresh();

@@ -111,6 +111,9 @@ namespace NorveLix.ViewModels
             try
             {
                 LoginMessage = string.Empty;
+                // The fields passed their rules at the tap, so no message of an earlier tap stays beside them.
+                Username.Item1.Errors = new List<string>();
+                Password.Item2.Errors = new List<string>();
                 await Utility.ShowLoadingPage();
                 var response = await _mobileApi.Login(new LoginRequest { Email = email, Password = password });
                 await Utility.HideLoadingPage();
