@@ -90,6 +90,19 @@ namespace NorveLix.Tests
         }
 
         [Fact]
+        public void PostTestSubmitIsEnabledOnlyOnceEveryQuestionIsAnswered()
+        {
+            using var phone = OpenLecture("Opioid-Sparing Anesthesia");
+            phone.Tap("Post-test");
+            Assert.True(phone.WaitFor("Acetaminophen"), phone.Screen());
+            phone.Tap("Acetaminophen");
+            Assert.True(phone.WaitFor("#PostTestSubmitBtn \"SUBMIT\" (disabled)"), phone.Screen());
+
+            phone.Tap("Postoperative opioid use");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !Between(phone.Screen(), "#PostTestSubmitBtn", "\n").Contains("(disabled)"), 5000), phone.Screen());
+        }
+
+        [Fact]
         public void PostTestFailedIsRetakenAndPassedEarningTheCredit()
         {
             using var phone = SignInToLibrary();

@@ -253,7 +253,7 @@ namespace NorveLix.Tests
             using var phone = Tracker("bob@example.com", "Bob#20245");
             string screen = phone.Screen();
 
-            phone.Tap("Other Credits");
+            Assert.True(phone.WaitFor("#btnOtherCreditsCME \"Other Credits\" (disabled)"), phone.Screen());
 
             Assert.Contains("Add a state of licensure to see its required credits.", screen);
             Assert.Contains($"#cbCMEDateRange \"This Year (01/01/{Year} - 12/31/{Year})\" (disabled)", screen);

@@ -1,5 +1,6 @@
 // Stand-in for Syncfusion.XForms.Buttons.SfButton (Syncfusion.Buttons.XForms, licensed): a bordered
-// button showing its Text (or its own Content) that runs Command and raises Clicked when pressed.
+// button showing its Text (or its own Content) that runs Command and raises Clicked when pressed, and
+// that, as Xamarin.Forms buttons do, is enabled only while its Command can run.
 using System;
 using System.Windows.Input;
 using Syncfusion.XForms.Border;
@@ -76,13 +77,13 @@ namespace Syncfusion.XForms.Buttons
         /// Backs <see cref="Command"/>.
         /// </summary>
         public static readonly BindableProperty CommandProperty =
-            BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(SfButton), null);
+            BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(SfButton), null, propertyChanging: OnCommandChanging, propertyChanged: OnCommandChanged);
 
         /// <summary>
         /// Backs <see cref="CommandParameter"/>.
         /// </summary>
         public static readonly BindableProperty CommandParameterProperty =
-            BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(SfButton), null);
+            BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(SfButton), null, propertyChanged: (b, o, n) => ((SfButton)b).CommandCanExecuteChanged(b, EventArgs.Empty));
 
         /// <summary>
         /// Backs <see cref="BorderThickness"/>.
@@ -260,6 +261,46 @@ namespace Syncfusion.XForms.Buttons
         {
             get => (bool)GetValue(EnableRippleEffectProperty);
             set => SetValue(EnableRippleEffectProperty, value);
+        }
+
+        /// <summary>
+        /// Stops following the command that is replaced.
+        /// </summary>
+        static void OnCommandChanging(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (oldValue is ICommand command)
+            {
+                command.CanExecuteChanged -= ((SfButton)bindable).CommandCanExecuteChanged;
+            }
+        }
+
+        /// <summary>
+        /// Follows the new command's CanExecute; with no command the button is enabled.
+        /// </summary>
+        static void OnCommandChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var button = (SfButton)bindable;
+            if (newValue is ICommand command)
+            {
+                command.CanExecuteChanged += button.CommandCanExecuteChanged;
+                button.CommandCanExecuteChanged(button, EventArgs.Empty);
+            }
+            else
+            {
+                button.SetValueCore(IsEnabledProperty, true, Xamarin.Forms.Internals.SetValueFlags.None);
+            }
+        }
+
+        /// <summary>
+        /// Enables the button as its command can run, as Xamarin.Forms' Button does: the value is set
+        /// without clearing a binding of IsEnabled.
+        /// </summary>
+        void CommandCanExecuteChanged(object sender, EventArgs e)
+        {
+            if (Command != null)
+            {
+                SetValueCore(IsEnabledProperty, Command.CanExecute(CommandParameter), Xamarin.Forms.Internals.SetValueFlags.None);
+            }
         }
 
         /// <summary>
