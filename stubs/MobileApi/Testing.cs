@@ -97,6 +97,9 @@ namespace MobileApi
             });
         }
 
+        /// <summary>Why a free-trial member may take no more lecture post-tests.</summary>
+        private const string TrialUsed = "The free trial includes one post-test.";
+
         /// <summary>Whether the member passed the lecture's post-test.</summary>
         public static bool Passed(Store s, MemberRec m, int lectureId) =>
             s.Tests.FirstOrDefault(t => t.Lecture == lectureId && t.Type == 2) is { } t && m.Attempts.Any(a => a.TestId == t.Id && a.Passed);
@@ -118,7 +121,7 @@ namespace MobileApi
                     : t.Type == 1 && last?.Submitted == true ? "The pretest was already submitted."
                     : t.Type == 2 && Store.NonCmeOnly(me.M) ? me.S.NonCmeText.GetValueOrDefault("posttest")
                     : t.Type == 2 && me.M.Attempts.Any(a => a.TestId == t.Id && a.Passed) ? "The post-test was already passed."
-                    : t.Type == 2 && Store.InTrial(me.M) && !Store.Subscribed(me.M) && me.M.TrialPostTestUsed ? "The free trial includes one post-test."
+                    : t.Type == 2 && Store.InTrial(me.M) && !Store.Subscribed(me.M) && me.M.TrialPostTestUsed ? TrialUsed
                     : null;
             }
             var issue = me.S.Issues.First(i => i.Id == t.Issue);
@@ -145,8 +148,8 @@ namespace MobileApi
                 Description = (t.Type == 1 ? "Pretest" : "Post-test") + " (" + t.Questions.Count + " questions" + (t.Pass > 0 ? ", pass with " + t.Pass.ToString("0", Store.Inv) + "%" : "") + ")",
                 Type = t.Type, PassingScore = t.Pass / 100, Score = (last?.Score ?? 0) / 100, Submitted = shown, Passed = last?.Passed ?? false, AttemptId = last?.Id ?? 0,
                 AllowSubmit = blocked == null,
-                // A passed lecture post-test carries no message: the app shows the score it was passed with.
-                Message = t.Lecture > 0 && last?.Passed == true ? null : blocked ?? (shown ? "Your score: " + last.Score.ToString("0", Store.Inv) + "%." + (t.Type == 2 ? last.Passed ? " Passed." : " Not passed yet." : "") : null),
+                // A passed lecture post-test, or the one the free trial allowed once submitted, carries no message: the app shows its score.
+                Message = t.Lecture > 0 && (last?.Passed == true || shown && blocked == TrialUsed) ? null : blocked ?? (shown ? "Your score: " + last.Score.ToString("0", Store.Inv) + "%." + (t.Type == 2 ? last.Passed ? " Passed." : " Not passed yet." : "") : null),
                 Questions = new ObservableCollection<QuestionDto>(t.Questions.Select((q, qi) => new QuestionDto
                 {
                     Id = t.QuestionId(qi), Text = q[0], Type = 1, Position = qi + 1, InGroup = 0,

@@ -406,6 +406,13 @@ namespace NorveLix.Tests
                 phone.Tap("Post-test");
                 Assert.True(phone.WaitFor("Lactate"), phone.Screen());
                 Assert.DoesNotContain("Upgrade here", phone.Screen());
+
+                // The one post-test is graded and its score shown.
+                phone.Tap("Give broad-spectrum antibiotics");
+                phone.Tap("5 mL/kg");
+                phone.Tap("Lactate");
+                phone.Tap("PostTestSubmitBtn");
+                Assert.True(phone.WaitFor("You scored 67% (2 of 3)"), phone.Screen());
             }
 
             using var used = Open(SignInToLibrary("playertrial@example.com", Player1Password), "Sepsis: The First Hour");
