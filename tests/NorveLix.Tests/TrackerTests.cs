@@ -155,6 +155,16 @@ namespace NorveLix.Tests
             Assert.True(phone.WaitFor("MOCA 2.0 Part 2 credits in Anesthesiology"), phone.Screen());
         }
 
+        [Fact]
+        public void TheMocProfileShowsTheMembersBoard()
+        {
+            using var phone = Tracker("alice@example.com", "Alice#2024");
+            phone.Tap("MOC");
+            phone.Tap("Edit Profile");
+            Assert.True(phone.WaitFor("page TrackerEditMOCProfilePage"), phone.Screen());
+            Assert.True(phone.WaitFor("#ABMSBoardCertfiedNameCombo \"American Board of Anesthesiology\""), phone.Screen());
+        }
+
         void SetMocSpecialty(Phone phone, string specialty)
         {
             phone.Tap("Edit Profile");
