@@ -89,6 +89,19 @@ namespace NorveLix.Tests
         }
 
         [Fact]
+        public void PostTestSubmitIsEnabledOnlyOnceEveryQuestionIsAnswered()
+        {
+            using var phone = OpenLecture("Opioid-Sparing Anesthesia");
+            phone.Tap("Post-test");
+            Assert.True(phone.WaitFor("Acetaminophen"), phone.Screen());
+            phone.Tap("Acetaminophen");
+            Assert.True(phone.WaitFor("#PostTestSubmitBtn \"SUBMIT\" (disabled)"), phone.Screen());
+
+            phone.Tap("Postoperative opioid use");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !Between(phone.Screen(), "#PostTestSubmitBtn", "\n").Contains("(disabled)"), 5000), phone.Screen());
+        }
+
+        [Fact]
         public void PostTestFailedIsRetakenAndPassedEarningTheCredit()
         {
             using var phone = SignInToLibrary();
@@ -381,6 +394,13 @@ namespace NorveLix.Tests
                 phone.Tap("Post-test");
                 Assert.True(phone.WaitFor("Lactate"), phone.Screen());
                 Assert.DoesNotContain("Upgrade here", phone.Screen());
+
+                // The one post-test is graded and its score shown.
+                phone.Tap("Give broad-spectrum antibiotics");
+                phone.Tap("5 mL/kg");
+                phone.Tap("Lactate");
+                phone.Tap("PostTestSubmitBtn");
+                Assert.True(phone.WaitFor("You scored 67% (2 of 3)"), phone.Screen());
             }
 
             using var used = Open(SignInToLibrary("playertrial@example.com", Player1Password), "Sepsis: The First Hour");

@@ -153,6 +153,16 @@ namespace NorveLix.Tests
             Assert.True(phone.WaitFor("MOCA 2.0 Part 2 credits in Anesthesiology"), phone.Screen());
         }
 
+        [Fact]
+        public void TheMocProfileShowsTheMembersBoard()
+        {
+            using var phone = Tracker("alice@example.com", "Alice#2024");
+            phone.Tap("MOC");
+            phone.Tap("Edit Profile");
+            Assert.True(phone.WaitFor("page TrackerEditMOCProfilePage"), phone.Screen());
+            Assert.True(phone.WaitFor("#ABMSBoardCertfiedNameCombo \"American Board of Anesthesiology\""), phone.Screen());
+        }
+
         void SetMocSpecialty(Phone phone, string specialty)
         {
             phone.Tap("Edit Profile");
@@ -251,7 +261,7 @@ namespace NorveLix.Tests
             using var phone = Tracker("bob@example.com", "Bob#20245");
             string screen = phone.Screen();
 
-            phone.Tap("Other Credits");
+            Assert.True(phone.WaitFor("#btnOtherCreditsCME \"Other Credits\" (disabled)"), phone.Screen());
 
             Assert.Contains("Add a state of licensure to see its required credits.", screen);
             Assert.Contains($"#cbCMEDateRange \"This Year (01/01/{Year} - 12/31/{Year})\" (disabled)", screen);
