@@ -269,7 +269,7 @@ namespace NorveLix.Tests
             phone.Tap("Anesthesia Essentials");
             Assert.True(phone.WaitFor("page PlaylistLecturesPage"), phone.Screen());
             phone.WaitIdle();
-            TapInRow(phone, Lectures(phone).First(), "OverflowImageButton");
+            phone.Tap(AppFixture.InRow(phone, Lectures(phone).First(), "OverflowImageButton"));
             Assert.Contains("More Information", phone.Screen());
             Assert.DoesNotContain("Remove from Playlist", phone.Screen());
             phone.Back();

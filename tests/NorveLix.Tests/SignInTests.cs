@@ -80,7 +80,13 @@ namespace NorveLix.Tests
             phone.Tap("LoginButton");
             Assert.True(phone.WaitFor("shell //main"), phone.Screen());
 
-            phone.Invoke(() => ((NorveLix.ViewModels.ShellViewModel)Xamarin.Forms.Shell.Current.BindingContext).LogOut());
+            phone.WaitIdle();
+            if (phone.Screen().Contains("page QuickGuidePage"))
+            {
+                phone.Tap("BtnClose");
+            }
+            phone.Tap(NorveLix.Fonts.WKIconCode.User);
+            phone.Tap("Log Out");
             Assert.True(phone.WaitFor("alice@example.com"), phone.Screen());
             Assert.Contains("shell //login", phone.Screen());
         }
