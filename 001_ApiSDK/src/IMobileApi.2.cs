@@ -724,6 +724,7 @@ namespace ApiSDK
 		Task<int> SignalRRequest();
 
 		[Get("/v1/Account/IsUserCdMember")]
+		[Headers("Authorization: Bearer")]
         Task<ApiResponse<bool>> ISCustomerCDMember();
         #endregion
         #region ClinicalPulse
