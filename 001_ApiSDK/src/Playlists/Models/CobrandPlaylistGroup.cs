@@ -25,7 +25,7 @@ namespace ApiSDK.Playlists.Models
         public List<PlaylistSubGroupItem> GetCoBarandItems()
         {
             SubGroupItems = new List<PlaylistSubGroupItem>();
-            if (playLists.Count > 0)
+            if (playLists != null && playLists.Count > 0)
             {
                 PlaylistSubGroupItem item = new PlaylistSubGroupItem();
                 item.SubGroupName = playListGroupName;
