@@ -46,7 +46,7 @@ namespace BelneLio.Droid.Utils
 
             // The text wraps at the given width, and the height is left free so all lines are
             // measured.
-            var measureAtWidth = Android.Views.View.MeasureSpec.MakeMeasureSpec((int)width, Android.Views.MeasureSpecMode.AtMost);
+            var measureAtWidth = Android.Views.View.MeasureSpec.MakeMeasureSpec((int)(width * GetDensity()), Android.Views.MeasureSpecMode.AtMost);
             var measureAtMost = Android.Views.View.MeasureSpec.MakeMeasureSpec(0, Android.Views.MeasureSpecMode.Unspecified);
             tv.Measure(measureAtWidth, measureAtMost);
 
