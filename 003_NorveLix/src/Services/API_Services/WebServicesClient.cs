@@ -240,8 +240,7 @@ namespace NorveLix.Services.API_Services
                     { "email", "service.account@mail.example" },
                     { "password",  "<password>" },
                 };
-                    // Tokens stored here take effect from the next call; this request goes on
-                    // without an Authorization header.
+                    // Tokens stored here are also applied to this request.
                     var dataCall = await Execute<LoginModel>(Constants.EnvironmentQAUrl + "/api/mobile/v1/Account/login", Method.POST, prams1);
 
                     if (dataCall.Status == 200)
@@ -253,6 +252,9 @@ namespace NorveLix.Services.API_Services
                             var LoginTokenObj = dataCall.GetObject();
                             await SecureStorage.SetAsync(Constants.kToken, LoginTokenObj.Token);
                             await SecureStorage.SetAsync(Constants.kRefreshToken, LoginTokenObj.Token);
+                            oauthToken = LoginTokenObj.Token;
+                            oauthRefreshToken = await SecureStorage.GetAsync(Constants.kRefreshToken);
+                            request.AddHeader("Authorization", "Bearer " + oauthToken);
                         }
                         catch (Exception e)
                         {
@@ -337,8 +339,10 @@ namespace NorveLix.Services.API_Services
                             ErrorMessage = null;
                             try
                             {
-                                // The same request object is resent, so it keeps the headers added
-                                // before the refresh.
+                                // The same request object is resent, with its Authorization header
+                                // replaced by the refreshed token.
+                                request.Parameters.RemoveAll(p => p.Type == ParameterType.HttpHeader && p.Name == "Authorization");
+                                request.AddHeader("Authorization", "Bearer " + dataCall.GetObject().Token);
                                 response = await client.ExecuteAsync(request);
 
                                 StatusCode = (int)response.StatusCode;
