@@ -158,8 +158,8 @@ namespace NorveLix.ViewModels
                 {
                     IsPublicationDateSelected = true;
                     // Matches the saved month by prefix, so a saved "1" matches "1 Month Old"
-                    // first, never "10" to "12 Months Old". With no match the range becomes null.
-                    SelectedMonthRange = publicationDates.FirstOrDefault(p => p.StartsWith(CustomerProfile.AutoArchiveLectureXMonthOld));
+                    // first, never "10" to "12 Months Old". With no match the default first entry is used.
+                    SelectedMonthRange = publicationDates.FirstOrDefault(p => p.StartsWith(CustomerProfile.AutoArchiveLectureXMonthOld ?? "")) ?? publicationDates.FirstOrDefault();
                     // Setting SelectedMonthRange above enabled Save; this turns it off again so a
                     // freshly loaded, unchanged form cannot be saved.
                     IsSaveEnable = false;
