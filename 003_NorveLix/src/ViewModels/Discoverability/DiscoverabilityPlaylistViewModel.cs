@@ -73,9 +73,18 @@ namespace NorveLix.ViewModels.Discoverability
             catch (ApiException ex1)
             {
                 // Refit's ApiException carries the server's error body, and its Message is shown
-                // to the user. If the body is empty or not JSON, the deserialize step itself
-                // throws out of this handler.
-                await Utility.ShortAlert(JsonConvert.DeserializeObject<PlaylistResult>(ex1.Content).Message);
+                // to the user. If the body is empty or not JSON, a generic message is shown
+                // instead.
+                PlaylistResult errorResult = null;
+                try
+                {
+                    if (!string.IsNullOrWhiteSpace(ex1.Content))
+                        errorResult = JsonConvert.DeserializeObject<PlaylistResult>(ex1.Content);
+                }
+                catch (JsonException)
+                {
+                }
+                await Utility.ShortAlert(errorResult?.Message ?? "Unable to add discoverablity playlist.");
                 return new PlaylistResult() { Message = "", Success = false };
             }
             catch (Exception ex)
