@@ -65,7 +65,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 };
                 // The chosen items and filter type travel back as JSON in the query string; the
                 // receiving page must URL-decode and deserialize both keys by these exact names.
-                await Shell.Current.GoToAsync($"..?DetailItemModel={JsonConvert.SerializeObject(SelectedItems)}&FilterTypes={JsonConvert.SerializeObject(filterType)}",true);
+                await Shell.Current.GoToAsync($"..?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedItems))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(filterType))}",true);
             });
 
             // Loading is started off the constructor and marshalled to the main thread, because
