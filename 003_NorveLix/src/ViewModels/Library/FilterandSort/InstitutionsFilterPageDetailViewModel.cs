@@ -142,7 +142,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 // SelectedItems and a FilterTypes naming the institution field go back to the
                 // previous page as JSON in the query string, which ApplyQueryAttributes on that
                 // page reads back.
-                await Shell.Current.GoToAsync($"..?DetailItemModel={JsonConvert.SerializeObject(SelectedItems)}&FilterTypes={JsonConvert.SerializeObject(filterTypes)}");
+                await Shell.Current.GoToAsync($"..?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedItems))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(filterTypes))}");
             });
 
             // Initialize shows a loading page and sets bound data, so it is marshalled to the main
