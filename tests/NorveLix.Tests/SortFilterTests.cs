@@ -260,7 +260,8 @@ namespace NorveLix.Tests
             Assert.Equal(new[] { "Laura Chen, MD, FASA" }, Regex.Matches(phone.Screen(), "Label \"([^\"]+, [^\"]+)\"").Select(m => m.Groups[1].Value));
             phone.Type("SearchBar", "Zz");
             phone.Submit("SearchBar");
-            Assert.Contains("Something went wrong. Please try again.", phone.Toasts);
+            Assert.DoesNotContain("Something went wrong. Please try again.", phone.Toasts);
+            Assert.DoesNotContain("Laura Chen", phone.Screen());
             phone.Type("SearchBar", "");
             Assert.True(phone.WaitFor("Samuel Brooks"), phone.Screen());
         }

@@ -267,9 +267,18 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                     Action.Invoke(null);
 
                 }
+                else if (Speaker != null)
+                {
+                    // An empty first page clears the list; an empty later page ends paging.
+                    if (PageNumber == 1)
+                    {
+                        DetailModel = new ObservableCollection<SpeakerDetail>();
+                    }
+                    Action.Invoke(null);
+                }
                 else
                 {
-                    // An empty result goes to the error callback and shows the alert.
+                    // A missing result goes to the error callback and shows the alert.
                     throw new Exception("No Lectures found");
                 }
             }
