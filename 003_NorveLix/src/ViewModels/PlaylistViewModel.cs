@@ -313,6 +313,7 @@ namespace NorveLix.ViewModels
             {
                 if (!InternetConnectivity.Instance.IsConnected)
                 {
+                    isDownloadInProgress = false;
                     await Utility.HideLoadingPage();
                     MessagingCenter.Send<PlayListViewModel, List<object>>(this, Constants.kResetPlaylistDownloadCommand, new List<object>() { playList.playListID });
                     return;
@@ -364,9 +365,10 @@ namespace NorveLix.ViewModels
                             break;
                         DownloadLectureAudio downloadLectureInfo = await playListVM.GetDownloadLectureAudio(lecture.LectureId);
 
-                        // A lecture with no audio info is skipped without adjusting
-                        // lecturestoDownload. In that case the count check at completion cannot
-                        // match, and completion falls back to the local database check.
+                        // A lecture with no audio info is skipped, and the expected total drops
+                        // by one so completion can still be reached.
+                        if (downloadLectureInfo == null)
+                            lecturestoDownload--;
                         if (downloadLectureInfo != null)
                         {
                             var playListLectureObj = new PlaylistModels.PlayListLecture()
@@ -906,6 +908,20 @@ namespace NorveLix.ViewModels
             }
         }
 
+        private async Task showApiErrorMessage(string content, string fallbackMessage)
+        {
+            PlaylistResponses.PlaylistResult apiResult = null;
+            try
+            {
+                apiResult = JsonConvert.DeserializeObject<PlaylistResponses.PlaylistResult>(content);
+            }
+            catch (Exception ex)
+            {
+                ex.AnalyticsLogError("Error while reading Playlist API error response");
+            }
+            await Utility.ShortAlert(apiResult?.Message ?? fallbackMessage);
+        }
+
         private async void archivePlaylist(int playlistId)
         {
             try
@@ -930,8 +946,7 @@ namespace NorveLix.ViewModels
             {
                 // An API error body is read as a PlaylistResult so the server's message can be
                 // shown.
-                PlaylistResponses.PlaylistResult apiResult = JsonConvert.DeserializeObject<PlaylistResponses.PlaylistResult>(ex.Content);
-                await Utility.ShortAlert(apiResult.Message);
+                await showApiErrorMessage(ex.Content, AppResource.PlaylistUnableToArchiveMessage);
             }
             catch (Exception ex)
             {
@@ -961,8 +976,7 @@ namespace NorveLix.ViewModels
             }
             catch (Refit.ApiException ex)
             {
-                PlaylistResponses.PlaylistResult apiResult = JsonConvert.DeserializeObject<PlaylistResponses.PlaylistResult>(ex.Content);
-                await Utility.ShortAlert(apiResult.Message);
+                await showApiErrorMessage(ex.Content, AppResource.SystemSomethingWrongMessage);
             }
             catch (Exception ex)
             {
@@ -996,8 +1010,7 @@ namespace NorveLix.ViewModels
             }
             catch (Refit.ApiException ex)
             {
-                PlaylistResponses.PlaylistResult apiResult = JsonConvert.DeserializeObject<PlaylistResponses.PlaylistResult>(ex.Content);
-                await Utility.ShortAlert(apiResult.Message);
+                await showApiErrorMessage(ex.Content, AppResource.SystemSomethingWrongMessage);
             }
             catch (Exception ex)
             {
@@ -1039,8 +1052,7 @@ namespace NorveLix.ViewModels
             }
             catch (Refit.ApiException ex)
             {
-                PlaylistResponses.PlaylistResult apiResult = JsonConvert.DeserializeObject<PlaylistResponses.PlaylistResult>(ex.Content);
-                await Utility.ShortAlert(apiResult.Message);
+                await showApiErrorMessage(ex.Content, AppResource.SystemSomethingWrongMessage);
             }
             catch (Exception ex)
             {
@@ -1083,8 +1095,7 @@ namespace NorveLix.ViewModels
             }
             catch (Refit.ApiException ex)
             {
-                PlaylistResponses.PlaylistResult apiResult = JsonConvert.DeserializeObject<PlaylistResponses.PlaylistResult>(ex.Content);
-                await Utility.ShortAlert(apiResult.Message);
+                await showApiErrorMessage(ex.Content, AppResource.SystemSomethingWrongMessage);
             }
             catch (Exception ex)
             {
