@@ -144,22 +144,30 @@ namespace NorveLix.ViewModels.Playlists
         /// </summary>
         public async void fetchPlaylistLecturesData(bool isDownloadedPlayList = false)
         {
-            if (isDownloadedPlayList)
+            try
             {
-                List < LibraryForSP > spList = await App.Database.GetLecturesforPlaylistAsync(playList.playListID);
-                lectures = new ObservableCollection<LibraryForSP>(spList);
-
-            }
-            else
-            {
-                lectures = await _mobileApi.GetLecturesByPlaylist(playList.playListID);
-
-                // The API lectures come without a playlist id, so it is stamped as a string here,
-                // which the overflow actions later parse back to an int.
-                for (int i = 0; i < lectures.Count; i++)
+                if (isDownloadedPlayList)
                 {
-                    lectures[i].PlaylistID = "" + playList.playListID;
+                    List < LibraryForSP > spList = await App.Database.GetLecturesforPlaylistAsync(playList.playListID);
+                    lectures = new ObservableCollection<LibraryForSP>(spList);
+
                 }
+                else
+                {
+                    lectures = await _mobileApi.GetLecturesByPlaylist(playList.playListID);
+
+                    // The API lectures come without a playlist id, so it is stamped as a string here,
+                    // which the overflow actions later parse back to an int.
+                    for (int i = 0; i < lectures.Count; i++)
+                    {
+                        lectures[i].PlaylistID = "" + playList.playListID;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                await Utility.ShortAlert(AppResource.SystemSomethingWrongMessage);
+                ex.AnalyticsLogError("Error while fetching Playlist lectures");
             }
         }
     }
