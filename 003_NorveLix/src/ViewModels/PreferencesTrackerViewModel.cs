@@ -83,13 +83,20 @@ namespace NorveLix.ViewModels
         public async void LoadPreferencesData()
         {
             await Utility.ShowLoadingPage();
-            CustomerProfile = await GetProfileInfo();
+            try
+            {
+                CustomerProfile = await GetProfileInfo();
+            }
+            catch (Exception ex)
+            {
+                ex.AnalyticsLogError("Error while loading the credit tracker preferences from content preferences page.");
+            }
 
             // Index 0 is a placeholder; SaveChanges compares against First(), so it must stay
             // first.
             PreferencesDateRangeList = new ObservableCollection<string>() { "Select an option", "Reporting Cycle", "This Year" };
             //Get the Selected option if any
-            var selectedCreditAlert = CustomerProfile.CreditTrackerDefaultTimePeriod;
+            var selectedCreditAlert = CustomerProfile?.CreditTrackerDefaultTimePeriod;
             // With no saved preference the placeholder is shown selected.
             if (string.IsNullOrEmpty(selectedCreditAlert))
             {
