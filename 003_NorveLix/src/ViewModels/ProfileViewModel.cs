@@ -76,7 +76,7 @@ namespace NorveLix.ViewModels
                 UtilityExtension.AnalyticsLogError(ex, "Error while fetching profile for Contact Information page");
             }
             // The contact details travel to the contact page as a JSON string in the route query.
-            await Shell.Current.GoToAsync($"ContactInfoPage?contactInformation={JsonConvert.SerializeObject(contactInfo)}");
+            await Shell.Current.GoToAsync($"ContactInfoPage?contactInformation={Uri.EscapeDataString(JsonConvert.SerializeObject(contactInfo))}");
         }
         private async Task ClickWorkProfile()
         {
