@@ -1,6 +1,7 @@
 using ApiSDK;
 using NorveLix.Controls;
 using NorveLix.Resources;
+using NorveLix.Utils;
 using Syncfusion.XForms.ComboBox;
 using Syncfusion.XForms.Pickers;
 using System;
@@ -26,9 +27,16 @@ namespace NorveLix.Views.Cells
                     StateReportingDueDate = dto.ReportingDueDate;
                     // Only new licenses may change their state; saved ones keep it fixed.
                     ComboBoxStateOfLicName.IsEnabled = dto.IsNew ? true : false;
-                    // Initialize runs on a thread-pool thread, and the base handler below is
+                    // Initialize runs on the calling UI thread, and the base handler below is
                     // called only after it finishes.
-                    await Task.Run(async () => await Initialize());
+                    try
+                    {
+                        await Initialize();
+                    }
+                    catch (Exception ex)
+                    {
+                        ex.AnalyticsLogError("Error while loading the states of licensure.");
+                    }
                 }
                 // Skipped when BindingContext is null.
                 base.OnBindingContextChanged();
