@@ -1,3 +1,4 @@
+using NorveLix.Utils;
 using NorveLix.ViewModels;
 using System;
 using System.ComponentModel;
@@ -12,7 +13,7 @@ namespace NorveLix.Views.Cells
         public delegate void OnSelectCardViewItem(object sender, MyCardEventArgs e);
         /// <summary>
         /// async void: runs only when BindingContext is non-null; the base call waits until
-        /// Initialize finishes, so it lands after the background load, not right after the fields
+        /// Initialize finishes, so it lands after the load, not right after the fields
         /// are set.
         /// </summary>
         protected async override void OnBindingContextChanged()
@@ -26,11 +27,15 @@ namespace NorveLix.Views.Cells
                     StateReportingDueDate = stateOfLic.ReportingDueDate;
                     // The state can be chosen only on new records.
                     ComboBoxStateOfLicName.IsEnabled = (stateOfLic.IsNew ? true : false);
-                    // Initialize runs on a thread-pool thread, off the UI thread.
-                    await Task.Run(async () =>
+                    // Initialize runs on the UI thread.
+                    try
                     {
                         await Initialize();
-                    });
+                    }
+                    catch (Exception ex)
+                    {
+                        ex.AnalyticsLogError("Error while loading the states of licensure.");
+                    }
                 }
                 base.OnBindingContextChanged();
             }
