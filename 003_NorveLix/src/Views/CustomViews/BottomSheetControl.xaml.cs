@@ -156,9 +156,10 @@ namespace NorveLix.Views.CustomViews
             try
             {
                 // translate Background and Sheet to hide them
-                await Task.WhenAll(Backdrop.FadeTo(0, duration), PanContainerRef.Content.TranslateTo(0, SheetHeight + 60, duration, Easing.SinIn), ParentLayout.TranslateTo(0, SheetHeight + 60, duration, Easing.SinIn));
+                await Task.WhenAll(Backdrop.FadeTo(0, duration), PanContainerRef.Content.TranslateTo(0, SheetHeight + 60, duration, Easing.SinIn), ParentLayout.TranslateTo(0, SheetHeight + 120, duration, Easing.SinIn));
                 PanContainerRef.VerticalOptions = LayoutOptions.End;
                 ParentLayout.VerticalOptions = LayoutOptions.End;
+                ParentLayout.IsVisible = false;
                 // make it non-interactable for NOT to receive tap
                 BottomSheetRef.InputTransparent = Backdrop.InputTransparent = true;
                 Visible = false;
