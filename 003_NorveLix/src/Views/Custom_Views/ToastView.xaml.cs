@@ -23,9 +23,9 @@ namespace NorveLix.Views.Custom_Views {
             Device.StartTimer(TimeSpan.FromMilliseconds(3000), TimerElapsed);
         }
         bool TimerElapsed() {
-            // Removes whichever child is last in the Grid when the timer fires.
+            // Removes this toast from the Grid when the timer fires.
             Device.BeginInvokeOnMainThread(() => {
-                (this.superView as Grid).Children.Remove((this.superView as Grid).Children.Last());
+                (this.superView as Grid).Children.Remove(this);
                 return;
             });
             // Returning false stops the timer, so it fires only once, three seconds after Show.
