@@ -64,37 +64,37 @@ namespace NorveLix.Views.MainContent.Filter
                                 // The chosen filters and FilterTypes travel as JSON inside the
                                 // query string, so the detail page must deserialize both
                                 // parameters under these exact names.
-                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/FilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(searchCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/FilterPageDetail?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(searchCollection))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(ViewModel.FilterTypes))}");
                             }
                             if (viewModel.type == SearchFields.Status)
                             {
                                 ObservableCollection<SearchFilter> searchCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(p => p.FilterType == SearchFields.Status));
-                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/StatusFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(searchCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/StatusFilterPageDetail?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(searchCollection))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(ViewModel.FilterTypes))}");
                             }
                             if (viewModel.type == SearchFields.Topic)
                             {
                                 ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(q => q.FilterType == SearchFields.Topic));
-                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/TopicsFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/TopicsFilterPageDetail?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(categoryCollection))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(ViewModel.FilterTypes))}");
                             }
                             if (viewModel.type == SearchFields.Qualifies)
                             {
                                 ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(r => r.FilterType == SearchFields.Qualifies));
-                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/QualifiersFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/QualifiersFilterPageDetail?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(categoryCollection))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(ViewModel.FilterTypes))}");
                             }
                             if (viewModel.type == SearchFields.Speaker)
                             {
                                 ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(s => s.FilterType == SearchFields.Speaker));
-                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/SpeakerFIlterPageDetail?DetailItemModel={JsonConvert.SerializeObject(speakerCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/SpeakerFIlterPageDetail?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(speakerCollection))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(ViewModel.FilterTypes))}");
                             }
                             if (viewModel.type == SearchFields.Institution)
                             {
                                 ObservableCollection<SearchFilter> speakerCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(t => t.FilterType == SearchFields.Institution));
-                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/InstitutionsFilterPageDetail?DetailItemModel={JsonConvert.SerializeObject(speakerCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/InstitutionsFilterPageDetail?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(speakerCollection))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(ViewModel.FilterTypes))}");
                             }
                             if (viewModel.type == SearchFields.PublicationDate)
                             {
                                 ObservableCollection<SearchFilter> categoryCollection = new ObservableCollection<SearchFilter>(ViewModel.SearchFIlters.Where(v => v.FilterType == SearchFields.PublicationDate));
-                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/PublicationFIlterPageDetail?DetailItemModel={JsonConvert.SerializeObject(categoryCollection)}&FilterTypes={JsonConvert.SerializeObject(ViewModel.FilterTypes)}");
+                                await Shell.Current.GoToAsync($"//{tempModelType}/FilterPage/PublicationFIlterPageDetail?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(categoryCollection))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(ViewModel.FilterTypes))}");
                             }
                         }
                     }
