@@ -228,8 +228,8 @@ namespace NorveLix.Views.MainContent.Playlists
             {
                 try
                 {
-                    // The flag is raised before the delete and lowered on the main thread only
-                    // after the page has been rebound.
+                    // The flag is raised before the delete and lowered on the main thread after
+                    // the page has been rebound, or in the catch when a step fails.
                     Utility.IsAutoLoadPlaylistUpdating = true;
                     await playListViewModel.deletePlaylistDownload(arg);
                     SubGroupPlaylistsPage currentPage = Utility.getInstance();
@@ -251,6 +251,7 @@ namespace NorveLix.Views.MainContent.Playlists
                 catch (Exception ex)
                 {
                     NorveLix.Utils.UtilityExtension.AnalyticsLogError(ex, "Error while refreshing autoupdating playlist page after remove button click");
+                    Utility.IsAutoLoadPlaylistUpdating = false;
                 }
             });
         }
