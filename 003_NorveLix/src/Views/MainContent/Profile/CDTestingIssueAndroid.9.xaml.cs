@@ -17,7 +17,7 @@ namespace NorveLix.Views.MainContent.Profile
             {
                 return (IValueConverter)value;
             }
-            return (IValueConverter)Application.Current.Resources[key];
+            return (IValueConverter)Xamarin.Forms.Application.Current.Resources[key];
         }
 
         private object CreatePostTestQuestionView()
