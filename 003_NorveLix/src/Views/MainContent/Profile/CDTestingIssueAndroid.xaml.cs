@@ -113,14 +113,13 @@ namespace NorveLix.Views.MainContent.Profile
 			MemoryStream stream = new MemoryStream();
 			try
 			{
-				// The download is synchronous, so the loading page stays up until the whole PDF is
-				// read into memory.
+				// The loading page stays up until the whole PDF is read into memory.
 				HttpWebRequest request = HttpWebRequest.Create(fileUrl) as HttpWebRequest;
-				using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+				using (HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse)
 				{
 					using (Stream ms = response.GetResponseStream())
 					{
-						ms.CopyTo(stream, 4096);
+						await ms.CopyToAsync(stream, 4096);
 					}
 				}
 				if (stream != null)
