@@ -55,10 +55,10 @@ namespace NorveLix.Views.MainContent.Profile
             radioButton.SetBinding(SfRadioButton.IsCheckedProperty, new Binding("IsSelected", BindingMode.TwoWay));
             radioButton.SetBinding(SfRadioButton.CheckedColorProperty, new Binding(".",
                 converter: answerColorConverter,
-                converterParameter: new Binding("BindingContext.PostTest.Submitted", source: FindByName("CDtestingPage"))));
+                converterParameter: (BindingContext as CDTestingIssueViewModel)?.PostTest?.Submitted));
             radioButton.SetBinding(SfRadioButton.UncheckedColorProperty, new Binding(".",
                 converter: answerColorConverter,
-                converterParameter: new Binding("PostTest.Submitted")));
+                converterParameter: (BindingContext as CDTestingIssueViewModel)?.PostTest?.Submitted));
             grid.Children.Add(radioButton);
 
             var overlayLabel = new Label
