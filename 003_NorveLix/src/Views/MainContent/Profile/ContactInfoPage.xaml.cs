@@ -177,6 +177,9 @@ namespace NorveLix.Views.MainContent.Profile
             catch (Exception ex)
             {
                 ex.AnalyticsLogError("Error saving contact information");
+                await Utility.HideLoadingPage();
+                await Application.Current.MainPage.DisplayAlert(AppResource.SystemAlert,
+                    AppResource.SystemSomethingWrongMessage, AppResource.SystemOK);
             }
         }
 
