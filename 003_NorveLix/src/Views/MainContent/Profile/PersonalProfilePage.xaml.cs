@@ -400,13 +400,12 @@ namespace NorveLix.Views.MainContent.Profile
             {
                 ViewModel.SaveEnabled = true;
                 SaveButton.IsEnabled = true;
-                // Month names come from CurrentUICulture but are parsed with CurrentCulture. If
-                // parsing fails, the exception is swallowed and the day list keeps its previous
-                // contents.
-                var selectedValue = cbBirthMonth.SelectedValue.ToString();
-                var selectedMonth = DateTime.ParseExact(selectedValue, "MMMM", CultureInfo.CurrentCulture);
+                // The month number is taken from the selected list item, or matched back from the
+                // displayed month name through GetMonthList.
+                var selectedMonth = (cbBirthMonth.SelectedItem as ListItem)?.Value
+                    ?? GetMonthList().FirstOrDefault(x => x.Text == cbBirthMonth.Text)?.Value;
                 // Passing an empty day clears any day chosen for the previous month.
-                BindDays(selectedMonth.Month.ToString(), string.Empty);
+                BindDays(selectedMonth, string.Empty);
             }
             catch (Exception)
             {
