@@ -69,20 +69,27 @@ namespace NorveLix.Views.MainContent.Profile
             // DisplayActionSheet returns the tapped button's text, so the choice is matched by
             // comparing against the same localized selection strings; Cancel or dismissal matches
             // neither branch and nothing is dialed or tracked.
-            if (action == contactSupportNumberUSAndCanandaSelection)
+            try
             {
-                // Parentheses, hyphens and spaces are stripped so a display-formatted number such
-                // as "(800) 555-0100" becomes "8005550100" before dialing; other characters, such
-                // as a leading plus, are passed through unchanged.
-                PhoneDialer.Open(contactSupportNumberUSAndCananda.Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
-                // The event is recorded only after PhoneDialer.Open returns, so a dial that throws
-                // leaves no analytics entry.
-                Analytics.TrackEvent("Login_Support_Call Us US & Canada");
+                if (action == contactSupportNumberUSAndCanandaSelection)
+                {
+                    // Parentheses, hyphens and spaces are stripped so a display-formatted number such
+                    // as "(800) 555-0100" becomes "8005550100" before dialing; other characters, such
+                    // as a leading plus, are passed through unchanged.
+                    PhoneDialer.Open(contactSupportNumberUSAndCananda.Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
+                    // The event is recorded only after PhoneDialer.Open returns, so a dial that throws
+                    // leaves no analytics entry.
+                    Analytics.TrackEvent("Login_Support_Call Us US & Canada");
+                }
+                else if (action == contactSupportNumberInternationalSelection)
+                {
+                    PhoneDialer.Open(contactSupportNumberInternational.Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
+                    Analytics.TrackEvent("Login_Support_Call Us International");
+                }
             }
-            else if (action == contactSupportNumberInternationalSelection)
+            catch (FeatureNotSupportedException)
             {
-                PhoneDialer.Open(contactSupportNumberInternational.Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
-                Analytics.TrackEvent("Login_Support_Call Us International");
+                // The device cannot place calls, so nothing is dialed or tracked.
             }
         }
 
