@@ -35,6 +35,8 @@ namespace NorveLix.Views.MainContent.Search
         public List<string> lstautoUpdatedPlaylist = new List<string>();
         private readonly DiscoverabilityPlaylistViewModel playlistviewModel = new DiscoverabilityPlaylistViewModel();
         private string _mostPopularPageUniqueId = Guid.NewGuid().ToString("N");
+        private readonly TabBar _tabBar;
+        private readonly System.ComponentModel.PropertyChangedEventHandler _tabBarPropertyChanged;
 
         public MostPopularPage()
         {
@@ -42,7 +44,8 @@ namespace NorveLix.Views.MainContent.Search
             LibraryTab.OnViewAppeared();
             CatalogTab.OnViewAppeared();
 
-            ((TabBar)Shell.Current.CurrentItem).PropertyChanged += (o, e) =>
+            _tabBar = (TabBar)Shell.Current.CurrentItem;
+            _tabBarPropertyChanged = (o, e) =>
             {
                 // Switching shell tabs leaves this page alive, so any pending selection is cleared
                 // when the user moves to another tab.
@@ -51,6 +54,7 @@ namespace NorveLix.Views.MainContent.Search
                     DisableMultiSelect();
                 }
             };
+            _tabBar.PropertyChanged += _tabBarPropertyChanged;
             // Records this instance as the newest one, so older pages still on the stack skip the
             // discoverability lookup when lectures load.
             _currentmostPopularPageUniqueId = MostPopularPageUniqueId;
@@ -110,12 +114,15 @@ namespace NorveLix.Views.MainContent.Search
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            _tabBar.PropertyChanged -= _tabBarPropertyChanged;
+            _tabBar.PropertyChanged += _tabBarPropertyChanged;
             MessagingCenter.Send(this, Services.Constants.kUpdateCreditScore);
             var lib = CatalogTabs.Items[0].Content.BindingContext as LibraryViewModel;
             lib.SortbyBtnVisible = false;
         }
         protected override void OnDisappearing()
         {
+            _tabBar.PropertyChanged -= _tabBarPropertyChanged;
             DisableMultiSelect();
             // Clears the target playlist on both the page and the view model. Otherwise, returning
             // later would reopen the add-to-playlist mode for a stale playlist.
