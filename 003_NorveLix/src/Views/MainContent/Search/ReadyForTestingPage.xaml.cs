@@ -34,6 +34,8 @@ namespace NorveLix.Views.MainContent.Search
         string _readyForTestingPageUniqueId = Guid.NewGuid().ToString("N");
         IDownLoader downLoader = DependencyService.Get<IDownLoader>();
         bool skipMinLengthValidation = false;
+        TabBar _tabBar;
+        System.ComponentModel.PropertyChangedEventHandler _tabBarPropertyChanged;
 
         public string Keyword { get; set; }
         public int PlaylistIDToAddLectures { get; set; }
@@ -42,7 +44,8 @@ namespace NorveLix.Views.MainContent.Search
         {
             InitializeComponent();
             CatalogTab.OnViewAppeared();
-            (Shell.Current.CurrentItem as TabBar).PropertyChanged += (o, e) =>
+            _tabBar = Shell.Current.CurrentItem as TabBar;
+            _tabBarPropertyChanged = (o, e) =>
             {
                 if (e.PropertyName == "CurrentItem")
                 {
@@ -140,10 +143,12 @@ namespace NorveLix.Views.MainContent.Search
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            _tabBar.PropertyChanged += _tabBarPropertyChanged;
             MessagingCenter.Send(this, Constants.kUpdateCreditScore);
         }
         protected override void OnDisappearing()
         {
+            _tabBar.PropertyChanged -= _tabBarPropertyChanged;
             DisableMultiSelect();
             // Clearing the target id on both the page and the view model means a later visit does
             // not reopen multi-select for a stale playlist.
