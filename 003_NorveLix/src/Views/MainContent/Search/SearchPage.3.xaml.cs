@@ -32,8 +32,8 @@ namespace NorveLix.Views.MainContent.Search
 
         private void SearchFilterBtn_Tapped(object sender, EventArgs e)
         {
-            // The push runs on a thread-pool thread, not on the UI thread.
-            Task.Run(async () =>
+            // The push runs on the UI thread.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 // The keyword text is split on single spaces, so two spaces in a row yield an
                 // empty term. The four nulls leave every other search filter unset.
