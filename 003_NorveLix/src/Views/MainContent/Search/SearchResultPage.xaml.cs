@@ -83,6 +83,8 @@ namespace NorveLix.Views.MainContent.Search {
 
         string _searchResultsPageUniqueId = Guid.NewGuid().ToString("N");
         private static string _currentSearchResultsPageUniqueId = string.Empty;
+        private TabBar _tabBar;
+        private System.ComponentModel.PropertyChangedEventHandler _tabBarChangedHandler;
 
         /// <summary>
         ///     Need this because SHELL doesn't create a new instance of this class every time it's pushed on the navigation stack.
@@ -96,7 +98,8 @@ namespace NorveLix.Views.MainContent.Search {
 
         public SearchResultPage() {
             InitializeComponent();
-            ((Shell.Current.CurrentItem as TabBar)!).PropertyChanged += (o, e) => {
+            _tabBar = (Shell.Current.CurrentItem as TabBar)!;
+            _tabBarChangedHandler = (o, e) => {
                 if (e.PropertyName == nameof(TabBar.CurrentItem)) {
                     DisableMultiSelect();
                 }
@@ -190,6 +193,8 @@ namespace NorveLix.Views.MainContent.Search {
 
         protected override void OnAppearing() {
             base.OnAppearing();
+            _tabBar.PropertyChanged -= _tabBarChangedHandler;
+            _tabBar.PropertyChanged += _tabBarChangedHandler;
             var viewModel = (CatalogTabs.Items[0].Content as NewLibrary)!.BindingContext as LibraryViewModel;
             if (SearchType == 0) {
                 SearchKeyword.IsVisible = true;
@@ -217,6 +222,7 @@ namespace NorveLix.Views.MainContent.Search {
 
         protected override void OnDisappearing() {
             DisableMultiSelect();
+            _tabBar.PropertyChanged -= _tabBarChangedHandler;
 
             // Playlist-add mode ends when the page is left. This matters because Shell may show
             // this same instance again later.
@@ -388,6 +394,7 @@ namespace NorveLix.Views.MainContent.Search {
                         if (viewModel.Lectures != null && viewModel.Lectures.Count > 0 && CatalogTabs.Items[isCatalog ? 1 : 0].IsSelected) {
                             ResultsCount.Text = $"{viewModel.Lectures[0].TotalCount.ToString()} Results for: {Keyword}";
                             DiscoverabilityLectures = viewModel.Lectures;
+                            if (btnAdd.Text != "Added" && btnAdd.Text != "Removed") btnAdd.IsEnabled = true;
                         } else {
                             ResultsCount.Text = $"{0} Results for: {Keyword}";
                             // With no results there is nothing to save as a playlist, so Add is
