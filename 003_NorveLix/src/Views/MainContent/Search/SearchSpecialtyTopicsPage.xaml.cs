@@ -55,9 +55,9 @@ namespace NorveLix.Views.MainContent.Search
                 }
 
                 SearchSpecialtyTopic searchSpecialtyTopic = e.ItemData as SearchSpecialtyTopic;
-                // The keyword and the serialized filter JSON go into the route query as they are,
-                // without URL encoding.
-                await Shell.Current.GoToAsync(string.Format("SearchResultsPage?keyword={0}&SearchType={1}&SubTopicSubStateRequirementsArrFilter={2}", searchSpecialtyTopic.name, 3, JsonConvert.SerializeObject(TempSearchFilter)));
+                // The keyword and the serialized filter JSON are URL encoded before going into the
+                // route query.
+                await Shell.Current.GoToAsync(string.Format("SearchResultsPage?keyword={0}&SearchType={1}&SubTopicSubStateRequirementsArrFilter={2}", Uri.EscapeDataString(searchSpecialtyTopic.name ?? ""), 3, Uri.EscapeDataString(JsonConvert.SerializeObject(TempSearchFilter))));
                 // Only the normal search path is logged; a null topic name is sent as an empty
                 // string.
                 Analytics.TrackEvent("Search_Discover_Topics", new Dictionary<string, string> { { "Specialty_Topic", searchSpecialtyTopic.name ?? "" } });
