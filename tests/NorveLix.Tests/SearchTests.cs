@@ -171,6 +171,14 @@ namespace NorveLix.Tests
 
             Assert.Contains("Label \"Opioid Education\"", phone.Screen());
             Assert.Contains("Opioid-Sparing Anesthesia", Names(phone));
+
+            // A name holding '&' reaches the results page whole.
+            phone.Back();
+            Assert.True(phone.WaitFor("page SearchStateRequirementsPage"), phone.Screen());
+            phone.Tap("Pain & Opioid Safety");
+            Assert.True(phone.WaitFor("page SearchResultPage"), phone.Screen());
+            Assert.Contains("Label \"Pain & Opioid Safety\"", phone.Screen());
+            Assert.Contains("Opioid-Sparing Anesthesia", Names(phone));
             Assert.Empty(phone.Errors);
         }
     }

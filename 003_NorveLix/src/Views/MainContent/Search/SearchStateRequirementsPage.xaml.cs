@@ -68,9 +68,9 @@ namespace NorveLix.Views.MainContent.Search
                 else
                 {
                     var StateRequirementss = e.ItemData as SearchStateRequirements;
-                    // The name and JSON are inserted into the route unescaped, so characters such
-                    // as '&' or '=' in them would split the query.
-                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={StateRequirementss.name}&SearchType={(int)SearchType.State_Requirements}&SubTopicSubStateRequirementsArrFilter={Newtonsoft.Json.JsonConvert.SerializeObject(TempSearchFilter)}");
+                    // The name and JSON are escaped before going into the route, so characters such
+                    // as '&' or '=' in them do not split the query.
+                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={Uri.EscapeDataString(StateRequirementss.name ?? "")}&SearchType={(int)SearchType.State_Requirements}&SubTopicSubStateRequirementsArrFilter={Uri.EscapeDataString(Newtonsoft.Json.JsonConvert.SerializeObject(TempSearchFilter))}");
 
                     //Analytics
                     var dicData = new Dictionary<string, string>();
