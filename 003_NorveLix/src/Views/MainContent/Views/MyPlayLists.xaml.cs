@@ -164,6 +164,8 @@ namespace NorveLix.Views.MainContent.Views
             catch (Exception e)
             {
                 e.AnalyticsLogError("Error while fetching sorted list of playlists by last played");
+                await Utility.HideLoadingPage();
+                return;
             }
 
             List<PlayList> sortedPLgroup = new List<PlayList>();
