@@ -26,6 +26,7 @@ namespace NorveLix.Views.MainContent.Views.Playlists
 		PlayList playList;
 		public bool isDownloadedPlayList = false;
 		bool PlayAllDoubleTap = false;
+		TabBar tabBar;
 
 
 		public PlaylistLecturesPage(PlayList playlist, bool isDownloadedPlaylist = false)
@@ -41,14 +42,25 @@ namespace NorveLix.Views.MainContent.Views.Playlists
 			setUpSubscribers();
 			setUpPublishers();
 
-			(Shell.Current.CurrentItem as TabBar).PropertyChanged += (o, e) =>
-			{
-				if (e.PropertyName == "CurrentItem")
-				{
-					DisableMultiSelect();
-				}
-			};
+			tabBar = Shell.Current.CurrentItem as TabBar;
+			tabBar.PropertyChanged += OnTabBarPropertyChanged;
 
+		}
+
+		void OnTabBarPropertyChanged(object o, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == "CurrentItem")
+			{
+				DisableMultiSelect();
+			}
+		}
+
+		protected override void OnParentSet()
+		{
+			base.OnParentSet();
+			tabBar.PropertyChanged -= OnTabBarPropertyChanged;
+			if (Parent != null)
+				tabBar.PropertyChanged += OnTabBarPropertyChanged;
 		}
 
 		void setUpPublishers()
