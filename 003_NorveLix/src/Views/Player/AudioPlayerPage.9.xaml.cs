@@ -94,7 +94,7 @@ namespace NorveLix.Views.Player
             rationaleExpander.SetBinding(VisualElement.IsVisibleProperty, new Binding(
                 ".",
                 converter: FindTemplateConverter("RationalTextDisplayVisibilityConverter"),
-                converterParameter: new Binding("PostTest.Submitted", source: PlayerPageViewModel)));
+                converterParameter: PlayerPageViewModel.PostTest?.Submitted));
 
             var peerResponseLabel = new Label
             {
