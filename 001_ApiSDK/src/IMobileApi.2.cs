@@ -711,9 +711,10 @@ namespace ApiSDK
 
 		#region
 		/// <summary>
-		/// The bool becomes a query value, and the call carries no Authorization header.
+		/// The bool becomes a query value.
 		/// </summary>
 		[Post("/v1/Account/CustomerCDOptOut")]
+		[Headers("Authorization: Bearer")]
 		Task<ApiResponse<bool>> CustomerCDOptout(bool optout);
 
 		#endregion
