@@ -271,10 +271,18 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                     Action.Invoke(null);
 
                 }
+                else if (Institution != null)
+                {
+                    // An empty first page clears the list; an empty later page ends paging.
+                    if (PageNumber == 1)
+                    {
+                        DetailModel = new ObservableCollection<Institution>();
+                    }
+                    Action.Invoke(null);
+                }
                 else
                 {
-                    // An empty or null result is reported through the error callback, so the user
-                    // sees the alert.
+                    // A missing result goes to the error callback and shows the alert.
                     throw new Exception("No Lectures found");
                 }
             }

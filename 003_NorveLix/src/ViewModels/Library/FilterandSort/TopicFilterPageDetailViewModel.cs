@@ -175,9 +175,8 @@ namespace NorveLix.ViewModels.Library.FilterandSort
 
 
         /// <summary>
-        /// PageNo -1 means page 1. Errors, including an empty result, come back through Action with
-        /// an XMError; on success Action gets null, so the caller must always hide its loading page
-        /// there.
+        /// PageNo -1 means page 1. Errors come back through Action with an XMError; on success
+        /// Action gets null, so the caller must always hide its loading page there.
         /// </summary>
         public async void FetchTopics(string text, System.Action<XMError> Action, int PageNo = -1)
         {
@@ -244,10 +243,18 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                     }));
                     Action(null);
                 }
+                else if (model != null)
+                {
+                    // An empty first page clears the list; an empty later page ends paging.
+                    if (PageNumber == 1)
+                    {
+                        DetailModel = new ObservableCollection<TopicsDetail>();
+                    }
+                    Action(null);
+                }
                 else
                 {
-                    // An empty page is treated as an error, so the user sees the failure alert
-                    // when a search has no results.
+                    // A missing result goes to the error callback and shows the alert.
                     throw new Exception("No Lectures found");
                 }
             }
