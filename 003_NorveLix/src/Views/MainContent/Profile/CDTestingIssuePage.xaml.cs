@@ -354,10 +354,10 @@ namespace NorveLix.Views.MainContent.Profile
             try
             {
                 HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(fileUrl);
-                response = (HttpWebResponse)httpReq.GetResponse();
+                response = (HttpWebResponse)await httpReq.GetResponseAsync();
                 using (System.IO.Stream responseStream = response.GetResponseStream())
                 {
-                    responseStream.CopyTo(stream, 4096);
+                    await responseStream.CopyToAsync(stream, 4096);
                 }
                 if (stream != null)
                 {
