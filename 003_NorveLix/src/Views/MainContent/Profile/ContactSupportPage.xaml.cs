@@ -70,19 +70,26 @@ namespace NorveLix.Views.MainContent.Profile
             // Cancel, or dismissing the sheet, matches neither selection label, so nothing is
             // dialed or logged. The two labels must differ: if they are equal, the US and Canada
             // branch always wins.
-            if (action == contactSupportNumberUSAndCanandaSelection)
+            try
             {
-                // Strip brackets, hyphens and spaces so the dialer gets a plain digit string, e.g.
-                // "(123) 456-7890" becomes "1234567890". A leading "+" or any dots are kept.
-                PhoneDialer.Open(contactSupportNumberUSAndCananda.
-                    Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
-                Analytics.TrackEvent("Login_Support_Call Us US & Canada");
+                if (action == contactSupportNumberUSAndCanandaSelection)
+                {
+                    // Strip brackets, hyphens and spaces so the dialer gets a plain digit string, e.g.
+                    // "(123) 456-7890" becomes "1234567890". A leading "+" or any dots are kept.
+                    PhoneDialer.Open(contactSupportNumberUSAndCananda.
+                        Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
+                    Analytics.TrackEvent("Login_Support_Call Us US & Canada");
+                }
+                else if (action == contactSupportNumberInternationalSelection)
+                {
+                    PhoneDialer.Open(contactSupportNumberInternational.
+                        Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
+                    Analytics.TrackEvent("Login_Support_Call Us International");
+                }
             }
-            else if (action == contactSupportNumberInternationalSelection)
+            catch (FeatureNotSupportedException)
             {
-                PhoneDialer.Open(contactSupportNumberInternational.
-                    Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", ""));
-                Analytics.TrackEvent("Login_Support_Call Us International");
+                // The device cannot place calls, so nothing is dialed or tracked.
             }
         }
 
