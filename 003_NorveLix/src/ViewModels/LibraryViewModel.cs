@@ -771,11 +771,11 @@ namespace NorveLix.ViewModels
                 // to the filter page as JSON in the query string.
                 if (ViewModelType == LibraryViewType.MyLibrary || ViewModelType == LibraryViewType.Catalog)
                 {
-                    await Shell.Current.GoToAsync("//SearchPage/SearchResultsPage/FilterPage?DetailItemModel=" + JsonConvert.SerializeObject(SearchReq.Filters) + "&FilterTypes=" + JsonConvert.SerializeObject(type), false);
+                    await Shell.Current.GoToAsync("//SearchPage/SearchResultsPage/FilterPage?DetailItemModel=" + Uri.EscapeDataString(JsonConvert.SerializeObject(SearchReq.Filters)) + "&FilterTypes=" + Uri.EscapeDataString(JsonConvert.SerializeObject(type)), false);
                 }
                 else
                 {
-                    await Shell.Current.GoToAsync("//LibraryPage/FilterPage?DetailItemModel=" + JsonConvert.SerializeObject(SearchReq.Filters) + "&FilterTypes=" + JsonConvert.SerializeObject(type), false);
+                    await Shell.Current.GoToAsync("//LibraryPage/FilterPage?DetailItemModel=" + Uri.EscapeDataString(JsonConvert.SerializeObject(SearchReq.Filters)) + "&FilterTypes=" + Uri.EscapeDataString(JsonConvert.SerializeObject(type)), false);
                 }
             }, (arg) =>
             {

@@ -108,7 +108,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
 
                 // The period choices go back with the publication search field, in the same form
                 // the other filter pages use.
-                await Shell.Current.GoToAsync($"..?DetailItemModel={JsonConvert.SerializeObject(SelectedItems)}&FilterTypes={JsonConvert.SerializeObject(filterTypes)}");
+                await Shell.Current.GoToAsync($"..?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedItems))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(filterTypes))}");
             });
 
             // Initialize runs on the main thread because it replaces the bound DetailModel.

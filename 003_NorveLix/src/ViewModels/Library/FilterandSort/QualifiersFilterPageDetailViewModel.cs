@@ -87,7 +87,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
 
                 // Selections go back with the qualifications search field so the filter page can
                 // tell which detail page they came from.
-                await Shell.Current.GoToAsync($"..?DetailItemModel={JsonConvert.SerializeObject(SelectedItems)}&FilterTypes={JsonConvert.SerializeObject(filterTypes)}");
+                await Shell.Current.GoToAsync($"..?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedItems))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(filterTypes))}");
             });
 
             _ = Task.Run(async () =>

@@ -140,7 +140,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
 
                 // Returns the selections and a FilterTypes naming the speaker field as JSON in the
                 // query string.
-                await Shell.Current.GoToAsync($"..?DetailItemModel={JsonConvert.SerializeObject(SelectedItems)}&FilterTypes={JsonConvert.SerializeObject(filterTypes)}");
+                await Shell.Current.GoToAsync($"..?DetailItemModel={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedItems))}&FilterTypes={Uri.EscapeDataString(JsonConvert.SerializeObject(filterTypes))}");
             });
 
             // Initialize shows a loading page and sets bound data, so it runs on the main thread.

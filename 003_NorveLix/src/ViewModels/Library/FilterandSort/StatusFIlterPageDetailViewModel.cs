@@ -115,7 +115,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 // SearchFields is set to Status so the receiving page knows which filter
                 // produced the list. LibraryModelType is copied from the incoming FilterTypes, so
                 // this throws if ApplyQueryAttributes never set it.
-                await Shell.Current.GoToAsync("..?DetailItemModel=" + JsonConvert.SerializeObject(SelectedItems) + "&FilterTypes=" + JsonConvert.SerializeObject(filterTypes), true);
+                await Shell.Current.GoToAsync("..?DetailItemModel=" + Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedItems)) + "&FilterTypes=" + Uri.EscapeDataString(JsonConvert.SerializeObject(filterTypes)), true);
             });
 
             // Initialize is queued to the main thread instead of being run inline. That lets Shell

@@ -108,7 +108,7 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                     TransitionModelType = TransitionModelType.FilterDetail,
                     SearchFields = SearchFields.Topic,
                 };
-                await Shell.Current.GoToAsync("..?DetailItemModel=" + JsonConvert.SerializeObject(SelectedItems) + "&FilterTypes=" + JsonConvert.SerializeObject(filterTypes), true);
+                await Shell.Current.GoToAsync("..?DetailItemModel=" + Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedItems)) + "&FilterTypes=" + Uri.EscapeDataString(JsonConvert.SerializeObject(filterTypes)), true);
             });
 
             System.Threading.Tasks.Task.Run(async () =>

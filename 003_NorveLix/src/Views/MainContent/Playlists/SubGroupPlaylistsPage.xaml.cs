@@ -172,7 +172,7 @@ namespace NorveLix.Views.MainContent.Playlists
 
                         // The filters are passed to the search page as JSON in the route query,
                         // together with the playlist name as the keyword.
-                        await Shell.Current.GoToAsync($"SearchResultsPage?keyword={selectedList.PlayListNameWithOutHTML}&SearchType={(int)SearchResultType.Playlist}&SubTopicSubStateRequirementsArrFilter={JsonConvert.SerializeObject(TempSearchFilter)}");
+                        await Shell.Current.GoToAsync($"SearchResultsPage?keyword={Uri.EscapeDataString(selectedList.PlayListNameWithOutHTML ?? "")}&SearchType={(int)SearchResultType.Playlist}&SubTopicSubStateRequirementsArrFilter={Uri.EscapeDataString(JsonConvert.SerializeObject(TempSearchFilter))}");
                     }
                     catch (System.Exception ex)
                     {

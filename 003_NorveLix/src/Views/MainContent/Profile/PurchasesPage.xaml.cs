@@ -32,9 +32,9 @@ namespace NorveLix.Views.MainContent.Profile
         private async void lstPurchases_SubscriptionItemTapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
             var selectedItem = (Purchase)e.ItemData;
-            // Values go into the query string unescaped, so a name containing '&', '=' or '?'
-            // splits into extra parameters. ExpirationDate is formatted with the current culture.
-            await Shell.Current.GoToAsync($"PurchasesInfoPage?productName={selectedItem.ProductName}&expirationDate={selectedItem.ExpirationDate}&isSubscription={selectedItem.IsSubscription.ToString()}&OrderHeaderId={selectedItem.OrderHeaderId}");
+            // The product name is escaped, so a name containing '&', '=' or '?' stays one value.
+            // ExpirationDate is formatted with the current culture.
+            await Shell.Current.GoToAsync($"PurchasesInfoPage?productName={Uri.EscapeDataString(selectedItem.ProductName ?? "")}&expirationDate={selectedItem.ExpirationDate}&isSubscription={selectedItem.IsSubscription.ToString()}&OrderHeaderId={selectedItem.OrderHeaderId}");
             // Tracked after navigation completes; a null ProductName is sent as an empty string.
             Analytics.TrackEvent("Profile_Purchases_Clicked", new Dictionary<string, string>() { { "Product", selectedItem.ProductName ?? "" } });
 

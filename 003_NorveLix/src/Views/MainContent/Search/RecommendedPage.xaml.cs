@@ -65,11 +65,11 @@ namespace NorveLix.Views.MainContent.Search
                 // so no analytics event is logged for that tap.
                 if (PlaylistIDToAddLectures > 0)
                 {
-                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={data.Name}&playlistIDToAddLectures={PlaylistIDToAddLectures}&SearchType={(int)SearchType.Recommended}");
+                    await Shell.Current.GoToAsync($"SearchResultsPage?keyword={Uri.EscapeDataString(data.Name ?? "")}&playlistIDToAddLectures={PlaylistIDToAddLectures}&SearchType={(int)SearchType.Recommended}");
                     return;
                 }
 
-                await Shell.Current.GoToAsync($"SearchResultsPage?keyword={data.Name}&SearchType={(int)SearchType.Recommended}");
+                await Shell.Current.GoToAsync($"SearchResultsPage?keyword={Uri.EscapeDataString(data.Name ?? "")}&SearchType={(int)SearchType.Recommended}");
 
                 // Logged only after navigation succeeds; a null Name is sent as an empty string.
                 Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Search_Discover_Recommended", new System.Collections.Generic.Dictionary<string, string> { { "Interests", data.Name != null ? data.Name : "" } });
