@@ -2053,13 +2053,13 @@ namespace NorveLix.ViewModels
                 // the generic error message if that body is empty.
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
-                    string strsucc = "Lecture(s) has been successfully added to playlist.";
+                    string successMessage = "Lecture(s) has been successfully added to playlist.";
 
-                    if (!string.IsNullOrEmpty(strsucc))
+                    if (!string.IsNullOrEmpty(successMessage))
                     {
                         response = new PlaylistResult
                         {
-                            Message = strsucc,
+                            Message = successMessage,
                             Success = true
                         };
                     }

@@ -69,14 +69,14 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 if (DetailModel == null || DetailModel.Count == 0 || DetailModel.FirstOrDefault().TotalCount == 0)
                     return 1;
 
-                double f = Math.Ceiling((double)DetailModel.FirstOrDefault().TotalCount / (double)PageSize);
-                double w = Math.Floor((double)DetailModel.Count / (double)PageSize);
+                double totalPages = Math.Ceiling((double)DetailModel.FirstOrDefault().TotalCount / (double)PageSize);
+                double fullPages = Math.Floor((double)DetailModel.Count / (double)PageSize);
 
 
-                if (w < f)
-                    return (int)w + 1;
+                if (fullPages < totalPages)
+                    return (int)fullPages + 1;
 
-                return (int)w;
+                return (int)fullPages;
 
 
             }

@@ -85,12 +85,12 @@ namespace NorveLix.Views.MainContent.Playlists
                 }
                 return true;
             });
-            int secondcounter = 0;
+            int timerTicks = 0;
             // Backstop for the loading page. The first tick at ten seconds only counts; the second
             // tick, at about twenty seconds, hides the loading page and stops the timer.
             Device.StartTimer(TimeSpan.FromMilliseconds(10000), () =>
             {
-                if (secondcounter > 0)
+                if (timerTicks > 0)
                 {
                     Task.Run(async () => {
                         await Utility.HideLoadingPage();
@@ -98,7 +98,7 @@ namespace NorveLix.Views.MainContent.Playlists
                     });
                     return false;
                 }
-                ++secondcounter;
+                ++timerTicks;
                 return true;
             });
             RefreshParentPage();

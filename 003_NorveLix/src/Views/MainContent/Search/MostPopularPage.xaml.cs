@@ -199,21 +199,21 @@ namespace NorveLix.Views.MainContent.Search
                 try
                 {
                     var btn = (SfButton)sender;
-                    DiscoverabilityRequest disceq = new DiscoverabilityRequest();
+                    DiscoverabilityRequest discoverabilityRequest = new DiscoverabilityRequest();
                     // The list of lectures is empty. The playlist is identified by name alone.
-                    disceq.lectureIds = new int[] { };
-                    disceq.playlistName = "Most Popular";
+                    discoverabilityRequest.lectureIds = new int[] { };
+                    discoverabilityRequest.playlistName = "Most Popular";
                     #region Add Discoverability Playlist
                     // The button text doubles as its state: "Add", "Remove", "Added" or "Removed".
                     // The last two also disable the button, so only the first two reach this
                     // branch.
                     if (btn.Text == "Add")
                     {
-                        await AddDiscoverability(disceq);
+                        await AddDiscoverability(discoverabilityRequest);
                     }
                     else if (btn.Text == "Remove")
                     {
-                        await DeleteDiscoverability(disceq.playlistName);
+                        await DeleteDiscoverability(discoverabilityRequest.playlistName);
                     }
                     #endregion
                 }
@@ -226,9 +226,9 @@ namespace NorveLix.Views.MainContent.Search
             });
         }
 
-        private async Task<bool> AddDiscoverability(DiscoverabilityRequest disceq)
+        private async Task<bool> AddDiscoverability(DiscoverabilityRequest discoverabilityRequest)
         {
-            var result = await playlistviewModel.AddDiscoverabilityPlaylist(disceq);
+            var result = await playlistviewModel.AddDiscoverabilityPlaylist(discoverabilityRequest);
             if (result.Success)
             {
                 btnAdd.Text = "Added";

@@ -211,16 +211,16 @@ namespace NorveLix.Views.MainContent.Search
                 });
         }
 
-        async Task<bool> AddDiscoverability(DiscoverabilityRequest disceq)
+        async Task<bool> AddDiscoverability(DiscoverabilityRequest discoverabilityRequest)
         {
-                PlaylistResult plres = await playlistviewModel.AddDiscoverabilityPlaylist(disceq);
+                PlaylistResult playlistResult = await playlistviewModel.AddDiscoverabilityPlaylist(discoverabilityRequest);
 
-                if (plres.Success)
+                if (playlistResult.Success)
                 {
                     btnAdd.Text = "Added";
                     btnAdd.IsEnabled = false;
                 }
-                return plres.Success;
+                return playlistResult.Success;
         }
 
         async void GetDiscoverabilityPlaylsts()

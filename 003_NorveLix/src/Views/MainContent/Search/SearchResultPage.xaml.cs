@@ -458,8 +458,8 @@ namespace NorveLix.Views.MainContent.Search {
             });
         }
 
-        async Task<bool> AddDiscoverability(DiscoverabilityRequest disceq) {
-            var response = await playListViewModel.AddDiscoverabilityPlaylist(disceq);
+        async Task<bool> AddDiscoverability(DiscoverabilityRequest discoverabilityRequest) {
+            var response = await playListViewModel.AddDiscoverabilityPlaylist(discoverabilityRequest);
             if (response.Success) {
                 btnAdd.Text = "Added";
                 btnAdd.IsEnabled = false;
@@ -469,11 +469,11 @@ namespace NorveLix.Views.MainContent.Search {
         }
 
         async void GetDiscoverabilityPlaylsts() {
-            var j = Application.Current.MainPage.Navigation.NavigationStack;
+            var navigationStack = Application.Current.MainPage.Navigation.NavigationStack;
             // If the previous page is SubGroupPlaylistsPage, this search is already a saved
             // playlist. The button becomes Remove and no server lookup is made.
-            if (j.Count >= 2) {
-                var newPage = j[j.Count-2];
+            if (navigationStack.Count >= 2) {
+                var newPage = navigationStack[navigationStack.Count-2];
                 if (newPage != null && newPage.GetType().Equals(typeof(SubGroupPlaylistsPage))) {
                     btnAdd.Text = "Remove";
                     btnAdd.IsEnabled = true;
@@ -481,8 +481,7 @@ namespace NorveLix.Views.MainContent.Search {
                 }
             }
             
-            var disrsolt = await playListViewModel.GetDiscoverabilityPlaylists();
-            lstautoUpdatedPlaylist = disrsolt;
+            lstautoUpdatedPlaylist = await playListViewModel.GetDiscoverabilityPlaylists();
             // Saved playlist names are compared in lowercase. HeaderTitle must be non-null here,
             // or ToLowerInvariant throws.
             if (lstautoUpdatedPlaylist.Count > 0 && lstautoUpdatedPlaylist.Contains(HeaderTitle.ToLowerInvariant())) {
