@@ -487,9 +487,9 @@ namespace NorveLix.Services
 
         #endregion
 
-        #region BrotilDecoderHttpMessageHandler
+        #region BrotliDecoderHttpMessageHandler
 
-        public const string kErrorBrotilDecodingSendAsync = "Error while Brotil Decoding Send Async.";
+        public const string kErrorBrotliDecodingSendAsync = "Error while Brotli Decoding Send Async.";
 
         #endregion
 
