@@ -62,9 +62,9 @@ namespace NorveLix
             // and backward skips 15.
             MediaManager.CrossMediaManager.Current.Init();
 
-            ((IPlaybackManager)MediaManager.CrossMediaManager.Current).StepSizeForward = TimeSpan.FromSeconds(30);
+            MediaManager.CrossMediaManager.Current.StepSizeForward = TimeSpan.FromSeconds(30);
 
-            ((IPlaybackManager)MediaManager.CrossMediaManager.Current).StepSizeBackward = TimeSpan.FromSeconds(15);
+            MediaManager.CrossMediaManager.Current.StepSizeBackward = TimeSpan.FromSeconds(15);
 
             Xamarin.Forms.Svg.SvgImageSource.RegisterAssembly();
 

@@ -37,7 +37,7 @@ namespace BelneLio.Droid.Utils
                 // The page is parented to MainPage and laid out at its full size because it is
                 // never pushed; without this it would have no size to render at.
                 loadingIndicatorPage.Parent = Application.Current.MainPage;
-                ((VisualElement)loadingIndicatorPage).Layout(new Rectangle(0, 0, Application.Current.MainPage.Width, Application.Current.MainPage.Height));
+                loadingIndicatorPage.Layout(new Rectangle(0, 0, Application.Current.MainPage.Width, Application.Current.MainPage.Height));
 
                 var nativeLoadingIndicatorPage = loadingIndicatorPage.GetOrCreateRenderer();
                 _nativeView = nativeLoadingIndicatorPage.View;

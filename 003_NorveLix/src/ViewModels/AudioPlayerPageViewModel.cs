@@ -624,10 +624,10 @@ namespace NorveLix.ViewModels
                 {
                     Task.Run(async () =>
                     {
-                        await Device.InvokeOnMainThreadAsync((Action)(() => 
+                        await Device.InvokeOnMainThreadAsync(() => 
                         {
                             SubmitPostTest.ChangeCanExecute();
-                        })).ConfigureAwait(false);
+                        }).ConfigureAwait(false);
                     }).ConfigureAwait(false);
                 }
                 catch (Exception)
@@ -653,10 +653,10 @@ namespace NorveLix.ViewModels
                 {
                     Task.Run(async () =>
                     {
-                        await Device.InvokeOnMainThreadAsync((Action)(() => 
+                        await Device.InvokeOnMainThreadAsync(() => 
                         {
                             SavePostTest.ChangeCanExecute();
-                        })).ConfigureAwait(false);
+                        }).ConfigureAwait(false);
                     }).ConfigureAwait(false);
                 }
                 catch (Exception)
@@ -2098,7 +2098,7 @@ namespace NorveLix.ViewModels
 
                     MessagingCenter.Send(this, Constants.kUpdateProgress, Lecture);
                 }
-                else if (value >= 30 && LastBookMark == 0)
+                else if (value >= Constants.BookmarkInterval && LastBookMark == 0)
                 {
                     LastBookMark = value;
                     Lecture.Bookmark = (int)value;
@@ -2128,7 +2128,7 @@ namespace NorveLix.ViewModels
 
                     MessagingCenter.Send(this, Constants.kUpdateProgress, Lecture);
                 }
-                else if (value - LastBookMark >= 30)
+                else if (value - LastBookMark >= Constants.BookmarkInterval)
                 {
                     LastBookMark = value;
                     Lecture.Bookmark = (int)value;

@@ -326,8 +326,8 @@ namespace NorveLix.ViewModels
 
                 // TotalCount is read from the first lecture only, so every item in a page is
                 // expected to carry the same total.
-                var max = Math.Ceiling((double)this.Lectures.FirstOrDefault().TotalCount / (double)this.PageSize);
-                var available = Math.Floor((double)this.Lectures.Count / (double)this.PageSize);
+                var max = Math.Ceiling((double)this.Lectures.FirstOrDefault().TotalCount / this.PageSize);
+                var available = Math.Floor((double)this.Lectures.Count / this.PageSize);
                 if (available < max)
                 {
                     // Only a partially covered total gets a next page. Once available reaches max,

@@ -122,7 +122,7 @@ namespace NorveLix.ViewModels.CDTesting
                 // A null or empty result leaves the previous groups in place.
                 if (obj != null && obj.Count > 0)
                 {
-                    CustomerIssuesGroupObj = (obj as List<CustomerIssuesGroup>).ToObservableCollection();
+                    CustomerIssuesGroupObj = obj.ToObservableCollection();
                 }
             }
             catch (Exception ex)

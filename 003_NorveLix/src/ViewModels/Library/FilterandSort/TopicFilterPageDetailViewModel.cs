@@ -69,8 +69,8 @@ namespace NorveLix.ViewModels.Library.FilterandSort
                 if (DetailModel == null || DetailModel.Count == 0 || DetailModel.FirstOrDefault().TotalCount == 0)
                     return 1;
 
-                double totalPages = Math.Ceiling((double)DetailModel.FirstOrDefault().TotalCount / (double)PageSize);
-                double fullPages = Math.Floor((double)DetailModel.Count / (double)PageSize);
+                double totalPages = Math.Ceiling((double)DetailModel.FirstOrDefault().TotalCount / PageSize);
+                double fullPages = Math.Floor((double)DetailModel.Count / PageSize);
 
 
                 if (fullPages < totalPages)

@@ -56,7 +56,7 @@ namespace NorveLix.Views.MainContent.Library
             // missed.
             MessagingCenter.Send(this as ContentPage, "ShouldIShowMiniPlayer", true);
 
-            ((Shell.Current.CurrentItem as TabBar) as BindableObject).PropertyChanged += (o, e) =>
+            (Shell.Current.CurrentItem as TabBar).PropertyChanged += (o, e) =>
             {
                 if (e.PropertyName == "CurrentItem")
                 {

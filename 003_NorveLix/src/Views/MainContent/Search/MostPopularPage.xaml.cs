@@ -253,8 +253,7 @@ namespace NorveLix.Views.MainContent.Search
                     return;
                 }
             }
-            var res = await playlistviewModel.GetDiscoverabilityPlaylists();
-            lstautoUpdatedPlaylist = res as System.Collections.Generic.List<string>;
+            lstautoUpdatedPlaylist = await playlistviewModel.GetDiscoverabilityPlaylists();
             // The comparison is against the lowercase name, so the list must hold lowercase names
             // for "Added" to show.
             if (lstautoUpdatedPlaylist.Count > 0 && lstautoUpdatedPlaylist.Contains("most popular".ToLower()))

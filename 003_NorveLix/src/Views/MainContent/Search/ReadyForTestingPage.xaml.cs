@@ -113,7 +113,7 @@ namespace NorveLix.Views.MainContent.Search
         {
             // The first tab holds the single library view whose binding context is expected to be
             // a LibraryViewModel.
-            var libraryViewModel = (CatalogTabs.Items[0].Content as VisualElement).BindingContext as LibraryViewModel;
+            var libraryViewModel = CatalogTabs.Items[0].Content.BindingContext as LibraryViewModel;
             // Multi-select is shown only when a target playlist id has been set, the single tab is
             // selected, and lectures have already loaded; otherwise the next load message retries.
             if (PlaylistIDToAddLectures > 0 && CatalogTabs.SelectedIndex == 0)
@@ -154,7 +154,7 @@ namespace NorveLix.Views.MainContent.Search
             // not reopen multi-select for a stale playlist.
             PlaylistIDToAddLectures = 0;
             // Reset it in the LibraryViewModel, this is needed for Add To Lectures
-            var libraryViewModel = (CatalogTabs.Items[0].Content as VisualElement).BindingContext as LibraryViewModel;
+            var libraryViewModel = CatalogTabs.Items[0].Content.BindingContext as LibraryViewModel;
             libraryViewModel.PlaylistIDToAddLectures = 0;
             libraryViewModel.ShowAddToPlayListPopUp = false;
 
@@ -165,13 +165,13 @@ namespace NorveLix.Views.MainContent.Search
         {
             foreach (SfTabItem item in CatalogTabs.Items)
             {
-                var vm = (item.Content as VisualElement).BindingContext as LibraryViewModel;
+                var vm = item.Content.BindingContext as LibraryViewModel;
                 if (vm.IsTableviewEdited)
                 {
                     vm.ShowMultiSelectListView(false, string.Empty);
                 }
             }
-            var libraryViewModel = (CatalogTabs.Items[0].Content as VisualElement).BindingContext as LibraryViewModel;
+            var libraryViewModel = CatalogTabs.Items[0].Content.BindingContext as LibraryViewModel;
             libraryViewModel.ShowAddToPlayListPopUp = false;
         }
 

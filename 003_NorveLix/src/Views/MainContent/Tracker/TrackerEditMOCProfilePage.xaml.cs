@@ -78,9 +78,9 @@ namespace NorveLix.Views.MainContent.Tracker
             for (int i = 0; i < comboBoxes.Count; i++)
             {
                 var temp = comboBoxes[i];
-                // The cast to object forces a reference comparison, so the combo that just opened
-                // stays open and every other combo in the list closes.
-                if ((object)temp != sender)
+                // A reference comparison, so the combo that just opened stays open and every other
+                // combo in the list closes.
+                if (temp != sender)
                 {
                     temp.IsDropDownOpen = false;
                 }
