@@ -1397,13 +1397,10 @@ namespace NorveLix.ViewModels
                     var downloadedLecture = await App.Database.GetLectureAsyncById(lectureObj.LectureId);
 
                     ObservableCollection<NorveLix.Models.SortByModel> SortByModelList = null;
-                    int all = lectureObj.LectureLength;
-                    int bookmark = lectureObj.Bookmark;
-                    // all - (all - bookmark) reduces to bookmark, so "played" is the bookmark
-                    // position itself. Rating is offered only when this is 60 or more. Example:
-                    // length 1800 and bookmark 45 give played = 45, so Rate is shown but not
-                    // selectable.
-                    int played = (all - (all - bookmark));
+                    // "played" is the bookmark position itself. Rating is offered only when this is 60
+                    // or more. Example: length 1800 and bookmark 45 give played = 45, so Rate is shown
+                    // but not selectable.
+                    int played = lectureObj.Bookmark;
                     if (ViewModelType == LibraryViewType.Playlist)
                     {
                         // In playlists, the archive option depends on the selected tab found by

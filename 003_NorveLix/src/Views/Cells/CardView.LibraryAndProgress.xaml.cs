@@ -142,14 +142,9 @@ namespace NorveLix.Views.Cells
             // A negative length leaves the label unchanged and p at 0.
             if (lecLength >= 0)
             {
-                long minutes = 0;
-                minutes = lecLength / 60;
+                long minutes = lecLength / 60;
                 long seconds = lecLength - (minutes * 60);
                 p = lecLength == 0 ? 0 : bookmark * 100d / lecLength / 100;
-
-                double remainingTime = lecLength * p;
-				double hours = Math.Floor(remainingTime) / 3600;
-                double minutestoConvert = (Math.Floor(remainingTime) - (hours * 3600)) / 60;
 
 				// A partial minute counts as a whole one: 125 s shows "3 min", 120 s shows "2
 				// min".
