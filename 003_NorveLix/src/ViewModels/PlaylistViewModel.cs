@@ -908,6 +908,9 @@ namespace NorveLix.ViewModels
             }
         }
 
+        /// <summary>
+        /// Shows the server's message from a refused call's body, or the fallback when the body holds none.
+        /// </summary>
         private async Task showApiErrorMessage(string content, string fallbackMessage)
         {
             PlaylistResponses.PlaylistResult apiResult = null;
