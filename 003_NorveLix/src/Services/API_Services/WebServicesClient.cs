@@ -251,7 +251,7 @@ namespace NorveLix.Services.API_Services
                             // reported as 5002.
                             var LoginTokenObj = dataCall.GetObject();
                             await SecureStorage.SetAsync(Constants.kToken, LoginTokenObj.Token);
-                            await SecureStorage.SetAsync(Constants.kRefreshToken, LoginTokenObj.Token);
+                            await SecureStorage.SetAsync(Constants.kRefreshToken, LoginTokenObj.RefreshToken);
                             oauthToken = LoginTokenObj.Token;
                             oauthRefreshToken = await SecureStorage.GetAsync(Constants.kRefreshToken);
                             request.AddHeader("Authorization", "Bearer " + oauthToken);
@@ -321,7 +321,7 @@ namespace NorveLix.Services.API_Services
                             {
                                 LoginModel LoginTokenObj = dataCall.GetObject();
                                 await SecureStorage.SetAsync(Constants.kToken, LoginTokenObj.Token);
-                                await SecureStorage.SetAsync(Constants.kRefreshToken, LoginTokenObj.Token);
+                                await SecureStorage.SetAsync(Constants.kRefreshToken, LoginTokenObj.RefreshToken);
                             }
                             catch (Exception e)
                             {
