@@ -103,6 +103,7 @@ namespace NorveLix.Views.Cells
             else
             {
                 IsSelectionImgCellVisible = false;
+                ProgressBarFrame.IsVisible = true;
                 IsCardViewGridColumnCell = 0;
                 IsCardViewGridColumnSpanCell = 2;
                 IsCardViewNameStackLayoutNameColumnSpanCell = 1;
