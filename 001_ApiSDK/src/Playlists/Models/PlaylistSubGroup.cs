@@ -96,8 +96,7 @@ namespace ApiSDK.Playlists.Models
         }
 
         /// <summary>
-        /// Rebuilds one item per collection, named after it. Each PlayLists must be non-null here,
-        /// since no null check is made.
+        /// Rebuilds one item per collection, named after it. A null PlayLists counts as none.
         /// </summary>
         public void SetUpByBelneLioCollectionItems()
         {
@@ -108,8 +107,8 @@ namespace ApiSDK.Playlists.Models
                 {
                     PlaylistSubGroupItem collections = new PlaylistSubGroupItem();
                     collections.SubGroupName = collectionG.PlayListGroupName;
-                    collections.CountInformation = PluralizeText(collectionG.PlayLists.Count, "Playlist");
-                    collections.Playlists = collectionG.PlayLists;
+                    collections.CountInformation = PluralizeText(collectionG.PlayLists?.Count ?? 0, "Playlist");
+                    collections.Playlists = collectionG.PlayLists ?? new List<PlayList>();
                     CollectionSubGroupItems.Add(collections);
                 }
             }
