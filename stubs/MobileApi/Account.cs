@@ -380,6 +380,7 @@ namespace MobileApi
                     case "zipcode": case "zip": m.Zip = rq.Zipcode; break;
                     case "specialty": m.Specialty = me.S.Specialty(rq.Specialty).Name; break;
                     case "specialty2": m.Specialty2 = rq.Specialty2; break;
+                    case "profesionaldesignation": m.Prof = rq.ProfesionalDesignation; break;
                     case "specialtycertified": m.Certified = rq.SpecialtyCertified; break;
                     case "boardcertified": m.Board = rq.BoardCertified; break;
                     case "birthdatestring": m.Birth = birth; break;

@@ -56,6 +56,7 @@ namespace ApiSDK
         public string Zipcode { get; set; }
         public string Specialty { get; set; }
         public string Specialty2 { get; set; }
+        public string ProfesionalDesignation { get; set; }
         public bool SpecialtyCertified { get; set; }
         public string BoardCertified { get; set; }
         public string BirthDateString { get; set; }

@@ -215,6 +215,12 @@ namespace NorveLix.Views.MainContent.Profile
 
             // Only fields that differ from the loaded profile are set and named in
             // PropertyChangedList.
+            if (PersonalProfileInfo.profesionalDesignation != ProfileDesignation.Text)
+            {
+                ProfileInfo.ProfesionalDesignation = ProfileDesignation.Text;
+                PropertyChangedList.Add("ProfesionalDesignation");
+            }
+
             if (PersonalProfileInfo.Speciality != cbSpecialties.Text)
             {
                 ProfileInfo.Specialty = cbSpecialties.Text;
