@@ -310,11 +310,13 @@ namespace NorveLix.Views.MainContent.Playlists
             catch(Exception ex)
             {
                ex.AnalyticsLogError("Error while fetching sorted list of playlists by last played");
+               await Utility.HideLoadingPage();
+               return;
             }
 
             // The result keeps only playlists present in both the server's last-played list and
             // this group, in server order. Playlists the server does not return are left out of
-            // the list shown here, and if the request fails the list comes out empty.
+            // the list shown here; if the request fails the list stays as it was.
             var tempList = new List<PlayList>();
             var appplayists = playlistSubGroup.Playlists;
             for (var i = 0; i < sortedList.Count; ++i)
