@@ -1432,7 +1432,17 @@ namespace NorveLix.ViewModels
             // submitted attempt.
             recordCorrectAnswersInCurrentAttempt();
             IsPostTestValid = false;
-            var response = await _mobileApi.GetLectureTestPosttest(lecture.LectureId);
+            ApiResponse<AccreditationTestDto> response;
+            try
+            {
+                response = await _mobileApi.GetLectureTestPosttest(lecture.LectureId);
+            }
+            catch (Exception ex)
+            {
+                await Utility.ShortAlert(AppResource.SystemSomethingWrongMessage);
+                ex.AnalyticsLogError("Error while loading the post-test for a retake.");
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 if (response.Content != null)
@@ -1567,10 +1577,10 @@ namespace NorveLix.ViewModels
                             userReponse.Response = q.QuestionComment;
                             if (q.Answers != null && q.Answers.Count > 0)
                             {
-                                // This throws when only a comment was entered and no option is
-                                // selected, because FirstOrDefault returns null.
-                                userReponse.ResponseItemGuid = q.Answers.FirstOrDefault(a => a.IsSelected).AnswerGuid;
-                                userReponse.isMultipleQuestion = true;
+                                // A comment with no option selected is sent without an option,
+                                // and does not count as an answered choice question.
+                                userReponse.ResponseItemGuid = q.Answers.FirstOrDefault(a => a.IsSelected)?.AnswerGuid;
+                                userReponse.isMultipleQuestion = userReponse.ResponseItemGuid != null;
                             }
                             userEvaluationResponses.Add(userReponse);
                         }
@@ -2179,9 +2189,9 @@ namespace NorveLix.ViewModels
             IsPlaying = false;
             MiniAudioPlayerViewModel.GetMiniAudioPlayer().IsPlaying = false;
 
-            // This task is not awaited. PlayNextLecture below can replace Lecture before the
-            // lambda reads Lecture.LectureId, which would tag the status change to the next
-            // lecture.
+            // This task is not awaited, and PlayNextLecture below can replace Lecture meanwhile,
+            // so the lambda reads the finished lecture from here.
+            var finishedLecture = Lecture;
             Task.Run(async () =>
             {
                 await Device.InvokeOnMainThreadAsync(async () =>
@@ -2193,24 +2203,24 @@ namespace NorveLix.ViewModels
                             await _mobileApi.ChangeStatus(new ChangeStatusRequest
                             {
                                 Status = 2,
-                                LectureId = Lecture.LectureId
+                                LectureId = finishedLecture.LectureId
                             });
                             await _mobileApi.SetBookmark(new BookmarkRequest
                             {
                                 Bookmark = 0,
-                                Lecture = Lecture.LectureId
+                                Lecture = finishedLecture.LectureId
                             });
-                            if (Lecture.PlaylistID != null && Lecture.PlaylistID.Length > 0)
+                            if (finishedLecture.PlaylistID != null && finishedLecture.PlaylistID.Length > 0)
                                 await _mobileApi.SetLastPlayed(new PlaylistLastUpdatedRequest
                                 {
-                                    PlaylistId = Int32.Parse(Lecture.PlaylistID),
-                                    LectureId = Lecture.LectureId
+                                    PlaylistId = Int32.Parse(finishedLecture.PlaylistID),
+                                    LectureId = finishedLecture.LectureId
                                 });
                         }
 
-                        await App.Database.UpdateLectureStatusAsync(Lecture.LectureId, 2,
+                        await App.Database.UpdateLectureStatusAsync(finishedLecture.LectureId, 2,
                             !InternetConnectivity.Instance.IsConnected);
-                        await App.Database.UpdateLectureBookmarkAsync(Lecture.LectureId,
+                        await App.Database.UpdateLectureBookmarkAsync(finishedLecture.LectureId,
                             0, !InternetConnectivity.Instance.IsConnected);
                     }
                     catch (Exception ex)
