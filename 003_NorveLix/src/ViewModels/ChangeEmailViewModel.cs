@@ -68,13 +68,13 @@ namespace NorveLix.ViewModels
                 // shows a single generic message without naming which field failed.
                 if (CurrentEmailValidity.Equals("Email Format is valid") && NewEmailValidity.Equals("Email Format is valid") && ConfirmEmailValidity.Equals("Email Format is valid"))
                 {
-                    // IsBusy is set before the call and never reset in this method, on success or
-                    // failure.
+                    // IsBusy is set for the call and cleared once it returns.
                     IsBusy = true;
                     // Password is passed without any emptiness check here, and NewEmail is never
                     // compared with ConfirmEmail before sending.
                     ChangeUsername mobile = new ChangeUsername(Password, ConfirmEmail, NewEmail);
                     var response = await _mobileApi.ChangeUserName(mobile);
+                    IsBusy = false;
                     if (response.Success)
                     {
                         Application.Current.MainPage.DisplayActionSheet("Success ", "", "Close");
