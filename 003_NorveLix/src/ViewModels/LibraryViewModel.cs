@@ -1266,6 +1266,8 @@ namespace NorveLix.ViewModels
                         // Dropping the client here lets the next download attempt start instead of
                         // being refused as busy.
                         webClient = null;
+                        await Utility.HideLoadingPage();
+                        await LectureGroup.DeleteMultipleDownloadedLectures(new List<int> { lectureObj.LectureId });
                         await Utility.ShortAlert(ex.Message);
                         ex.AnalyticsLogError("Error while downloading lectures.");
                     }

@@ -548,8 +548,8 @@ namespace NorveLix.ViewModels.Library
 
                     await Utility.HideLoadingPage();
 
-                    // A missing or empty private URL is treated as failure, and no download
-                    // starts.
+                    // A missing or empty private URL is treated as failure: no download starts,
+                    // and the row saved above is deleted again.
                     if (response != null && response.privateUrl != null && response.privateUrl.Length > 0)
                     {
                         Uri CurrentDownloadUri = new Uri(response.privateUrl);
@@ -582,6 +582,7 @@ namespace NorveLix.ViewModels.Library
                     }
                     else
                     {
+                        await LectureGroup.DeleteMultipleDownloadedLectures(new List<int> { lectureID });
                         await Utility.ShortAlert(AppResource.SystemSomethingWrongMessage);
                     }
                 }
@@ -589,6 +590,8 @@ namespace NorveLix.ViewModels.Library
                 {
                     MessagingCenter.Send<NewLibraryViewModel, long>(this, Constants.kLectureExceptionWhileDownloadIdentifier, lectureID);
                     webClient = null;
+                    await Utility.HideLoadingPage();
+                    await LectureGroup.DeleteMultipleDownloadedLectures(new List<int> { lectureID });
                     Analytics.TrackEvent("NewLib_Error_Tracking_1");
                     await Utility.ShortAlert(AppResource.SystemSomethingWrongMessage);
                     ex.AnalyticsLogError("Error while downloading Lecture.");
