@@ -309,6 +309,8 @@ namespace NorveLix.Views.Cells
         async void View_BindingContextChanged(object sender, EventArgs e)
         {
             playList = (this.View.BindingContext as PlayList);
+            if (playList == null)
+                return;
             if(playList.isDownloaded==true)
             {
                 DownloadImgBtn.Source = ImageSource.FromResource($"NorveLix.Resources.Images.{(Application.Current.RequestedTheme == OSAppTheme.Light ? "DownloadedOnLight.png" : "DownloadedOnDark.png")}", typeof(PlaylistView).GetTypeInfo().Assembly);
