@@ -30,5 +30,20 @@ namespace NorveLix.Tests
             Assert.Equal("Heart Failure & Care", lecture.LectureNameWithOutHTML);
             Assert.Equal("No Data", new LibraryForSP().LectureNameWithOutHTML);
         }
+
+        [Fact]
+        public void ACollectionSentWithNoPlaylistListCountsNone()
+        {
+            var groups = new PlaylistSubGroup();
+            groups.collectionsPlayListGroup.Add(JsonSerializer.Deserialize<MobileCollectionPlaylistGroup>("{\"playListGroupName\":\"Grand Rounds\",\"playLists\":null}", Web));
+
+            groups.SetUpByBelneLioItems();
+            groups.SetUpByBelneLioCollectionItems();
+
+            Assert.Equal("0 Playlist", Assert.Single(groups.SubGroupItems).CountInformation);
+            var collection = Assert.Single(groups.CollectionSubGroupItems);
+            Assert.Equal("0 Playlist", collection.CountInformation);
+            Assert.Empty(collection.Playlists);
+        }
     }
 }

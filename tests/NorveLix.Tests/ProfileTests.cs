@@ -110,6 +110,7 @@ namespace NorveLix.Tests
 
             phone.Tap("cbBirthDay");
             phone.Tap("21");
+            phone.Type("ProfileDesignation", "MD, PhD");
             phone.Tap("SaveButton");
             Assert.True(phone.WaitFor("page WorkProfilePage"), phone.Screen());
             Assert.Contains("Personal profile saved.", phone.Toasts);
@@ -117,6 +118,12 @@ namespace NorveLix.Tests
             phone.Tap("Personal Profile");
             Assert.True(phone.WaitFor("April"), phone.Screen());
             Assert.Contains("#cbBirthDay \"21\"", phone.Screen());
+            Assert.Contains("#ProfileDesignation \"MD, PhD\"", phone.Screen());
+
+            // The designation alone is a change that Save sends; alice's is put back.
+            phone.Type("ProfileDesignation", "MD");
+            phone.Tap("SaveButton");
+            Assert.True(phone.WaitFor("page WorkProfilePage"), phone.Screen());
         }
 
         [Fact]
