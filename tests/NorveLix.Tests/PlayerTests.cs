@@ -354,6 +354,8 @@ namespace NorveLix.Tests
             phone.Tap("Strongly agree");
             // Lists on the page: 0 the evaluation's SfListView, 1 the objectives question, 2 and 3 the two speakers.
             phone.Row("3", "Excellent");
+            // A comment on the bias question with no option picked: its editor is the first empty one ("").
+            phone.Type("", "No bias noticed.");
             phone.Tap("EvaluationSubmitBtn");
             Assert.Contains("You have to answer all multiple choice questions", phone.Screen());
             phone.Answer("Close");
