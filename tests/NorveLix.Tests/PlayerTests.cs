@@ -216,6 +216,9 @@ namespace NorveLix.Tests
                 phone.Back();
                 phone.Back();
                 phone.Tap(NorveLix.Fonts.WKIconCode.ArrowLeft);
+                // The next lecture, opened once already, is loaded: autoplay moves on to it at once.
+                Open(phone, "Antibiotic Stewardship in Primary Care");
+                phone.Tap("MinimizeButton");
                 Open(phone, "Massive Transfusion in Trauma");
                 phone.Type("LectureLength", "82");
                 phone.Tap("playpauseimage");
