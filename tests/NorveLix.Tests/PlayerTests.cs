@@ -304,6 +304,23 @@ namespace NorveLix.Tests
         }
 
         [Fact]
+        public void OfflineTheNextLectureNotDownloadedSaysWhyItDoesNotPlay()
+        {
+            using var phone = Open(SignInToLibrary(Player1, Player1Password), "Massive Transfusion in Trauma");
+            try
+            {
+                phone.Offline();
+                phone.Tap("PlayNextButton");
+                Assert.Equal(AppResource.SystemAppFunctionalityNotAvailableInOfflineModeMessage, phone.Toasts.Last());
+                Assert.DoesNotContain("#ActInd", phone.Screen());
+            }
+            finally
+            {
+                phone.Online();
+            }
+        }
+
+        [Fact]
         public void DisclosuresOpenOnTheFirstPlayAndTheSectionsShowTheLecturesTexts()
         {
             using var phone = SignInToLibrary("crna@example.com", "Crna#2024");

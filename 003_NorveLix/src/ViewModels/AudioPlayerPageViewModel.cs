@@ -2313,13 +2313,18 @@ namespace NorveLix.ViewModels
                 }
                 else
                 {
-                    // If the file or the database row is missing, the method returns with IsBusy
-                    // and AccordianEnable unchanged and enableNextLecture still false.
+                    // If the database row is missing, the method returns with IsBusy and
+                    // AccordianEnable unchanged and enableNextLecture still false.
                     return;
                 }
             }
             else
             {
+                // With no downloaded file there is nothing to play: the member is told, and can
+                // move on to another lecture.
+                IsBusy = false;
+                enableNextLecture = true;
+                await Utility.ShortAlert(AppResource.SystemAppFunctionalityNotAvailableInOfflineModeMessage);
                 return;
             }
 
