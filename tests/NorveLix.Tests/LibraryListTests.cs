@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using ApiSDK.MyLibrary.Overflowmenu;
 using HeadlessPhone;
 using MediaManager;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace NorveLix.Tests
@@ -110,6 +112,25 @@ namespace NorveLix.Tests
             phone.Scroll("LibraryListView");
             Assert.Equal(all, Names(phone));
             Assert.Empty(phone.Errors);
+        }
+
+        [Fact]
+        public void ALaterPageThatComesBackEmptyKeepsTheLoadedList()
+        {
+            using var phone = OpenLibrary("libpage@example.com", "Libpage#2024");
+            var first = Names(phone);
+            // A lecture archived elsewhere meanwhile leaves the next page empty.
+            var api = phone.Invoke(() => NorveLix.App.ServiceProvider.GetService<ApiSDK.IMobileApi>());
+            Assert.True(Task.Run(() => api.SetLectureArchive(new ArchiveLectureRequest(new List<int> { 101 }, true))).Result);
+            try
+            {
+                phone.Scroll("LibraryListView");
+                Assert.Equal(first, Names(phone));
+            }
+            finally
+            {
+                Task.Run(() => api.SetLectureArchive(new ArchiveLectureRequest(new List<int> { 101 }, false))).Wait();
+            }
         }
 
         [Fact]

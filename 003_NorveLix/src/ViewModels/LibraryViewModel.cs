@@ -387,13 +387,22 @@ namespace NorveLix.ViewModels
                         // MyPlayListGroup may still hold the previous list until this finishes.
                         Task.Run(async () =>
                         {
-                            await Utility.ShowLoadingPage();
-                            playlistGroup = await _mobileApi.GetsPlaylistsByType(PlaylistGroupType.MyPlayList,AppManager.Instance.AppName);
-                            if (playlistGroup != null)
+                            try
                             {
-                                MyPlayListGroup = playlistGroup.myPlayListGroup.ToObservableCollection();
+                                await Utility.ShowLoadingPage();
+                                playlistGroup = await _mobileApi.GetsPlaylistsByType(PlaylistGroupType.MyPlayList,AppManager.Instance.AppName);
+                                if (playlistGroup != null)
+                                {
+                                    MyPlayListGroup = playlistGroup.myPlayListGroup.ToObservableCollection();
+                                }
+                                await Utility.HideLoadingPage();
                             }
-                            await Utility.HideLoadingPage();
+                            catch (Exception ex)
+                            {
+                                await Utility.HideLoadingPage();
+                                ex.AnalyticsLogError("Error while loading the playlists.");
+                                await Utility.ShortAlert(AppResource.SystemSomethingWrongMessage);
+                            }
                         });
                     }
                     else
@@ -812,6 +821,7 @@ namespace NorveLix.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    this.IsListViewRefresh = false;
                     await Utility.HideLoadingPage();
                     ex.AnalyticsLogError(ex.ToString());
                 }
@@ -1952,11 +1962,11 @@ namespace NorveLix.ViewModels
                             }
                             else
                             {
-                                // An empty response clears the list even for later pages. Only an
-                                // empty page 1 marks the view as empty.
-                                this.Lectures = new ObservableCollection<LibraryForSP>();
+                                // An empty page 1 clears the list and marks the view as empty; an
+                                // empty later page leaves the loaded list as it is.
                                 if (SearchReq.PageNumber == 1)
                                 {
+                                    this.Lectures = new ObservableCollection<LibraryForSP>();
                                     this.IsEmpty = true;
                                 }
                             }
